@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace PanoramaVideoDemo.ScenePrepare
+{
+    public class CustomRawImage : RawImage
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.UI;
+using RenderHeads.Media.AVProVideo;
+
+namespace PanoramaVideoDemo.SceneVideo
+{
+    public class MonoVideoSceneScript : VideoSceneScriptBase
+    {
+
+    }
+}

@@ -1,0 +1,24 @@
+using UnityEngine.XR;
+
+namespace PanoramaVideoDemo.VRSystem
+{
+    public class VRSystemPicoVR : VRSystemBase
+    {
+        public VRSystemPicoVR() { }
+
+        protected override void Initialize_RuntimeInfo()
+        {
+            this.vrRuntimeInfo = new AppVRRuntimeInfo(
+                XRSystemType.PicoVR,
+                false,
+                true,
+                true,
+                3,
+                false);
+
+            vrRuntimeInfo.xrHeadDevice = XRHeadDeviceType.PicoHead;
+            vrRuntimeInfo.xrController = XRControllerDeviceType.PicoController;
+            vrRuntimeInfo.unityVRSystem = false;
+        }
+    }
+}
