@@ -126,7 +126,7 @@ namespace PanoramaVideoDemo
             }
             else
             {
-                if (VRSystemManager.xrSystem == VRSystemManager.XRSystemSignal.NoVR)
+                if (VRSystemManager.xrSystem == XRSystemType.NoneVR)
                 {
                     if (PlatformSpec.IsMobilePlatform())
                         QualitySettings.SetQualityLevel(AppConstant.QUALITY_LEVEL_NOVR_LOW, true);

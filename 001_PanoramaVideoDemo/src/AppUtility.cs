@@ -66,7 +66,7 @@ namespace PanoramaVideoDemo
         /// <summary>
         /// string convert to Enum type, return default value if not exist
         /// </summary>
-        public static T ParseStringToEnum<T>(string targetStr, T defaultValue) where T : struct, IConvertible
+        public static T ParseStringToEnum<T>(this string targetStr, T defaultValue) where T : struct, IConvertible
         {
             if (targetStr == null || !typeof(T).IsEnum)
             {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Newtonsoft.Json;
-using PanoramaVideoDemo.Misc.GoogleAnalyticsHelpers;
 using GalvaRio;
 using GalvaRio.Network;
 using GalvaRio.IO;
@@ -114,8 +113,8 @@ namespace PanoramaVideoDemo
                 if (currentScene == null  )
                 {
                     
-                    Debug.LogWarningFormat("SceneDataManager.IsSceneDownloading(): scene id not found! id={0}", sceneId);
-                    return false;
+                    Debug.LogWarningFormat("SceneDataManager.IsSceneDownloading(): scene id not found! id={0}", currentId);
+                    continue;
                 }
                 if (currentScene.linkedScenes != null  && currentScene.linkedScenes.Contains(sceneId))
                 {
@@ -337,11 +336,14 @@ namespace PanoramaVideoDemo
             }
 
 
-            //等待usedModel.fullSize大于0，并重新赋值给totalFileSize
-            while (usedModel.fullSize == 0)
+            //wait until usedModel.fullSize is set, requesting the sizes meanwhile; sizes that can't be retrieved leave it 0, which fails with 202 below
+            var sizeUrls = necessaryResources.Select(x => x.url).ToArray();
+            var sizeEnumerator = UrlSizeManager.RequestUrlSizeCoroutine(sizeUrls);
+            while (usedModel.fullSize == 0 && sizeEnumerator.MoveNext())
             {
                 yield return null;
             }
+            usedModel.SetFullSize(UrlSizeManager.GetSize(sizeUrls));
             totalFileSize = usedModel.fullSize;
             for (int i = 0; i < sceneDownloadSessionDict[sceneId].weightList.Count; i++)
             {
@@ -398,7 +400,7 @@ namespace PanoramaVideoDemo
                                 finished = false;
                             }
 
-                            if (currentDownloader.HasError())
+                            if (success && currentDownloader.HasError())
                             {
                                 success = false;
 

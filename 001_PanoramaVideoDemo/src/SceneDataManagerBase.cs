@@ -430,9 +430,9 @@ namespace PanoramaVideoDemo
 
             ApplyNewDictToCurrent(applyIdList.ToArray());
 
-            if (usedModel.id == sceneListSaveData.newStartScene || usedModel.id == sceneModelAllScene.id)
+            if (usedModel.id == sceneListSaveData.newStartScene || usedModel.id < 0)
                 ApplyStartScene();
-            if (usedModel.id == sceneModelAllScene.id)
+            if (usedModel.id < 0)
             {
                 var startData = GetStartSceneData();
                 startData.userDownloaded = true;

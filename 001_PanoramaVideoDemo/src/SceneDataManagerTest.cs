@@ -1,5 +1,6 @@
 using GalvaRio;
 using PanoramaVideoDemo.Model;
+using UserData = PanoramaVideoDemo.Model.UserData;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

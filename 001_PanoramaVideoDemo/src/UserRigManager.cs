@@ -3,7 +3,6 @@ using PanoramaVideoDemo.UserRig.VRCamera;
 using PanoramaVideoDemo.UserRig.VRInput;
 using PanoramaVideoDemo.VRSystem;
 using UnityEngine;
-using UnityEngine.VR;
 using UnityEngine.XR;
 
 namespace PanoramaVideoDemo

@@ -285,7 +285,7 @@ namespace GalvaRio
         /// named colours. On failure it logs an error unless the input was null or empty, and it
         /// returns fully transparent black.
         /// </summary>
-        public static Color ParseHtmlString(string htmlStr)
+        public static Color ParseHtmlString(this string htmlStr)
         {
             Color color32;
             bool colorTransformSuccess = ColorUtility.TryParseHtmlString(htmlStr, out color32);

@@ -31,7 +31,7 @@ namespace PanoramaVideoDemo.AScriptDraft
 
         public void ButtonDown()
         {
-            topLayer.transform.localPosition = topLayer.transform.localPosition.SetOneValue(MethodExtend.CoordinateAxis.Z, baseZPos);
+            topLayer.transform.localPosition = topLayer.transform.localPosition.SetOneValue(MethodExtend.CoordinateAxis.z, baseZPos);
 
             if (clickEffect != null)
             {
@@ -42,7 +42,7 @@ namespace PanoramaVideoDemo.AScriptDraft
         public void ButtonUp()
         {
             // With the defaults, up is -0.05 - 0.15 = -0.2 and down is -0.05.
-            topLayer.transform.localPosition = topLayer.transform.localPosition.SetOneValue(MethodExtend.CoordinateAxis.Z, baseZPos - upHeight);
+            topLayer.transform.localPosition = topLayer.transform.localPosition.SetOneValue(MethodExtend.CoordinateAxis.z, baseZPos - upHeight);
         }
     }
 }

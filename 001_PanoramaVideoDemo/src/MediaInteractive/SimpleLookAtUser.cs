@@ -57,7 +57,7 @@ namespace PanoramaVideoDemo.MediaInteractive
             transform.forward = (myPosition - userCenter);
             if (lockXRotation)
             {
-                transform.eulerAngles = transform.eulerAngles.SetOneValue(MethodExtend.CoordinateAxis.X, 0);
+                transform.eulerAngles = transform.eulerAngles.SetOneValue(MethodExtend.CoordinateAxis.x, 0);
             }
         }
 

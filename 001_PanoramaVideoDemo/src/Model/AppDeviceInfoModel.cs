@@ -31,7 +31,7 @@ namespace PanoramaVideoDemo.Model
             if (!string.IsNullOrEmpty(userReadablePlatform))
                 return userReadablePlatform;
 
-            if (VRSystemManager.xrSystem == XRSystemType.None)
+            if (VRSystemManager.xrSystem == XRSystemType.NoneVR)
             {// For no VR device platform (such as iOS, Android, or PC)
                 userReadablePlatform = GalvaRio.PlatformSpec.GetShortOSName() + " Desktop";
             }

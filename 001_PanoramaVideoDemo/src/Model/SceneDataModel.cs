@@ -101,7 +101,7 @@ namespace PanoramaVideoDemo.Model
         #endregion
 
         #region Methods
-        public void SetRequireResource(int resourceId, MediaQualityType newRequiredQuality)
+        public void SetRequireResource(int resourceId, MediaQualityType newRequiredQuality = MediaQualityType.raw)
         {
             SetRequireResource(resourceId, new MediaQualityType[] { newRequiredQuality });
         }

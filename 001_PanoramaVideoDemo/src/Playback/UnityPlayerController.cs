@@ -64,6 +64,7 @@ namespace PanoramaVideoDemo.Playback
         private void PlayerError(VideoPlayer source, string message)
         {
             this.hasError = true;
+            this.errorMessage = message;
         }
 
         public override Texture2D GetCurrentTexture()
@@ -139,7 +140,7 @@ namespace PanoramaVideoDemo.Playback
         /// <param name="percent"></param>
         public override void SetAudioVolume(float percent)
         {
-            player.SetDirectAudioVolume(0, percent);
+            player.SetDirectAudioVolume(0, percent / 100f);
             playerAudio.volume = percent / 100f;
         }
         

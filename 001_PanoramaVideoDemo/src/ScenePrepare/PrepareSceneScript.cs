@@ -239,6 +239,7 @@ namespace PanoramaVideoDemo.ScenePrepare
 
             if (DataContainer.instance.isDebugMode)
             {
+                reloadButton.onClick.RemoveListener(NavigationManager.RestartHub); // Awake may have added it already
                 reloadButton.onClick.AddListener(NavigationManager.RestartHub);
             }
             else
@@ -312,7 +313,7 @@ namespace PanoramaVideoDemo.ScenePrepare
             {
                 deviceType = deviceType + "_" + VRSystem.VRSystemManager.xrHeadDevice.ToString();
             }
-            else if (VRSystem.VRSystemManager.xrSystem == VRSystem.XRSystemType.NonVR)
+            else if (VRSystem.VRSystemManager.xrSystem == VRSystem.XRSystemType.NoneVR)
             {
                 deviceType = deviceType + "_" + GalvaRio.PlatformSpec.GetShortOSName();
             }

@@ -42,6 +42,7 @@ namespace PanoramaVideoDemo.SceneUnity
             if (myLoadedAssetBundle == null)
             {
                 Debug.Log("UnitySceneScriptBase.LoadMainGObjectCoroutine() Failed to load AssetBundle!");
+                loadingCount--;
                 yield break;
             }
 

@@ -5,6 +5,7 @@ using PanoramaVideoDemo.Model;
 using Newtonsoft.Json;
 using GalvaRio.Network;
 using PanoramaVideoDemo.Model.ApiV5;
+using UserData = PanoramaVideoDemo.Model.UserData;
 using System.Linq;
 using System.Text;
 using GalvaRio;
@@ -135,7 +136,7 @@ namespace PanoramaVideoDemo.Service
                 );
         }
 
-        public static void ReportError(int errorCode, string userMsg, string techMsg, string stackTrace, Action successCallback, Action failCallback = null)
+        public static void ReportError(int errorCode, string userMsg, string techMsg, string stackTrace, Action successCallback = null, Action failCallback = null)
         {
             if (!AppFeatureOption.ProgramTestFeatureOptions.ENABLE_ERROR_REPORT) { return; }
 

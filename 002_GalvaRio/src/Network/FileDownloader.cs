@@ -140,7 +140,7 @@ namespace GalvaRio.Network
                 Debug.LogWarningFormat("FileDownloaderBase: download async failed, downloaded file not exist. \r\nurl={0}",url);
                 downloadSuccess = false;
             }
-            else   if(progress < 100)
+            else   if(progress < 100 || !string.IsNullOrEmpty(errorMessage))
             {
                 FileManager.DeleteFile(tempFilePath);
 

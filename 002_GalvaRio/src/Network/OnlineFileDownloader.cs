@@ -106,7 +106,8 @@ namespace GalvaRio.Network
         }
         private void Client_DownloadFinished(AsyncOperation obj)
         {
-            progress = 100;
+            if (client != null && !client.isHttpError && !client.isNetworkError)
+                progress = 100;
         }
 
         /// <summary>

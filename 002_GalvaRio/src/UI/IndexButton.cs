@@ -14,7 +14,7 @@ namespace GalvaRio.UI
     /// <summary>
     /// Button component that hold index information and notify index (or string info) when clicked
     /// </summary>
-    [RequireComponentAttribute(typeof(Button))]
+    [RequireComponent(typeof(Button))]
     public class IndexButton : MonoBehaviour
     {
         /// <summary>

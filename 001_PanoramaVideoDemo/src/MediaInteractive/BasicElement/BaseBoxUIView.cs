@@ -1,6 +1,4 @@
 using GalvaRio.Network;
-using GalvaRio.Window;
-using GalvaRio.XML;
 using PanoramaVideoDemo.Model;
 using UnityEngine;
 using UnityEngine.UI;

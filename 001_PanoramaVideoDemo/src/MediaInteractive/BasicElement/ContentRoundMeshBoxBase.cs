@@ -1,4 +1,3 @@
-using GalvaRio.XML;
 using PanoramaVideoDemo.Model;
 using UnityEngine;
 

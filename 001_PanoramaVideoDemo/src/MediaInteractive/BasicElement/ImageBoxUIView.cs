@@ -1,5 +1,4 @@
 using GalvaRio.Network;
-using GalvaRio.Window;
 using PanoramaVideoDemo.Model;
 using System;
 using UnityEngine;

@@ -48,7 +48,7 @@ namespace PanoramaVideoDemo.MediaInteractive.BasicElement
         {
             if (buttonTopLayer != null)
             {
-                buttonTopLayer.transform.localPosition = buttonTopLayer.transform.localPosition.SetOneValue(MethodExtend.CoordinateAxis.Z, -buttonDownHeight);
+                buttonTopLayer.transform.localPosition = buttonTopLayer.transform.localPosition.SetOneValue(MethodExtend.CoordinateAxis.z, -buttonDownHeight);
             }
         }
 
@@ -56,7 +56,7 @@ namespace PanoramaVideoDemo.MediaInteractive.BasicElement
         {
             if (buttonTopLayer != null)
             {
-                buttonTopLayer.transform.localPosition = buttonTopLayer.transform.localPosition.SetOneValue(MethodExtend.CoordinateAxis.Z, -buttonDownHeight - buttonHeight);
+                buttonTopLayer.transform.localPosition = buttonTopLayer.transform.localPosition.SetOneValue(MethodExtend.CoordinateAxis.z, -buttonDownHeight - buttonHeight);
             }
         }
 

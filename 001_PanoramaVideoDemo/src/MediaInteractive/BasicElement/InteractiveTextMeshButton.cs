@@ -53,7 +53,7 @@ namespace PanoramaVideoDemo.MediaInteractive.BasicElement
         {
             if (buttonTopLayer != null)
             {
-                buttonTopLayer.transform.localPosition = buttonTopLayer.transform.localPosition.SetOneValue(MethodExtend.CoordinateAxis.Z, -buttonDownHeight);
+                buttonTopLayer.transform.localPosition = buttonTopLayer.transform.localPosition.SetOneValue(MethodExtend.CoordinateAxis.z, -buttonDownHeight);
             }
         }
 
@@ -61,7 +61,7 @@ namespace PanoramaVideoDemo.MediaInteractive.BasicElement
         {
             if (buttonTopLayer != null)
             {
-                buttonTopLayer.transform.localPosition = buttonTopLayer.transform.localPosition.SetOneValue(MethodExtend.CoordinateAxis.Z, -(buttonDownHeight + buttonHeight));
+                buttonTopLayer.transform.localPosition = buttonTopLayer.transform.localPosition.SetOneValue(MethodExtend.CoordinateAxis.z, -(buttonDownHeight + buttonHeight));
             }
         }
 

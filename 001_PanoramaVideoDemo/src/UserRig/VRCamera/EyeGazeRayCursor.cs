@@ -30,6 +30,7 @@ namespace PanoramaVideoDemo.UserRig.VRCamera
         private int defaultGazeTimeMS = 2;
 
         private Queue<Action> animatorPropertySetterQueue;
+        private Coroutine gazeDelayCoroutine;
 
         private void Awake()
         {
@@ -108,7 +109,7 @@ namespace PanoramaVideoDemo.UserRig.VRCamera
             }
             else
             {
-                this.StartCoroutine(this.StartGazeClickDelay_RawTime(customDelayTimeMS));
+                this.gazeDelayCoroutine = this.StartCoroutine(this.StartGazeClickDelay_RawTime(customDelayTimeMS));
             }
         }
 
@@ -121,6 +122,7 @@ namespace PanoramaVideoDemo.UserRig.VRCamera
 
         public override void StopGazeClickDelay()
         {
+            if (this.gazeDelayCoroutine != null) this.StopCoroutine(this.gazeDelayCoroutine);
             if (this.animatorPropertySetterQueue != null)
             {
                 this.animatorPropertySetterQueue.Enqueue(() => this.gazeClickCDAnimator.SetBool(KEY_IS_HOVER_PARAM, false));

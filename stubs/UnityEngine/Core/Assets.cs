@@ -1,0 +1,98 @@
+// Stand-in for the Unity engine: Resources, TextAsset, AssetBundle.
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine.StandIn;
+
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        public static Object Load(string path) => Load(path, typeof(Object));
+        public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            if (path == null) return null;
+            if (!Host.s_Loaded.TryGetValue(path, out var o) || o == null)
+            {
+                if (!Host.s_Resources.TryGetValue(path, out var f)) return null;
+                o = f();
+                if (o is GameObject go && !go.m_IsPrefab) Host.MarkAsPrefab(go);
+                Host.s_Loaded[path] = o;
+            }
+            return systemTypeInstance.IsInstanceOfType(o) ? o : (o is GameObject g && typeof(Component).IsAssignableFrom(systemTypeInstance) ? g.GetComponent(systemTypeInstance) : null);
+        }
+        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
+        public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
+        public static ResourceRequest LoadAsync(string path, Type type)
+        {
+            var r = new ResourceRequest { m_Asset = Load(path, type) };
+            AsyncOperation op = r;
+            Action tick = null; int frame = Time.frameCount;
+            tick = () => { if (Time.frameCount > frame) { Host.onFrame -= tick; op.Complete(); } };
+            Host.onFrame += tick;
+            return r;
+        }
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            var p = (path ?? "").TrimEnd('/');
+            return Host.s_Resources.Keys.Where(k => p == "" || k.StartsWith(p + "/", StringComparison.OrdinalIgnoreCase) || string.Equals(k, p, StringComparison.OrdinalIgnoreCase))
+                .Select(k => Load<T>(k)).Where(x => x != null).ToArray();
+        }
+        public static void UnloadAsset(Object assetToUnload) { }
+        public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
+    }
+
+    public class TextAsset : Object
+    {
+        readonly byte[] m_Bytes;
+        public TextAsset() : this("") { }
+        public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
+        public TextAsset(byte[] bytes, string name = "") { m_Bytes = bytes ?? new byte[0]; this.name = name; }
+        /// <summary>Stand-in: a TextAsset holding a file's bytes, named after the file (without extension).</summary>
+        public static TextAsset FromFile(string path) => new TextAsset(File.ReadAllBytes(path), Path.GetFileNameWithoutExtension(path));
+        public string text
+        {
+            get
+            {
+                int skip = m_Bytes.Length >= 3 && m_Bytes[0] == 0xEF && m_Bytes[1] == 0xBB && m_Bytes[2] == 0xBF ? 3 : 0;
+                return Encoding.UTF8.GetString(m_Bytes, skip, m_Bytes.Length - skip);
+            }
+        }
+        public byte[] bytes => (byte[])m_Bytes.Clone();
+        public long dataSize => m_Bytes.Length;
+        public override string ToString() => text;
+    }
+
+    public class AssetBundle : Object
+    {
+        string m_Path;
+        public static AssetBundle LoadFromFile(string path) => File.Exists(path) ? new AssetBundle { m_Path = path, name = Path.GetFileName(path) } : null;
+        public static AssetBundle LoadFromFile(string path, uint crc, ulong offset = 0) => LoadFromFile(path);
+        public static AssetBundleCreateRequest LoadFromFileAsync(string path)
+        {
+            var r = new AssetBundleCreateRequest { assetBundle = LoadFromFile(path) };
+            r.Complete();
+            return r;
+        }
+        public bool isStreamedSceneAssetBundle => false;
+        public T LoadAsset<T>(string name) where T : Object => LoadAsset(name, typeof(T)) as T;
+        public Object LoadAsset(string name) => LoadAsset(name, typeof(GameObject));
+        public Object LoadAsset(string name, Type type)
+        {
+            if (type == typeof(GameObject) || type == typeof(Object))
+            {
+                var go = new GameObject(Path.GetFileNameWithoutExtension(name));
+                Host.MarkAsPrefab(go);
+                return go;
+            }
+            return null;
+        }
+        public string[] GetAllAssetNames() => new string[0];
+        public string[] GetAllScenePaths() => new string[0];
+        public void Unload(bool unloadAllLoadedObjects) { m_Destroyed = true; }
+        public static void UnloadAllAssetBundles(bool unloadAllObjects) { }
+    }
+    public class AssetBundleCreateRequest : AsyncOperation { public AssetBundle assetBundle { get; internal set; } }
+}

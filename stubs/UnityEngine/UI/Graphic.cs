@@ -1,0 +1,121 @@
+// Stand-in for the Unity engine (package com.unity.ugui): Graphic, MaskableGraphic, BaseMeshEffect.
+// A dirty Graphic rebuilds its mesh between frames (or at Canvas.ForceUpdateCanvases / Rebuild): OnPopulateMesh, then ModifyMesh of every mesh effect on its GameObject.
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.EventSystems;
+using UnityEngine.StandIn;
+
+namespace UnityEngine.UI
+{
+    public enum CanvasUpdate { Prelayout = 0, Layout = 1, PostLayout = 2, PreRender = 3, LatePreRender = 4, MaxUpdateValue = 5 }
+
+    public interface IMeshModifier { void ModifyMesh(VertexHelper verts); }
+
+    [RequireComponent(typeof(RectTransform))]
+    [DisallowMultipleComponent]
+    public abstract class Graphic : UIBehaviour
+    {
+        static readonly HashSet<Graphic> s_Dirty = new HashSet<Graphic>();
+        static Mesh s_Mesh;
+        static readonly VertexHelper s_VertexHelper = new VertexHelper();
+
+        [SerializeField] protected Material m_Material;
+        [SerializeField] private Color m_Color = Color.white;
+        [SerializeField] private bool m_RaycastTarget = true;
+        bool m_VertsDirty, m_MaterialDirty;
+
+        protected static Mesh workerMesh { get { if (s_Mesh == null) s_Mesh = new Mesh { name = "Shared UI Mesh" }; return s_Mesh; } }
+
+        public virtual Color color { get { return m_Color; } set { if (m_Color == value) return; m_Color = value; SetVerticesDirty(); } }
+        public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
+        public virtual Material defaultMaterial { get { return null; } }
+        public virtual Material material { get { return m_Material != null ? m_Material : defaultMaterial; } set { if (m_Material == value) return; m_Material = value; SetMaterialDirty(); } }
+        public virtual Material materialForRendering { get { return material; } }
+        public virtual Texture mainTexture { get { return null; } }
+        public RectTransform rectTransform { get { return transform as RectTransform; } }
+        public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
+        public int depth { get { return -1; } }
+
+        public virtual void SetAllDirty() { SetLayoutDirty(); SetVerticesDirty(); SetMaterialDirty(); }
+        public virtual void SetLayoutDirty() { }
+        public virtual void SetVerticesDirty() { if (!IsActive()) return; m_VertsDirty = true; MarkDirty(this); }
+        public virtual void SetMaterialDirty() { if (!IsActive()) return; m_MaterialDirty = true; MarkDirty(this); }
+
+        protected override void OnEnable() { base.OnEnable(); SetAllDirty(); }
+        protected override void OnDisable() { s_Dirty.Remove(this); base.OnDisable(); }
+        protected override void OnRectTransformDimensionsChange() { if (gameObject.activeInHierarchy) SetVerticesDirty(); }
+        protected override void OnDidApplyAnimationProperties() { SetAllDirty(); }
+
+        /// <summary>The stand-in rebuilds the geometry on PreRender whether or not it was marked dirty.</summary>
+        public virtual void Rebuild(CanvasUpdate update)
+        {
+            if (update != CanvasUpdate.PreRender) return;
+            m_VertsDirty = m_MaterialDirty = false;
+            UpdateGeometry();
+        }
+
+        protected virtual void UpdateGeometry()
+        {
+            var vh = s_VertexHelper;
+            vh.Clear();
+            var rt = rectTransform;
+            if (rt != null && rt.rect.width >= 0 && rt.rect.height >= 0) OnPopulateMesh(vh);
+            foreach (var modifier in GetComponents<IMeshModifier>()) modifier.ModifyMesh(vh);
+            vh.FillMesh(workerMesh);
+        }
+
+        protected virtual void OnPopulateMesh(VertexHelper vh)
+        {
+            var r = rectTransform.rect;
+            Color32 c = color;
+            vh.Clear();
+            vh.AddVert(new Vector3(r.xMin, r.yMin), c, new Vector2(0f, 0f));
+            vh.AddVert(new Vector3(r.xMin, r.yMax), c, new Vector2(0f, 1f));
+            vh.AddVert(new Vector3(r.xMax, r.yMax), c, new Vector2(1f, 1f));
+            vh.AddVert(new Vector3(r.xMax, r.yMin), c, new Vector2(1f, 0f));
+            vh.AddTriangle(0, 1, 2);
+            vh.AddTriangle(2, 3, 0);
+        }
+
+        public virtual void SetNativeSize() { }
+        public virtual bool Raycast(Vector2 sp, Camera eventCamera) { return isActiveAndEnabled && raycastTarget; }
+
+        static void MarkDirty(Graphic g)
+        {
+            s_Dirty.Add(g);
+            Host.onFrame -= RebuildDirty; Host.onFrame += RebuildDirty;
+            Host.onReset -= s_Dirty.Clear; Host.onReset += s_Dirty.Clear;
+        }
+
+        /// <summary>Rebuilds every dirty, active Graphic (the frame loop calls this between frames).</summary>
+        internal static void RebuildDirty()
+        {
+            var dirty = s_Dirty.ToArray();
+            s_Dirty.Clear();
+            foreach (var g in dirty)
+            {
+                if (g == null || !g.IsActive()) continue;
+                try { g.Rebuild(CanvasUpdate.PreRender); }
+                catch (System.Exception e) { Debug.LogException(e); }
+            }
+        }
+    }
+
+    public abstract class MaskableGraphic : Graphic
+    {
+        [SerializeField] private bool m_Maskable = true;
+        public bool maskable { get { return m_Maskable; } set { m_Maskable = value; } }
+    }
+
+    public abstract class BaseMeshEffect : UIBehaviour, IMeshModifier
+    {
+        Graphic m_Graphic;
+        protected Graphic graphic { get { if (m_Graphic == null) m_Graphic = GetComponent<Graphic>(); return m_Graphic; } }
+
+        protected override void OnEnable() { base.OnEnable(); if (graphic != null) graphic.SetVerticesDirty(); }
+        protected override void OnDisable() { if (graphic != null) graphic.SetVerticesDirty(); base.OnDisable(); }
+        protected override void OnDidApplyAnimationProperties() { if (graphic != null) graphic.SetVerticesDirty(); }
+
+        public abstract void ModifyMesh(VertexHelper vh);
+    }
+}
