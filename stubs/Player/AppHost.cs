@@ -11,6 +11,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
+using UnityEngine.Video;
 using GalvaRio.CustomInput;
 using PanoramaVideoDemo;
 using PanoramaVideoDemo.Imprint;
@@ -67,6 +68,15 @@ namespace Player
             ["RayInputDevice.cursor"] = Type.EmptyTypes,
             // without clips an Animator would only hold the gaze click back (its confirm comes from an animation event)
             ["EyeGazeRayCursor.gazeClickCDAnimator"] = Type.EmptyTypes,
+        };
+
+        /// <summary>Inspector settings of the scenes' components that the code relies on.</summary>
+        static readonly Dictionary<Type, Action<Component>> settings = new Dictionary<Type, Action<Component>>
+        {
+            // the playback controller gives its VideoPlayer a url
+            [typeof(PanoramaVideoDemo.Playback.UnityPlayerController)] = c => c.GetComponent<VideoPlayer>().source = VideoSource.Url,
+            // the rig's gaze confirms by delay and sees every layer
+            [typeof(RayInputDevice)] = c => { Set(c, "enableGazeDelayClick", true); Set(c, "includedLayers", (LayerMask)(-1)); },
         };
 
         /// <summary>"Class.field" → a value the scene gave that field.</summary>
@@ -163,6 +173,7 @@ namespace Player
             foreach (var extra in reqs.Where(t => t != null && t.IsAbstract).Concat(companions.TryGetValue(type, out var c) ? c : Type.EmptyTypes))
                 if (go.GetComponent(extra) == null) go.AddComponent(Concrete(extra));
             var component = go.GetComponent(type) ?? go.AddComponent(type);
+            if (settings.TryGetValue(type, out var setup)) setup(component);
             foreach (var each in go.GetComponents<Component>())
                 Fill(each, depth);
             return component;
@@ -172,7 +183,8 @@ namespace Player
         /// Unity's deserializer, roughly: each null [SerializeField] or public field gets what a scene would have held.
         /// Prefab rule: a field whose name contains "Prefab", and every field of an asset, gets a prefab object
         /// (Host.MarkAsPrefab: inert until Instantiate); any other Component/GameObject field gets a live child.
-        /// fieldParts adjusts single fields.
+        /// A component of the field's type on an ancestor is reused (owner back-references); depth is capped at MAX_DEPTH.
+        /// fieldParts and fieldValues adjust single fields.
         /// </summary>
         static void Fill(object target, int depth)
         {
@@ -209,12 +221,13 @@ namespace Player
                 if (up.GetComponent(type) is Component above) return above;
             string key = declaring.FullName + "." + name;
             if (prefab && prefabs.TryGetValue(key, out var made)) return made;
-            var go = new GameObject(name);
+            // UI parts, and any part of a UI object, sit on a RectTransform
+            bool rect = type == typeof(RectTransform) || typeof(UnityEngine.EventSystems.UIBehaviour).IsAssignableFrom(type) || (!prefab && owner.transform is RectTransform);
+            var go = rect ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
             go.SetActive(false);
             if (!prefab) go.transform.SetParent(owner.transform, false);
             object value = go;
-            if (type == typeof(RectTransform)) value = go.AddComponent<RectTransform>();
-            else if (type == typeof(Transform)) value = go.transform;
+            if (typeof(Transform).IsAssignableFrom(type)) value = go.transform;
             else if (isComponent) value = AddFilled(go, type, depth + 1);
             foreach (var part in parts ?? Type.EmptyTypes) AddFilled(go, part, depth + 1);
             if (prefab) { Host.MarkAsPrefab(go); prefabs[key] = (Object)value; }
@@ -261,7 +274,7 @@ namespace Player
             return go;
         }
 
-        /// <summary>CameraContainer prefab: its child "MainCamera" holds the behaviour; a gaze device confirms by delay and sees every layer.</summary>
+        /// <summary>CameraContainer prefab: its child "MainCamera" holds the behaviour.</summary>
         static CameraContainer CameraRig(Type behaviour)
         {
             string key = "CameraRig." + behaviour.Name;
@@ -274,11 +287,6 @@ namespace Player
             camera.transform.SetParent(go.transform, false);
             AddFilled(camera, behaviour, 1);
             camera.SetActive(true);
-            foreach (var device in go.GetComponentsInChildren<RayInputDevice>(true))
-            {
-                Set(device, "enableGazeDelayClick", true);
-                Set(device, "includedLayers", (LayerMask)(-1));
-            }
             Host.MarkAsPrefab(go);
             go.SetActive(true);
             prefabs[key] = container;
@@ -293,8 +301,8 @@ namespace Player
 
         static Type Concrete(Type type)
         {
-            if (!type.IsAbstract) return type;
             if (concrete.TryGetValue(type, out var known)) return known;
+            if (!type.IsAbstract) return type;
             return projectAssemblies.SelectMany(a => a.GetTypes()).Where(t => !t.IsAbstract && !t.IsGenericTypeDefinition && type.IsAssignableFrom(t))
                 .OrderBy(t => t.FullName).FirstOrDefault() ?? type;
         }

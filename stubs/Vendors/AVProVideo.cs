@@ -190,10 +190,10 @@ namespace RenderHeads.Media.AVProVideo
     /// <summary>Puts the player's frame and the texture scale/offset on the mesh's material.</summary>
     public class ApplyToMesh : MonoBehaviour
     {
-        public MediaPlayer Player;
-        public Renderer MeshRenderer;
-        public Vector2 Scale = Vector2.one;
-        public Vector2 Offset = Vector2.zero;
+        public MediaPlayer Player { get; set; }
+        public Renderer MeshRenderer { get; set; }
+        public Vector2 Scale { get; set; } = Vector2.one;
+        public Vector2 Offset { get; set; } = Vector2.zero;
 
         private void LateUpdate()
         {

@@ -24,15 +24,23 @@ namespace UnityEngine
         public static event LogCallback logMessageReceivedThreaded;
         public static event Action quitting;
         public static event Action<bool> focusChanged;
+        static readonly System.Collections.Concurrent.ConcurrentQueue<(string, string, LogType)> s_OffThread = new System.Collections.Concurrent.ConcurrentQueue<(string, string, LogType)>();
+        /// <summary>Messages logged off the main thread reach logMessageReceived at the next frame start, on the main thread.</summary>
         internal static void RaiseLog(string c, string s, LogType t)
         {
             logMessageReceivedThreaded?.Invoke(c, s, t);
+            if (!Runtime.IsMainThread) { s_OffThread.Enqueue((c, s, t)); return; }
+            Deliver(c, s, t);
+        }
+        internal static void DrainLogs() { while (s_OffThread.TryDequeue(out var m)) Deliver(m.Item1, m.Item2, m.Item3); }
+        static void Deliver(string c, string s, LogType t)
+        {
             var h = logMessageReceived;
             if (h != null) foreach (LogCallback d in h.GetInvocationList()) try { d(c, s, t); } catch (Exception) { }
         }
         internal static void ResetState()
         {
-            logMessageReceived = null; logMessageReceivedThreaded = null; quitting = null; focusChanged = null;
+            logMessageReceived = null; logMessageReceivedThreaded = null; quitting = null; focusChanged = null; s_OffThread.Clear();
             isFocused = true; runInBackground = false; targetFrameRate = -1;
         }
 
@@ -63,7 +71,7 @@ namespace UnityEngine
         public static string unityVersion => "2019.4.0f1";
         public static string buildGUID => "";
         public static bool genuine => true;
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
+        public static SystemLanguage systemLanguage => Host.systemLanguage;
         public static void Quit() { if (Host.quitRequested) return; quitting?.Invoke(); Host.Quit(); }
         public static void Quit(int exitCode) { Quit(); }
         public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }

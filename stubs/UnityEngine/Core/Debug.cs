@@ -57,7 +57,7 @@ namespace UnityEngine
             try { msg = args == null || args.Length == 0 ? format : string.Format(format, args); } catch (FormatException) { msg = format; }
             Emit(msg, Environment.StackTrace, t);
         }
-        public void LogException(Exception e, Object context) { Emit(e.GetType().FullName + ": " + e.Message, e.StackTrace ?? "", LogType.Exception); }
+        public void LogException(Exception e, Object context) { Emit(e.GetType().Name + ": " + e.Message, e.StackTrace ?? "", LogType.Exception); }
         static void Emit(string msg, string stack, LogType t)
         {
             lock (s_Lock)

@@ -97,6 +97,7 @@ namespace UnityEngine
                     if (req != null && GetComponent(req) == null && !req.IsAbstract) AddComponent(req);
             var c = (Component)Activator.CreateInstance(type, true);
             c.m_GameObject = this;
+            Runtime.InitSerializedFields(c);
             m_Components.Add(c);
             Runtime.Register(c);
             Runtime.OnComponentAdded(c);

@@ -16,12 +16,17 @@ namespace UnityEngine
         internal bool m_Destroyed;
         string m_Name = "";
 
-        public string name { get { return m_Name; } set { m_Name = value; } }
+        public string name
+        {
+            get { return this is Component c && c.m_GameObject != null ? c.m_GameObject.name : m_Name; }
+            set { if (this is Component c && c.m_GameObject != null) c.m_GameObject.name = value; else m_Name = value; }
+        }
         public HideFlags hideFlags { get; set; }
+        internal void AssignNewId() { m_Id = s_NextId++; m_Name = m_Name ?? ""; }
         public int GetInstanceID() { return m_Id; }
         public override int GetHashCode() { return m_Id; }
         public override bool Equals(object other) { return other is Object o ? this == o : (other == null && m_Destroyed); }
-        public override string ToString() { return (this is Component c && c.m_GameObject != null ? c.m_GameObject.name : m_Name) + " (" + GetType().FullName + ")"; }
+        public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_Destroyed; }
         public static bool operator ==(Object x, Object y)
@@ -71,7 +76,6 @@ namespace UnityEngine
         internal GameObject m_GameObject;
         public GameObject gameObject { get { return m_GameObject; } }
         public Transform transform { get { return m_GameObject?.transform; } }
-        public new string name { get { return m_GameObject != null ? m_GameObject.name : base.name; } set { if (m_GameObject != null) m_GameObject.name = value; else base.name = value; } }
         public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
         public bool CompareTag(string tag) { return gameObject.CompareTag(tag); }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
@@ -130,6 +134,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            Runtime.InitSerializedFields(so);
             Runtime.InvokeMessage(so, "Awake");
             Runtime.InvokeMessage(so, "OnEnable");
             return so;

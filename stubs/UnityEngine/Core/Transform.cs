@@ -19,21 +19,24 @@ namespace UnityEngine
 
         internal virtual void CopyTo(Transform t)
         {
-            t.m_Parent = m_Parent; t.m_LocalPosition = m_LocalPosition; t.m_LocalRotation = m_LocalRotation; t.m_LocalScale = m_LocalScale;
+            t.m_Parent = m_Parent; t.m_LocalRotation = m_LocalRotation; t.m_LocalScale = m_LocalScale;
             t.m_Children.AddRange(m_Children);
             foreach (var c in m_Children) c.m_Parent = t;
             if (m_Parent != null) m_Parent.m_Children[m_Parent.m_Children.IndexOf(this)] = t;
             m_Children.Clear();
+            t.LP = LP;
         }
 
+        /// <summary>The local position; a RectTransform derives it from anchoredPosition and the parent's rect, as Unity's layout does.</summary>
+        internal virtual Vector3 LP { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
         public bool hasChanged { get; set; }
-        public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; hasChanged = true; } }
+        public Vector3 localPosition { get { return LP; } set { LP = value; hasChanged = true; } }
         public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value.normalized; hasChanged = true; } }
         public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; hasChanged = true; } }
         public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
         public Vector3 position
         {
-            get { return m_Parent == null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition); }
+            get { return m_Parent == null ? LP : m_Parent.TransformPoint(LP); }
             set { localPosition = m_Parent == null ? value : m_Parent.InverseTransformPoint(value); }
         }
         public Quaternion rotation
@@ -46,20 +49,20 @@ namespace UnityEngine
         public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
         public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
         public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
-        public Matrix4x4 localToWorldMatrix { get { var m = Matrix4x4.TRS(m_LocalPosition, m_LocalRotation, m_LocalScale); return m_Parent == null ? m : m_Parent.localToWorldMatrix * m; } }
+        public Matrix4x4 localToWorldMatrix { get { var m = Matrix4x4.TRS(LP, m_LocalRotation, m_LocalScale); return m_Parent == null ? m : m_Parent.localToWorldMatrix * m; } }
         public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
         public void SetPositionAndRotation(Vector3 position, Quaternion rotation) { this.position = position; this.rotation = rotation; }
 
         public Vector3 TransformPoint(Vector3 p)
         {
-            var x = m_LocalPosition + m_LocalRotation * Vector3.Scale(m_LocalScale, p);
+            var x = LP + m_LocalRotation * Vector3.Scale(m_LocalScale, p);
             return m_Parent == null ? x : m_Parent.TransformPoint(x);
         }
         public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             var x = m_Parent == null ? p : m_Parent.InverseTransformPoint(p);
-            return Vector3.Scale(Inv(m_LocalScale), Quaternion.Inverse(m_LocalRotation) * (x - m_LocalPosition));
+            return Vector3.Scale(Inv(m_LocalScale), Quaternion.Inverse(m_LocalRotation) * (x - LP));
         }
         public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
@@ -161,7 +164,13 @@ namespace UnityEngine
         public delegate void ReapplyDrivenProperties(RectTransform driven);
         public static event ReapplyDrivenProperties reapplyDrivenProperties;
 
-        Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f), m_AnchorMax = new Vector2(0.5f, 0.5f), m_SizeDelta = new Vector2(100, 100), m_Pivot = new Vector2(0.5f, 0.5f);
+        Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f), m_AnchorMax = new Vector2(0.5f, 0.5f), m_SizeDelta = new Vector2(100, 100), m_Pivot = new Vector2(0.5f, 0.5f), m_AnchoredPosition;
+
+        internal override Vector3 LP
+        {
+            get { var r = AnchorRef(); return new Vector3(m_AnchoredPosition.x + r.x, m_AnchoredPosition.y + r.y, m_LocalPosition.z); }
+            set { var r = AnchorRef(); m_AnchoredPosition = new Vector2(value.x - r.x, value.y - r.y); m_LocalPosition.z = value.z; }
+        }
 
         internal override void CopyTo(Transform t) { base.CopyTo(t); }
         void Changed() { hasChanged = true; }
@@ -174,15 +183,11 @@ namespace UnityEngine
             return new Vector2(pr.x + pr.width * a.x, pr.y + pr.height * a.y);
         }
 
-        public Vector2 anchorMin { get { return m_AnchorMin; } set { var r = rect; var ap = anchoredPosition; m_AnchorMin = value; anchoredPosition = ap; Sized(r); } }
-        public Vector2 anchorMax { get { return m_AnchorMax; } set { var r = rect; var ap = anchoredPosition; m_AnchorMax = value; anchoredPosition = ap; Sized(r); } }
+        public Vector2 anchorMin { get { return m_AnchorMin; } set { var r = rect; m_AnchorMin = value; Sized(r); } }
+        public Vector2 anchorMax { get { return m_AnchorMax; } set { var r = rect; m_AnchorMax = value; Sized(r); } }
         public Vector2 sizeDelta { get { return m_SizeDelta; } set { var r = rect; m_SizeDelta = value; Sized(r); } }
-        public Vector2 pivot { get { return m_Pivot; } set { var ap = anchoredPosition; m_Pivot = value; anchoredPosition = ap; Changed(); } }
-        public Vector2 anchoredPosition
-        {
-            get { return (Vector2)m_LocalPosition - AnchorRef(); }
-            set { var r = AnchorRef(); m_LocalPosition = new Vector3(value.x + r.x, value.y + r.y, m_LocalPosition.z); Changed(); }
-        }
+        public Vector2 pivot { get { return m_Pivot; } set { m_Pivot = value; Changed(); } }
+        public Vector2 anchoredPosition { get { return m_AnchoredPosition; } set { m_AnchoredPosition = value; Changed(); } }
         public Vector3 anchoredPosition3D
         {
             get { var a = anchoredPosition; return new Vector3(a.x, a.y, m_LocalPosition.z); }

@@ -30,7 +30,7 @@ namespace UnityEngine.StandIn
             s_Scenes.Clear(); s_SceneOrder.Clear(); s_Resources.Clear(); s_Loaded.Clear();
             Input.ResetState(); Time.ResetState(); SceneManager.ResetState(); Application.ResetState(); Debug.ResetState();
             XR.XRSettings.ResetState(); QualitySettings.ResetState(); PlayerPrefs.DeleteAll();
-            gazeTarget = null; quitRequested = false;
+            gazeTarget = null; quitRequested = false; systemLanguage = SystemLanguage.English;
             onReset?.Invoke();
         }
 
@@ -52,6 +52,8 @@ namespace UnityEngine.StandIn
         public static string persistentDataPath { get; set; } = System.IO.Path.Combine(Environment.CurrentDirectory, "PersistentData");
         public static string version { get; set; } = "1.0";
         public static bool quitRequested { get; internal set; }
+        /// <summary>Application.systemLanguage (English unless set; Reset restores English).</summary>
+        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 
         public static void MarkAsPrefab(GameObject go)
         {

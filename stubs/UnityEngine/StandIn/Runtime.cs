@@ -33,6 +33,7 @@ namespace UnityEngine.StandIn
 
         internal static void ResetAll()
         {
+            s_MainThread = Environment.CurrentManagedThreadId;
             foreach (var o in s_Objects.ToArray()) o.m_Destroyed = true;
             s_Objects.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_DestroyQueue.Clear();
             DontDestroyScene = NewScene("DontDestroyOnLoad", -1);
@@ -252,8 +253,13 @@ namespace UnityEngine.StandIn
                 if ((!startedOnly || b.m_Started) && !b.m_Destroyed && b.m_EnableCalled && b.m_Enabled) InvokeMessage(b, message);
         }
 
+        static int s_MainThread;
+        internal static bool IsMainThread => s_MainThread == 0 || s_MainThread == Environment.CurrentManagedThreadId;
+
         internal static void Step()
         {
+            s_MainThread = Environment.CurrentManagedThreadId;
+            Application.DrainLogs();
             Time.Advance();
             Input.BeginFrame();
             Host.RaiseFrame();
@@ -321,7 +327,10 @@ namespace UnityEngine.StandIn
             if (srcGo == null)
             {
                 if (original is Material mat) return new Material(mat) { name = mat.name + "(Clone)" };
-                var copy = (Object)Activator.CreateInstance(original.GetType(), true);
+                var ot = original.GetType();
+                Object copy;
+                if (ot.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null) copy = (Object)Activator.CreateInstance(ot, true);
+                else { copy = (Object)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(ot); copy.AssignNewId(); }
                 CopyFields(original, copy, new Dictionary<object, object>(ReferenceEqualityComparer.Instance), true);
                 copy.name = original.name + "(Clone)";
                 if (copy is ScriptableObject) { Register(copy); }
@@ -333,7 +342,7 @@ namespace UnityEngine.StandIn
             root.name = srcGo.name + "(Clone)";
             root.m_ActiveSelf = false;
             root.m_Scene = CurrentScene;
-            foreach (var p in pairs) CopyFields(p.Key, p.Value, map, p.Key.GetType().Assembly == typeof(Object).Assembly);
+            foreach (var p in pairs) { CopyFields(p.Key, p.Value, map, p.Key.GetType().Assembly == typeof(Object).Assembly); InitSerializedFields(p.Value); }
             var rt = root.transform;
             if (parent != null)
             {
@@ -396,6 +405,27 @@ namespace UnityEngine.StandIn
             if (src is Object so && dst is Object dobj && !(dst is Component)) dobj.name = so.name;
         }
 
+        /// <summary>As Unity's serializer does, null serialized UnityEvent fields of user types (also inside [Serializable] members) get a new instance.
+        /// Other null fields are left for the Player, which fills them like the scene deserializer.</summary>
+        internal static void InitSerializedFields(object obj, int depth = 0)
+        {
+            if (depth > 7) return;
+            for (var t = obj.GetType(); t != null && t != typeof(object) && !s_BaseTypes.Contains(t); t = t.BaseType)
+            {
+                if (t.Assembly == typeof(Object).Assembly) continue;
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!IsSerialized(f, false)) continue;
+                    var ft = f.FieldType; var v = f.GetValue(obj);
+                    if (v == null && typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(ft) && !ft.IsAbstract && !ft.ContainsGenericParameters)
+                        f.SetValue(obj, Activator.CreateInstance(ft, true));
+                    else if (v != null && v.GetType().IsClass && !(v is Object) && !(v is string) && !(v is UnityEngine.Events.UnityEventBase)
+                        && (v.GetType().Attributes & TypeAttributes.Serializable) != 0 && !(v is IEnumerable))
+                        InitSerializedFields(v, depth + 1);
+                }
+            }
+        }
+
         static readonly object Skip = new object();
         static object CopyValue(object v, Dictionary<object, object> map, bool engine, int depth)
         {
@@ -433,6 +463,12 @@ namespace UnityEngine.StandIn
                 map[v] = n;
                 CopyFields(v, n, map, engine, depth + 1);
                 return n;
+            }
+            if (engine && v is IDictionary dict && t.GetConstructor(Type.EmptyTypes) != null)
+            {
+                var nd = (IDictionary)Activator.CreateInstance(t);
+                foreach (DictionaryEntry e in dict) { var cx = CopyValue(e.Value, map, engine, depth + 1); nd[e.Key] = cx == Skip ? null : cx; }
+                return nd;
             }
             return engine ? v : Skip;
         }
