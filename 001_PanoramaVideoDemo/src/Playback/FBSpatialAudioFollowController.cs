@@ -15,11 +15,13 @@ namespace PanoramaVideoDemo.Playback
 
         private AudioSource audioSource;
         private PlaybackControllerBase followedPlayer;
+        private bool audioPlaying;
 
         public void Initialize(string audioPath, PlaybackControllerBase player)
         {
             audioSource = GetComponent<AudioSource>();
             audioSource.Stop();
+            audioPlaying = false;
             audioSource.clip = null;
             followedPlayer = player;
 
@@ -36,18 +38,18 @@ namespace PanoramaVideoDemo.Playback
             if (followedPlayer == null || audioSource == null || audioSource.clip == null)
                 return;
 
-            float playerTime = followedPlayer.currentTime / 1000f;
-            if (followedPlayer.isPlaying)
+            if (followedPlayer.isPlaying != audioPlaying)
             {
-                if (Mathf.Abs(audioSource.time - playerTime) > MAX_DRIFT_SECONDS)
-                    audioSource.time = playerTime;
-                if (!audioSource.isPlaying)
+                audioPlaying = followedPlayer.isPlaying;
+                if (audioPlaying)
                     audioSource.Play();
+                else
+                    audioSource.Pause();
             }
-            else if (audioSource.isPlaying)
-            {
-                audioSource.Pause();
-            }
+
+            float playerTime = followedPlayer.currentTime / 1000f;
+            if (audioPlaying && Mathf.Abs(audioSource.time - playerTime) > MAX_DRIFT_SECONDS)
+                audioSource.time = playerTime;
         }
     }
 }
