@@ -54,8 +54,8 @@ namespace Program.Tests.App
             Host.Reset();
             Host.persistentDataPath = dataDir;
             Application.logMessageReceived += (text, stack, type) => { lock (log) log.Add(type + ": " + text + (type == LogType.Exception ? "\n" + stack : "")); };
-            ResetStatics();
             AppHost.Register(settingFile, sceneDataFile);
+            ResetStatics();
             SceneManager.LoadScene(scene);
             return this;
         }
