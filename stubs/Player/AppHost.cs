@@ -68,6 +68,13 @@ namespace Player
             ["RayInputDevice.cursor"] = Type.EmptyTypes,
             // without clips an Animator would only hold the gaze click back (its confirm comes from an animation event)
             ["EyeGazeRayCursor.gazeClickCDAnimator"] = Type.EmptyTypes,
+            // the settings panel's quality dropdown (a ModifiedDropdownUI: it tells when its list closes) and its wrapper sit on the quality ray target
+            ["UserSettingPanel.streamQualityRayReaction"] = new[] { typeof(GalvaRio.UI.ModifiedDropdownUI), typeof(GalvaRio.CustomInput.Wrapper.DropdownWrapper) },
+            ["UserSettingPanel.streamQualityDropdown"] = Type.EmptyTypes,
+            ["UserSettingPanel.streamQualityDropdownWrapper"] = Type.EmptyTypes,
+            ["DropdownWrapper.dropdown"] = Type.EmptyTypes,
+            // a toggle is in a group only where the scene put one (a lone toggle in a group can't be switched off)
+            ["Toggle.m_Group"] = Type.EmptyTypes,
         };
 
         /// <summary>Inspector settings of the scenes' components that the code relies on.</summary>
@@ -77,6 +84,24 @@ namespace Player
             [typeof(PanoramaVideoDemo.Playback.UnityPlayerController)] = c => c.GetComponent<VideoPlayer>().source = VideoSource.Url,
             // the rig's gaze confirms by delay and sees every layer
             [typeof(RayInputDevice)] = c => { Set(c, "enableGazeDelayClick", true); Set(c, "includedLayers", (LayerMask)(-1)); },
+        };
+
+        /// <summary>How a prefab's parts sit in it where the code relies on that; run once its fields are filled.</summary>
+        static readonly Dictionary<Type, Action<Component>> layouts = new Dictionary<Type, Action<Component>>
+        {
+            // each option inside its group (the panel's data hides groups), the blocker's ray target inside the overlay
+            [typeof(UserSettingPanel)] = c =>
+            {
+                foreach (var pair in new[] { "controllerGroup controllerToggle", "googleAnalyticGroup googleAnalyticToggle", "streamingGoup streamingToggle",
+                    "streamQualityGroup streamQualityRayReaction", "downloadAllGroup downloadAllToggle", "resetSettingGroup resetSettingButton", "imprintGroup imprintButton",
+                    "privacyPolicyGroup privacyPolicyButton", "cookieNoticeGroup cookieNoticeButton", "blockOverlayGO blockPanelReaction" }.Select(p => p.Split(' ')))
+                    ((Component)Get(c, pair[1])).transform.SetParent(((GameObject)Get(c, pair[0])).transform, false);
+                var quality = (Component)Get(c, "streamQualityRayReaction");
+                Set(c, "streamQualityDropdown", quality.GetComponent<Dropdown>());
+                Set(c, "streamQualityDropdownWrapper", quality.GetComponent<GalvaRio.CustomInput.Wrapper.DropdownWrapper>());
+            },
+            // the first paragraph's text heads the scrolled content
+            [typeof(TextBoxScrollUIView)] = c => ((Component)Get(c, "contentTextInitInstance")).transform.SetParent((Transform)Get(c, "contentParent"), false),
         };
 
         /// <summary>"Class.field" → a value the scene gave that field.</summary>
@@ -176,6 +201,7 @@ namespace Player
             if (settings.TryGetValue(type, out var setup)) setup(component);
             foreach (var each in go.GetComponents<Component>())
                 Fill(each, depth);
+            if (layouts.TryGetValue(type, out var layout)) layout(component);
             return component;
         }
 
@@ -299,6 +325,13 @@ namespace Player
                 t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)?.SetValue(target, value);
         }
 
+        static object Get(object target, string field)
+        {
+            for (var t = target.GetType(); t != null; t = t.BaseType)
+                if (t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is FieldInfo f) return f.GetValue(target);
+            return null;
+        }
+
         static Type Concrete(Type type)
         {
             if (concrete.TryGetValue(type, out var known)) return known;
@@ -343,12 +376,12 @@ namespace Player
 
         // ---- debug commands (the Player reads them on stdin; tests may call Execute directly) ----
 
-        /// <summary>key NAME | click NAME | type NAME TEXT | gaze [NAME] | tree</summary>
+        /// <summary>key NAME | click NAME (a dropdown opens its list) | type NAME TEXT | gaze [NAME] | tree</summary>
         public static void Execute(string line)
         {
             var parts = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length == 0) return;
-            var target = parts.Length > 1 ? GameObject.Find(parts[1]) : null;
+            var target = parts.Length > 1 ? GameObject.Find(parts[0] == "type" ? parts[1] : line.Trim().Substring(parts[0].Length).Trim()) : null; // names may hold spaces ("Item 0: ...")
             switch (parts[0])
             {
                 case "key":
@@ -358,7 +391,7 @@ namespace Player
                     if (target == null) Debug.LogWarning("Player: no active object " + line);
                     else if (target.GetComponent<Button>() is Button button) button.onClick.Invoke();
                     else if (target.GetComponent<Toggle>() is Toggle toggle) toggle.isOn = !toggle.isOn;
-                    else target.GetComponent<RayInputReaction>()?.Confirm();
+                    else { target.GetComponent<Dropdown>()?.Show(); target.GetComponent<RayInputReaction>()?.Confirm(); }
                     break;
                 case "type":
                     var field = target?.GetComponent<InputField>();
