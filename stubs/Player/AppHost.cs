@@ -85,6 +85,14 @@ namespace Player
             ["CheckVideoCompatScript.testClips"] = () => new[] { "4K", "3K", "FHD", "HD" }.Select(n => new UnityEngine.Video.VideoClip { name = "TestClip" + n }).ToArray(),
         };
 
+        /// <summary>"Class.field" of an array the scene filled with one element, made as a single field of its element type would be.</summary>
+        static readonly HashSet<string> oneElement = new HashSet<string>
+        {
+            // the Prepare scene's progress text and rolling loading text
+            "PrepareStatusController.progressObj", "PrepareStatusController.progressText",
+            "PrepareStatusController.rollingTextArea", "PrepareStatusController.rollingTexts",
+        };
+
         /// <summary>FeatureAssetCollection: key → the component its prefab carries.</summary>
         public static readonly Dictionary<string, Type> featurePrefabs = new Dictionary<string, Type>
         {
@@ -203,6 +211,12 @@ namespace Player
 
         static object Make(Type type, string name, GameObject owner, int depth, bool prefab, Type declaring, Type[] parts = null)
         {
+            if (type.IsArray && oneElement.Contains(declaring.Name + "." + name))
+            {
+                var array = Array.CreateInstance(type.GetElementType(), 1);
+                array.SetValue(Make(type.GetElementType(), name, owner, depth, prefab, declaring, parts), 0);
+                return array;
+            }
             if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
             if (type == typeof(Texture2D) || type == typeof(Texture)) return Blank(name);
