@@ -55,7 +55,7 @@ namespace Program.Tests.App
             Host.persistentDataPath = dataDir;
             Application.logMessageReceived += (text, stack, type) => { lock (log) log.Add(type + ": " + text + (type == LogType.Exception ? "\n" + stack : "")); };
             AppHost.Register(settingFile, sceneDataFile);
-            ResetStatics();
+            ResetStatics(typeof(AppManager).Assembly, typeof(global::GalvaRio.GalvaRioUtility).Assembly);
             SceneManager.LoadScene(scene);
             return this;
         }
@@ -106,10 +106,9 @@ namespace Program.Tests.App
         /// A new run of the app in the same process: the static state of the app and the library is set back to
         /// what a fresh process has (fields cleared, static constructors run again).
         /// </summary>
-        static void ResetStatics()
+        internal static void ResetStatics(params Assembly[] assemblies)
         {
-            var types = new[] { typeof(AppManager).Assembly, typeof(global::GalvaRio.GalvaRioUtility).Assembly }
-                .SelectMany(a => a.GetTypes()).Where(t => !t.ContainsGenericParameters).ToList();
+            var types = assemblies.SelectMany(a => a.GetTypes()).Where(t => !t.ContainsGenericParameters).ToList();
             const BindingFlags flags = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
             foreach (var type in types)
                 foreach (var field in type.GetFields(flags).Where(f => !f.IsLiteral && !f.IsInitOnly))

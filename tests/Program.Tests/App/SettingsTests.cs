@@ -42,9 +42,6 @@ namespace Program.Tests.App
         public void HotspotPanelSavesTogglesAndQualityAndTheyAreReadBackAfterARestart()
         {
             using var app = new AppSession();
-            // the Player sets the app version before the user setting loads; AppSession.Start loads it first, so a process's
-            // first start would save version 1.0, which the restart takes for an old setting and resets
-            Player.AppHost.Register(app.settingFile);
             OpenHotspotPanel(app);
 
             Click(app, "streamQualityRayReaction");

@@ -23,6 +23,7 @@ namespace Program.Tests.GalvaRio
             dataPath = Path.Combine(Path.GetTempPath(), "galvario-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dataPath);
             Host.persistentDataPath = dataPath;
+            App.AppSession.ResetStatics(typeof(global::GalvaRio.GalvaRioUtility).Assembly);
             context = new GameObject("context").AddComponent<TestContext>();
         }
 
