@@ -47,8 +47,18 @@ namespace GalvaRio.Network
             }
             if (type == typeof(AudioClip))
             {
-                // The stand-in has no decoder: the clip is a placeholder named after the file.
-                return AudioClip.Create(Path.GetFileNameWithoutExtension(sourceName ?? string.Empty), 1, 1, 44100, false) as T;
+                // MP3 decoded with NLayer, as the engine decodes downloaded audio.
+                using (NLayer.MpegFile mpegFile = new NLayer.MpegFile(new MemoryStream(data)))
+                {
+                    List<float> samples = new List<float>();
+                    float[] buffer = new float[8192];
+                    int read;
+                    while ((read = mpegFile.ReadSamples(buffer, 0, buffer.Length)) > 0)
+                        samples.AddRange(new ArraySegment<float>(buffer, 0, read));
+                    AudioClip clip = AudioClip.Create(Path.GetFileNameWithoutExtension(sourceName ?? string.Empty), samples.Count / mpegFile.Channels, mpegFile.Channels, mpegFile.SampleRate, false);
+                    clip.SetData(samples.ToArray(), 0);
+                    return clip as T;
+                }
             }
             return JsonConvert.DeserializeObject<T>(Encoding.UTF8.GetString(data).Trim());
         }
