@@ -382,7 +382,7 @@ namespace Player
             var parts = node.GetComponents<Component>().Where(c => !(c is Transform)).Select(c =>
             {
                 var text = c.GetType().GetProperties().FirstOrDefault(p => p.Name == "text" && p.PropertyType == typeof(string) && p.GetIndexParameters().Length == 0)?.GetValue(c) as string;
-                return c.GetType().Name + (text == null ? "" : " \"" + text.Replace("\n", "\\n") + "\"");
+                return c.GetType().Name + (c is Behaviour b && !b.enabled ? " (off)" : "") + (text == null ? "" : " \"" + text.Replace("\n", "\\n") + "\"");
             });
             Console.WriteLine(new string(' ', indent * 2) + node.name + " [" + string.Join(", ", parts) + "]");
             foreach (Transform child in node)
