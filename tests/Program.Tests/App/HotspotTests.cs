@@ -1,0 +1,136 @@
+using System;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using PanoramaVideoDemo;
+using PanoramaVideoDemo.Menu;
+using PanoramaVideoDemo.SceneVideo;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Program.Tests.App
+{
+    /// <summary>A14 hotspots and A15 scene menu, on the sample hub's scenes.</summary>
+    public class HotspotTests
+    {
+        /// <summary>Starts the app at the hub's scene startScene (the hub copy edited by edit) until it is open.</summary>
+        static AppSession Open(int startScene = 1, Action<JObject> edit = null)
+        {
+            var app = new AppSession(editHub: s => { var r = s.RootDocument; r["settings"]["startScene"] = startScene; edit?.Invoke(r); s.RootDocument = r; });
+            app.Start();
+            app.RunUntil(() => AppSession.Find("buttonDownload") != null, "the download dialog");
+            app.Command("click buttonDownload");
+            app.RunUntil(() => MediaSceneScriptBase.currentScene != null && MediaSceneScriptBase.currentScene.isOpen, "the start scene open");
+            return app;
+        }
+
+        static bool Shown(string name) => AppSession.Find(name) != null;
+        static int Time => VideoSceneScriptBase.GetCurrentPlayer().currentTime;
+
+        [Fact]
+        public void TimedHotspotAppearsInsideItsWindowOnlyPausesTheVideoWhileOpenAndFacesTheUser()
+        {
+            using var app = Open();
+            var player = VideoSceneScriptBase.GetCurrentPlayer();
+            var link = AppSession.Find("MI_1_mediaLink").transform;   // lon 30 → -30°, lat 90 → 0°, 5 m
+            Assert.True(Vector3.Distance(new Vector3(-2.5f, 0, 4.330127f), link.position) < 0.01f);
+            Assert.True(Vector3.Distance(link.position.normalized, link.forward) < 0.01f);
+            Assert.True(Shown("MI_5_markerImage"), "watermark");
+
+            app.RunUntil(() => Shown("MI_2_videoBox"), "the video box hotspot (0.5–3.5 s)");
+            Assert.InRange(Time, 500, 600);
+            // autoplay opens it, pauseVideo holds the scene video, the box plays its own
+            Assert.True(Shown("MediaInteractive_videoBox(Clone)"));
+            app.RunUntil(() => AppSession.Find("MediaInteractive_videoBox(Clone)").GetComponentInChildren<RenderHeads.Media.AVProVideo.MediaPlayer>().Control.IsPlaying(), "the box video playing");
+            Assert.False(player.isPlaying);
+            app.Command("click closeButton");
+            Assert.False(Shown("MediaInteractive_videoBox(Clone)"));
+            app.RunUntil(() => player.isPlaying, "the scene video resumed");
+            app.RunUntil(() => !Shown("MI_2_videoBox"), "the hotspot gone after its end");
+            Assert.InRange(Time, 3500, 3600);
+            Assert.True(Shown("MI_1_mediaLink"));
+        }
+
+        [Fact]
+        public void MediaLinkOpensItsTargetSceneAtItsStartTime()
+        {
+            using var app = Open();
+            app.Command("click Marker_1_mediaLink");
+            app.RunUntil(() => app.sceneName == AppConstant.SCENE_NAME_VIDEO_3D && MediaSceneScriptBase.currentScene.isOpen, "scene 2 open");
+            Assert.Equal(2, DataContainer.instance.selectedSceneId);
+            Assert.InRange(Time, 1500, 1700);
+            Assert.True(Shown("MI_1_externalLink"));
+            Assert.False(Shown("MI_1_mediaLink"));
+        }
+
+        [Fact]
+        public void InstantTriggerOpensAtGazeAndTheWebLinkButtonOpensItsUrl_GazeDelayWaitsAndPlaysTheAudio()
+        {
+            using var app = Open(2, r => r["scenes"][1]["hotspots"][1]["marker"]["trigger"] = "instant");
+            app.Command("gaze Marker_1_externalLink");
+            app.RunFrames(2);
+            Assert.True(Shown("MediaInteractive_externalLink(Clone)"));
+            app.Command("gaze");
+            app.Command("click openLinkButton");
+            Assert.Contains("Log: OpenURL: https://example.com/", app.log);
+            Assert.False(Shown("MediaInteractive_externalLink(Clone)"));
+
+            app.RunUntil(() => Shown("Marker_0_imageBox"), "the image box hotspot");
+            app.Command("gaze Marker_0_imageBox");
+            app.RunFrames(60);   // gaze time of the hub: 1.5 s
+            Assert.False(Shown("MediaInteractive_imageBox(Clone)"));
+            app.RunUntil(() => Shown("MediaInteractive_imageBox(Clone)"), "the image box after the gaze time", 60);
+            var audio = AppSession.Find("spotAudioSource").GetComponent<AudioSource>();
+            app.RunFrames(15);
+            Assert.True(audio.isPlaying && audio.clip.length > 0.5f, "the hotspot's mp3 playing");
+            Assert.Equal(0.8f, audio.volume);
+        }
+
+        [Fact]
+        public void QuizAnswerIsJudgedRightOrWrongAfterTheResolveTimeAndTheResultShownForItsTime()
+        {
+            using var app = Open(3);
+            foreach (var (answer, verdict, color) in new[] { ("Answer_1", "wrong", "#C03030"), ("Answer_0", "right", "#20A040") })
+            {
+                app.Command("click Marker_0_quiz");
+                var button = AppSession.Find(answer).GetComponent<Button>();
+                app.Command("click " + answer);
+                app.RunFrames(115);   // resolve time 2 s
+                Assert.DoesNotContain(app.log, l => l.Contains("is " + verdict));
+                app.RunFrames(10);
+                Assert.Contains(app.log, l => l.Contains("ResolveAnswer(): answer " + answer[^1] + " ") && l.EndsWith("is " + verdict));
+                Assert.Equal(color, "#" + ColorUtility.ToHtmlStringRGB(button.targetGraphic.color));
+                app.RunFrames(170);   // result shown 3 s
+                Assert.True(Shown("MediaInteractive_quiz(Clone)"));
+                app.RunFrames(15);
+                Assert.False(Shown("MediaInteractive_quiz(Clone)"));
+            }
+        }
+
+        [Fact]
+        public void MenuHidesWatchedScenesKeepsMaxItemsAndACardDownloadsItsSceneAndPlaysIt()
+        {
+            using var app = Open(1, r => r["scenes"][0]["hotspots"][0]["attributes"]["maxItems"] = 3);
+            VideoSceneScriptBase.GetCurrentPlayer().Pause();
+            DataContainer.instance.sceneDataManager.GetSceneData(2).watchCount = 1;
+            app.Command("click Marker_0_menu");
+            var cards = UnityEngine.Object.FindObjectsOfType<MenuMediaItem>();
+            Assert.Equal(new[] { 3, 4, 5 }, cards.Select(c => c.sceneObj.id).OrderBy(i => i));
+            var card = cards.Single(c => c.sceneObj.id == 3);
+            app.RunUntil(() => card.currentStatus == MenuMediaItem.MenuMediaItemStatus.NotDownloaded, "card 3 not downloaded, size known");
+            Assert.False(card.IsScenePlayable());
+
+            app.Command("click Card3_downloadButton");
+            Assert.Equal(MenuMediaItem.MenuMediaItemStatus.Downloading, card.currentStatus);
+            app.RunUntil(() => card.currentStatus == MenuMediaItem.MenuMediaItemStatus.Downloaded, "card 3 downloaded");
+            Assert.Equal("100%", AppSession.Find("percentText").GetComponent<Text>().text);
+            Assert.True(card.IsScenePlayable());
+
+            app.Command("click Card3_playButton");
+            app.RunUntil(() => app.sceneName == AppConstant.SCENE_NAME_VIDEO_3D && MediaSceneScriptBase.currentScene.isOpen, "scene 3 open");
+            Assert.Equal(3, DataContainer.instance.selectedSceneId);
+            var cached = global::GalvaRio.Network.CacheManager.GetCachedFilePath(app.server.BaseUrl + "/media/video_3dtb.mp4");
+            Assert.Contains(app.log, l => l.Contains("RefreshMediaInfo, video=" + cached));
+        }
+    }
+}
