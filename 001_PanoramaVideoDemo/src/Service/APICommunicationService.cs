@@ -138,7 +138,7 @@ namespace PanoramaVideoDemo.Service
 
         public static void ReportError(int errorCode, string userMsg, string techMsg, string stackTrace, Action successCallback = null, Action failCallback = null)
         {
-            if (!AppFeatureOption.ProgramTestFeatureOptions.ENABLE_ERROR_REPORT) { return; }
+            if (!AppFeatureOption.ProgramTestFeatureOptions.ENABLE_ERROR_REPORT || DataContainer.instance.appSetting == null) { return; } // no app setting: a scene run alone has no server
 
             string regCode = DataContainer.instance.registryData != null ? DataContainer.instance.registryData.registrationCode : string.Empty;
 
