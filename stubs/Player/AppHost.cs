@@ -355,10 +355,15 @@ namespace Player
                     Host.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), parts[1], true));
                     break;
                 case "click":
-                    if (target == null) Debug.LogWarning("Player: no active object " + line);
-                    else if (target.GetComponent<Button>() is Button button) button.onClick.Invoke();
-                    else if (target.GetComponent<Toggle>() is Toggle toggle) toggle.isOn = !toggle.isOn;
-                    else target.GetComponent<RayInputReaction>()?.Confirm();
+                    // as Unity's EventSystem does, what a handler throws is logged as an exception and the frame goes on
+                    try
+                    {
+                        if (target == null) Debug.LogWarning("Player: no active object " + line);
+                        else if (target.GetComponent<Button>() is Button button) button.onClick.Invoke();
+                        else if (target.GetComponent<Toggle>() is Toggle toggle) toggle.isOn = !toggle.isOn;
+                        else target.GetComponent<RayInputReaction>()?.Confirm();
+                    }
+                    catch (Exception ex) { Debug.LogException(ex); }
                     break;
                 case "type":
                     var field = target?.GetComponent<InputField>();
