@@ -343,12 +343,12 @@ namespace Player
 
         // ---- debug commands (the Player reads them on stdin; tests may call Execute directly) ----
 
-        /// <summary>key NAME | click NAME | type NAME TEXT | gaze [NAME] | tree</summary>
+        /// <summary>key NAME | click NAME | type NAME TEXT | gaze [NAME] | tree (a NAME but type's may hold spaces: "click Second hub")</summary>
         public static void Execute(string line)
         {
             var parts = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length == 0) return;
-            var target = parts.Length > 1 ? GameObject.Find(parts[1]) : null;
+            var target = parts.Length > 1 ? GameObject.Find(parts[0] == "type" ? parts[1] : line.Trim().Substring(parts[0].Length).Trim()) : null;
             switch (parts[0])
             {
                 case "key":
