@@ -537,7 +537,7 @@ namespace PanoramaVideoDemo.ScenePrepare
 
             yield return new WaitUntil(() => !sceneOpenCloseAnim.isDoingAnim);
 
-            NavigationManager.StartLoadScene(DataContainer.instance.sceneDataManager.GetStartSceneData(dialogAnswerStreaming).id, dialogAnswerStreaming);
+            NavigationManager.StartLoadScene(DataContainer.instance.sceneDataManager.GetStartSceneData(dialogAnswerStreaming).id, dialogAnswerStreaming, 0, false);
         }
     }
 }
