@@ -12,6 +12,7 @@ namespace Program.Tests.GalvaRio
         [Fact]
         public void LocalizeReader_FindsFormatsAndFallsBackToKey()
         {
+            typeof(LocalizeReader).GetField("localeTables", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null); // read again: an app test may have read the app's data
             Host.RegisterResource("Localization/LocalizationList", () => new TextAsset(
                 "{\"en-US\": {\"OK\": \"OK\", \"Size\": \"Size: {0} MB of {1}\"}, \"de-DE\": {\"OK\": \"Gut\"}}"));
 
