@@ -390,7 +390,7 @@ namespace Player
 
         // ---- debug commands (the Player reads them on stdin; tests may call Execute directly) ----
 
-        /// <summary>key NAME | click NAME (a dropdown opens its list) | type NAME TEXT | gaze [NAME] | tree</summary>
+        /// <summary>key NAME | click NAME (a dropdown opens its list) | type NAME TEXT | gaze [NAME] | tree; a NAME but type's may hold spaces ("click Second hub")</summary>
         public static void Execute(string line)
         {
             var parts = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
