@@ -64,6 +64,7 @@ namespace Player
         static readonly Dictionary<string, Type[]> fieldParts = new Dictionary<string, Type[]>
         {
             ["ProjectLibrarySceneScript.settingElementGO"] = new[] { typeof(SimpleSettingElement) },
+            ["UserRigManager.defaultEventSystemPrefab"] = new[] { typeof(UnityEngine.EventSystems.EventSystem), typeof(UnityEngine.EventSystems.StandaloneInputModule) },
             // the camera behaviour instantiates its eyeCursorPrefab and hands it to the device
             ["RayInputDevice.cursor"] = Type.EmptyTypes,
             // without clips an Animator would only hold the gaze click back (its confirm comes from an animation event)
