@@ -1,0 +1,156 @@
+using System.Collections.Generic;
+using GalvaRio.CustomInput;
+using Player;
+using PanoramaVideoDemo;
+using PanoramaVideoDemo.Service;
+using PanoramaVideoDemo.UserRig.VRCamera;
+using PanoramaVideoDemo.VRSystem;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using UnityEngine.XR;
+using Xunit;
+
+namespace Program.Tests.App
+{
+    /// <summary>A17 back navigation, A18 VR view, camera rig and gaze, as the Player drives them (key Escape, gaze NAME).</summary>
+    public class NavigationVrTests : IStereoModeChangedListener
+    {
+        readonly List<bool> stereoCalls = new List<bool>();
+        void IStereoModeChangedListener.OnStereoModeChanged(bool isStereo) { stereoCalls.Add(isStereo); }
+
+        static int sceneId => DataContainer.instance.selectedSceneId;
+        /// <summary>Scene 1 plays in 30VideoScene, scene 2 in 31VideoStereoScene.</summary>
+        static bool SceneOpen(int id) => sceneId == id && MediaSceneScriptBase.currentScene != null && MediaSceneScriptBase.currentScene.isOpen
+            && SceneManager.GetActiveScene().name == (id == 1 ? AppConstant.SCENE_NAME_VIDEO : AppConstant.SCENE_NAME_VIDEO_3D);
+        static string DialogText => AppSession.Find("SimpleDialog")?.transform.Find("Message").GetComponent<Text>().text;
+
+        static AppSession StartToScene1(bool multiHub = false)
+        {
+            var app = new AppSession(multiHub);
+            app.Start();
+            if (multiHub)
+            {
+                app.RunUntil(() => AppSession.Find("Sample hub") != null, "the hub library");
+                AppSession.Find("Sample hub").GetComponent<Button>().onClick.Invoke();
+            }
+            app.RunUntil(() => AppSession.Find("buttonDownload") != null, "the download dialog");
+            app.Command("click buttonDownload");
+            app.RunUntil(() => SceneOpen(1), "scene 1 open");
+            return app;
+        }
+
+        [Fact]
+        public void EscapeAfterAJumpOpensThePreviousSceneAndOnAnEmptyStackTheExitDialogQuits()
+        {
+            using var app = StartToScene1();
+            var cursor = AppSession.FindComponent<EyeGazeRayCursor>().gameObject;
+            app.Command("click Marker_1_mediaLink");
+            app.Command("key Escape");                      // while scene 2 loads: ignored
+            app.RunUntil(() => !cursor.activeSelf, "the rig's cursor hidden while the scene changes");
+            app.RunUntil(() => SceneOpen(2), "scene 2 open after the jump");
+            Assert.True(cursor.activeSelf);
+            app.RunFrames(5);
+            Assert.Equal(2, sceneId);
+
+            app.Command("key Escape");
+            app.RunUntil(() => SceneOpen(1), "scene 1 again from the back stack");
+            Assert.Null(DialogText);
+
+            app.Command("key Escape");
+            app.RunUntil(() => DialogText != null, "the exit dialog");
+            Assert.Equal(PublisherPlatformService.publishApi.GetExitAppString(), DialogText);
+            Assert.False(Host.quitRequested);
+            app.Command("click ButtonOK");
+            Assert.True(Host.quitRequested);
+        }
+
+        [Fact]
+        public void EscapeInTheSplashQuitsAndInMultiHubReturnsToTheHubLibrary()
+        {
+            using (var splash = new AppSession())
+            {
+                splash.Start();
+                splash.Command("key Escape");
+                splash.RunUntil(() => Host.quitRequested, "quit from the splash");
+                Assert.Equal(AppConstant.SCENE_NAME_SPLASH, splash.sceneName);
+            }
+            using var app = StartToScene1(multiHub: true);
+            app.Command("key Escape");
+            app.RunUntil(() => app.sceneName == AppConstant.SCENE_NAME_PROJECT_LIBRARY, "the hub library");
+            Assert.Null(DialogText);
+        }
+
+        [Fact]
+        public void GazeConfirmsAfterTheHubGazeTimeLookingAwayCancelsAndInstantConfirmsAtOnce()
+        {
+            using var app = StartToScene1();
+            int delayFrames = DataContainer.instance.gazeClickDelayMS * 60 / 1000;
+            Assert.Equal(1500, DataContainer.instance.gazeClickDelayMS);   // the hub's gazeTime
+            var confirms = new List<string>();
+            int confirmFrame = 0;
+            foreach (var reaction in Object.FindObjectsOfType<RayInputReaction>())
+                reaction.onConfirmEvent.AddListener(() => { confirms.Add(reaction.name); confirmFrame = Time.frameCount; });
+
+            // looking at one marker, then another before the delay: neither is confirmed early
+            app.Command("gaze Marker_3_markerImage");
+            app.RunFrames(delayFrames * 2 / 3);
+            app.Command("gaze Marker_1_mediaLink");
+            int gazeFrame = Time.frameCount;
+            app.RunFrames(delayFrames / 2);
+            Assert.Empty(confirms);
+            app.RunUntil(() => confirms.Count > 0, "the gaze confirm");
+            Assert.InRange(confirmFrame - gazeFrame, delayFrames, delayFrames + 3);
+            Assert.Equal(new[] { "Marker_1_mediaLink" }, confirms);
+            app.RunUntil(() => SceneOpen(2), "the media link's scene");
+
+            // an instant marker confirms on the ray entering it
+            app.Command("gaze Marker_1_externalLink");
+            app.RunUntil(() => app.log.Exists(l => l.Contains("OpenElement(): MI_1_externalLink")), "the instant marker opened", 3);
+
+            // without app focus the gaze input is off (camera behaviour's ToggleVRFocus)
+            var gaze = AppSession.FindComponent<RayInputDevice>();
+            Host.SendApplicationFocus(false);
+            app.RunFrames(2);
+            Assert.False(gaze.enabled);
+            Host.SendApplicationFocus(true);
+            app.RunFrames(2);
+            Assert.True(gaze.enabled);
+        }
+
+        [Fact]
+        public void RigIsBuiltForTheHeadAndStereoViewFollowsTheSettingOnceHubValuesAreSetAndBackLeavesStereoFirst()
+        {
+            using var app = StartToScene1();
+            var rig = UserRigManager.instance.GetComponentInChildren<CameraContainer>();
+            var define = (CameraDefineAsset)AppHost.Asset(typeof(CameraDefineAsset));
+            Assert.Equal(define.GetCameraContainerPrefab(XRHeadDeviceType.Cardboard).name + "(Clone)", rig.name);
+            Assert.Same(UserRigManager.GetActiveCamera(), Camera.main);
+            Assert.NotNull(rig.GetHeadTrackerTransform().Find("cameraAttachmentPrefab(Clone)"));
+            Assert.NotNull(UnityEngine.EventSystems.EventSystem.current);
+
+            VRSystemManager.AddStereoModeChangeListener(this);
+            var user = DataContainer.instance.userSettingData;
+            user.vrModeEnableAtStart = true;
+            app.RunFrames(10);
+            Assert.False(VRSystemManager.stereoViewEnabled);   // hub values not set yet
+
+            user.hubValueInited = true;
+            app.RunUntil(() => XRSettings.enabled, "XR enabled");
+            Assert.True(VRSystemManager.stereoViewEnabled);
+            Assert.Equal("cardboard", XRSettings.loadedDeviceName);
+            Assert.Equal(new[] { false, true }, stereoCalls);
+
+            app.Command("key Escape");                      // the override: leave stereo, no exit dialog
+            app.RunUntil(() => !XRSettings.enabled, "XR disabled");
+            Assert.False(VRSystemManager.stereoViewEnabled);
+            Assert.Equal(new[] { false, true, false }, stereoCalls);
+            Assert.Null(DialogText);
+
+            app.Command("key Escape");                      // runs once: now the usual back
+            app.RunUntil(() => DialogText != null, "the exit dialog");
+            Assert.True(SceneOpen(1));
+        }
+    }
+}
