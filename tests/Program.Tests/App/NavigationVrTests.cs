@@ -33,7 +33,7 @@ namespace Program.Tests.App
             if (multiHub)
             {
                 app.RunUntil(() => AppSession.Find("Sample hub") != null, "the hub library");
-                AppSession.Find("Sample hub").GetComponent<Button>().onClick.Invoke();
+                app.Command("click Sample hub");
             }
             app.RunUntil(() => AppSession.Find("buttonDownload") != null, "the download dialog");
             app.Command("click buttonDownload");
