@@ -71,11 +71,13 @@ namespace Program.Tests.App
 
         public string sceneName => SceneManager.GetActiveScene().name;
 
-        /// <summary>Runs the app from the splash until the start scene of the hub is open and loaded.</summary>
-        public AppSession StartToFirstScene(string firstScene = AppConstant.SCENE_NAME_VIDEO)
+        /// <summary>A first start that answers the download dialog and runs until the hub's start scene is open.</summary>
+        public AppSession StartToFirstScene()
         {
             Start();
-            RunUntil(() => sceneName == firstScene && MediaSceneScriptBase.currentScene != null && MediaSceneScriptBase.currentScene.isOpen, "the start scene open");
+            RunUntil(() => Find("buttonDownload") != null, "the download dialog");
+            Command("click buttonDownload");
+            RunUntil(() => MediaSceneScriptBase.currentScene != null && MediaSceneScriptBase.currentScene.isOpen, "the start scene open");
             return this;
         }
 

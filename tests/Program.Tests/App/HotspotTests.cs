@@ -17,11 +17,7 @@ namespace Program.Tests.App
         static AppSession Open(int startScene = 1, Action<JObject> edit = null)
         {
             var app = new AppSession(editHub: s => { var r = s.RootDocument; r["settings"]["startScene"] = startScene; edit?.Invoke(r); s.RootDocument = r; });
-            app.Start();
-            app.RunUntil(() => AppSession.Find("buttonDownload") != null, "the download dialog");
-            app.Command("click buttonDownload");
-            app.RunUntil(() => MediaSceneScriptBase.currentScene != null && MediaSceneScriptBase.currentScene.isOpen, "the start scene open");
-            return app;
+            return app.StartToFirstScene();
         }
 
         static bool Shown(string name) => AppSession.Find(name) != null;

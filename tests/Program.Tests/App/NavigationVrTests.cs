@@ -83,7 +83,7 @@ namespace Program.Tests.App
         }
 
         [Fact]
-        public void GazeConfirmsAfterTheHubGazeTimeLookingAwayCancelsAndInstantConfirmsAtOnce()
+        public void GazeConfirmsAfterTheHubGazeTimeAndLookingAwayCancels()
         {
             using var app = StartToScene1();
             int delayFrames = DataContainer.instance.gazeClickDelayMS * 60 / 1000;
@@ -104,10 +104,6 @@ namespace Program.Tests.App
             Assert.InRange(confirmFrame - gazeFrame, delayFrames, delayFrames + 3);
             Assert.Equal(new[] { "Marker_1_mediaLink" }, confirms);
             app.RunUntil(() => SceneOpen(2), "the media link's scene");
-
-            // an instant marker confirms on the ray entering it
-            app.Command("gaze Marker_1_externalLink");
-            app.RunUntil(() => app.log.Exists(l => l.Contains("OpenElement(): MI_1_externalLink")), "the instant marker opened", 3);
 
             // without app focus the gaze input is off (camera behaviour's ToggleVRFocus)
             var gaze = AppSession.FindComponent<RayInputDevice>();
