@@ -48,13 +48,20 @@ namespace PanoramaVideoDemo.MediaMesh
 
         /// <summary>
         /// Media pixel size (x, y). Sphere and cube meshes keep their shape; a video scene calls this once its
-        /// player has a frame, and that frame's texture is put on the mesh here.
+        /// player has a frame, and that frame's texture and the player's stereo packing are put on the mesh here.
         /// </summary>
         public void SetMediaMeshParameter(Vector3 mediaSize)
         {
             PlaybackControllerBase player = VideoSceneScriptBase.GetCurrentPlayer();
-            if (player != null)
-                SetMediaRendererTexture(player.GetCurrentTexture());
+            if (player == null)
+                return;
+            SetMediaRendererTexture(player.GetCurrentTexture());
+            if (player.isStereoContent)
+            {
+                AVProStereoMaterialSetter stereoSetter = gameObject.AddComponent<AVProStereoMaterialSetter>();
+                stereoSetter.SetMeshRenderer(mainRenderer);
+                stereoSetter.SetupStereo(player.stereoType);
+            }
         }
     }
 }
