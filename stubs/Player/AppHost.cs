@@ -108,6 +108,8 @@ namespace Player
         static readonly Dictionary<string, Func<object>> fieldValues = new Dictionary<string, Func<object>>
         {
             ["CheckVideoCompatScript.testClips"] = () => new[] { "4K", "3K", "FHD", "HD" }.Select(n => new UnityEngine.Video.VideoClip { name = "TestClip" + n }).ToArray(),
+            // the media mesh's materials in the order its code indexes them
+            ["MediaMeshController.mediaMaterials"] = () => new[] { "Mono", "Mono180", "Stereo", "Stereo180" }.Select(n => new Material(Shader.Find("Media" + n)) { name = "Media" + n }).ToArray(),
         };
 
         /// <summary>"Class.field" of an array the scene filled with one element, made as a single field of its element type would be.</summary>
@@ -434,9 +436,15 @@ namespace Player
             var parts = node.GetComponents<Component>().Where(c => !(c is Transform)).Select(c =>
             {
                 var text = c.GetType().GetProperties().FirstOrDefault(p => p.Name == "text" && p.PropertyType == typeof(string) && p.GetIndexParameters().Length == 0)?.GetValue(c) as string;
+                if (c is Renderer r && r.enabled && r.sharedMaterial is Material m) // the material, its texture's size and keywords
+                    text = string.Join(" ", new[] { m.name, m.mainTexture == null ? "" : m.mainTexture.width + "x" + m.mainTexture.height }.Concat(m.shaderKeywords)).Trim();
+                if (c is VideoPlayer v) // time, length and state
+                    text = v.time.ToString("F1") + "/" + v.length.ToString("F1") + "s" + (v.isPlaying ? " playing" : "") + (v.GetDirectAudioMute(0) ? " muted" : "");
+                if (c is AudioSource a && a.clip != null)
+                    text = a.clip.name + " " + a.time.ToString("F1") + "s" + (a.isPlaying ? " playing" : "") + (a.mute ? " muted" : "");
                 return c.GetType().Name + (c is Behaviour b && !b.enabled ? " (off)" : "") + (text == null ? "" : " \"" + text.Replace("\n", "\\n") + "\"");
             });
-            Console.WriteLine(new string(' ', indent * 2) + node.name + " [" + string.Join(", ", parts) + "]");
+            Console.WriteLine(new string(' ', indent * 2) + node.name + (node.localPosition == Vector3.zero || node is RectTransform ? "" : " @" + node.localPosition) + " [" + string.Join(", ", parts) + "]");
             foreach (Transform child in node)
                 if (child.gameObject.activeSelf) Print(child, indent + 1);
         }
