@@ -29,11 +29,13 @@ namespace Program.Tests.App
         public string settingFile => Path.Combine(root, "AppSetting.json");
         public HubServer server { get; private set; }
         public readonly List<string> log = new List<string>();
+        readonly bool multiHub;
 
         /// <param name="multiHub">the app setting's enableMultiHub</param>
         /// <param name="editHub">changes to the hub copy before the server starts</param>
         public AppSession(bool multiHub = false, Action<AppSession> editHub = null)
         {
+            this.multiHub = multiHub;
             CopyDirectory(Path.Combine(repoRoot, "stubs", "ContentServer", "hub"), hubDir);
             Directory.CreateDirectory(dataDir);
             editHub?.Invoke(this);
@@ -71,10 +73,15 @@ namespace Program.Tests.App
 
         public string sceneName => SceneManager.GetActiveScene().name;
 
-        /// <summary>A first start that answers the download dialog and runs until the hub's start scene is open.</summary>
+        /// <summary>A first start (in multi-hub: picking the first hub) that answers the download dialog and runs until the hub's start scene is open.</summary>
         public AppSession StartToFirstScene()
         {
             Start();
+            if (multiHub)
+            {
+                RunUntil(() => Find("Sample hub") != null, "the hub library");
+                Command("click Sample hub");
+            }
             RunUntil(() => Find("buttonDownload") != null, "the download dialog");
             Command("click buttonDownload");
             RunUntil(() => MediaSceneScriptBase.currentScene != null && MediaSceneScriptBase.currentScene.isOpen, "the start scene open");

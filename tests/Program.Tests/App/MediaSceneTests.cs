@@ -24,15 +24,7 @@ namespace Program.Tests.App
         /// <summary>Runs the app (hub copy edited by edit) through the download dialog until the start scene is open.</summary>
         static AppSession Open(int startScene, Action<AppSession, JObject> edit = null, bool multiHub = false)
         {
-            var app = new AppSession(multiHub, s => { var r = s.RootDocument; r["settings"]["startScene"] = startScene; edit?.Invoke(s, r); s.RootDocument = r; });
-            app.Start();
-            if (multiHub)
-            {
-                app.RunUntil(() => AppSession.Find("Sample hub") != null, "the hub library");
-                app.Command("click Sample hub");
-            }
-            app.RunUntil(() => AppSession.Find("buttonDownload") != null, "the download dialog");
-            app.Command("click buttonDownload");
+            var app = new AppSession(multiHub, s => { var r = s.RootDocument; r["settings"]["startScene"] = startScene; edit?.Invoke(s, r); s.RootDocument = r; }).StartToFirstScene();
             app.RunUntil(() => Opened(app, startScene), "the start scene open");
             return app;
         }

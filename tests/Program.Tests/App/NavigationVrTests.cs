@@ -28,15 +28,7 @@ namespace Program.Tests.App
 
         static AppSession StartToScene1(bool multiHub = false)
         {
-            var app = new AppSession(multiHub);
-            app.Start();
-            if (multiHub)
-            {
-                app.RunUntil(() => AppSession.Find("Sample hub") != null, "the hub library");
-                app.Command("click Sample hub");
-            }
-            app.RunUntil(() => AppSession.Find("buttonDownload") != null, "the download dialog");
-            app.Command("click buttonDownload");
+            var app = new AppSession(multiHub).StartToFirstScene();
             app.RunUntil(() => SceneOpen(1), "scene 1 open");
             return app;
         }
