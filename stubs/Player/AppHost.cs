@@ -76,6 +76,8 @@ namespace Player
             ["DropdownWrapper.dropdown"] = Type.EmptyTypes,
             // a toggle is in a group only where the scene put one (a lone toggle in a group can't be switched off)
             ["Toggle.m_Group"] = Type.EmptyTypes,
+            // a quiz answer's text sits in its button
+            ["QuizBoxUIView.answerButtonTemplate"] = new[] { typeof(Text) },
         };
 
         /// <summary>Inspector settings of the scenes' components that the code relies on.</summary>
@@ -103,6 +105,19 @@ namespace Player
             },
             // the first paragraph's text heads the scrolled content
             [typeof(TextBoxScrollUIView)] = c => ((Component)Get(c, "contentTextInitInstance")).transform.SetParent((Transform)Get(c, "contentParent"), false),
+            // the audio point's source waits for its hotspot to open
+            [typeof(AudioPointController)] = c => ((AudioSource)Get(c, "spotAudioSource")).playOnAwake = false,
+            // the image streamer shows its picture in the view's image
+            [typeof(ImageBoxUIView)] = c => Set(Get(c, "imageStreamer"), "targetImage", Get(c, "image")),
+            // each button in its object and each part in the state group its [Header] names
+            [typeof(MenuMediaItem)] = c =>
+            {
+                foreach (var pair in new[] { "downloadButtonGO downloadButton", "streamingButtonGO streamingButton", "downloadReadyGroup downloadButtonGO",
+                    "downloadReadyGroup downloadButtonRayInputReaction", "downloadButton downloadButtonText", "downloadReadyGroup streamingButtonGO",
+                    "downloadReadyGroup totalDataSizeText", "downloadingGroup progressBarPercent", "downloadingGroup percentText", "downloadingGroup cancalLoadButton",
+                    "downloadingGroup downloadedDataSizeText", "playReadyGroup playButton", "playReadyGroup playButtonRayInputReaction", "deleteGroup deleteButton" }.Select(p => p.Split(' ')))
+                    Part(c, pair[1]).SetParent(Part(c, pair[0]), false);
+            },
         };
 
         /// <summary>"Class.field" → a value the scene gave that field.</summary>
@@ -347,6 +362,12 @@ namespace Player
             for (var t = target.GetType(); t != null; t = t.BaseType)
                 if (t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is FieldInfo f) return f.GetValue(target);
             return null;
+        }
+
+        /// <summary>The transform of a component or GameObject field.</summary>
+        static Transform Part(object target, string field)
+        {
+            return Get(target, field) is GameObject go ? go.transform : ((Component)Get(target, field)).transform;
         }
 
         static Type Concrete(Type type)

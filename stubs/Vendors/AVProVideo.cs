@@ -59,6 +59,7 @@ namespace RenderHeads.Media.AVProVideo
             m_VideoPath = path;
             m_AutoStart = autoPlay;
             string full = location == FileLocation.RelativeToPersistentDataFolder ? Path.Combine(Application.persistentDataPath, path) : path;
+            if (full != null && full.StartsWith("file://")) full = new Uri(full).LocalPath;
             bool isUrl = full != null && (full.StartsWith("http://") || full.StartsWith("https://"));
             control.state = isUrl || File.Exists(full) ? 1 : -1;
             control.durationMs = isUrl ? 0f : Mp4DurationMs(full);

@@ -41,7 +41,7 @@ namespace PanoramaVideoDemo.Menu
 
                 MenuMediaItem card = ObjectPoolSystem.RetrieveFromPooling<MenuMediaItem>(AppConstant.OBJECT_KEY_MENU_ITEM, cardParent, Vector3.zero);
                 if (card == null)
-                    card = AppFeatureAsset.CreateObjectInstance<MenuMediaItem>(AppConstant.OBJECT_KEY_MENU_ITEM, cardParent);
+                    card = AppFeatureAsset.CreateObjectInstance<MenuMediaItem>(AppConstant.OBJECT_KEY_MENU_ITEM, cardParent, cardParent.position);
 
                 int startTime = item.targetSceneEntry.targetSceneStartTimeMs;
                 card.SetView(item, sceneData, (sceneId, streaming) =>

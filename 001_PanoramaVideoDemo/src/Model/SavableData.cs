@@ -57,7 +57,8 @@ namespace PanoramaVideoDemo.Model
                 yield return null;
             }
 
-            SaveData_Immediate();
+            if (saveCount > 0)
+                SaveData_Immediate();
             saveCount = 0;
         }
 
@@ -142,6 +143,8 @@ namespace PanoramaVideoDemo.Model
 
         public void DeleteData()
         {
+            // a save still waiting for its frames is dropped: the file stays erased
+            saveCount = 0;
             // Conduct the deletion process
             if (FileManager.ExistFile(filePath, false)) {
                 // cleanExistFile

@@ -348,7 +348,8 @@ namespace PanoramaVideoDemo.SceneVideo
             else
             {
                 meshController.SetMediaOpen(false);
-                mediaInteractiveManager.ClearMIElements();
+                if (mediaInteractiveManager != null)
+                    mediaInteractiveManager.ClearMIElements();
             }
         }
 

@@ -50,9 +50,8 @@ namespace UnityEngine
         public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
         public static string temporaryCachePath { get { var p = Path.Combine(Path.GetTempPath(), "StandInCache"); Directory.CreateDirectory(p); return p; } }
         public static string consoleLogPath => "";
-        public static RuntimePlatform platform =>
-            RuntimeInformation.IsOSPlatform(OSPlatform.Windows) ? RuntimePlatform.WindowsPlayer :
-            RuntimeInformation.IsOSPlatform(OSPlatform.OSX) ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
+        /// <summary>The device this app is built for: its Google VR backend is the Cardboard one, on Android.</summary>
+        public static RuntimePlatform platform => RuntimePlatform.Android;
         public static bool isEditor => false;
         public static bool isPlaying => true;
         public static bool isMobilePlatform => false;

@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using UnityEngine.StandIn;
 
 namespace UnityEngine
@@ -65,10 +66,21 @@ namespace UnityEngine
         public override string ToString() => text;
     }
 
+    /// <summary>
+    /// Stand-in: a bundle file heads itself "UnityFS"; its header text names its prefabs ("prefab NAME").
+    /// Any other file is refused with null, and an asset the header does not name loads as null.
+    /// </summary>
     public class AssetBundle : Object
     {
-        string m_Path;
-        public static AssetBundle LoadFromFile(string path) => File.Exists(path) ? new AssetBundle { m_Path = path, name = Path.GetFileName(path) } : null;
+        string[] m_Names;
+        public static AssetBundle LoadFromFile(string path)
+        {
+            if (!File.Exists(path)) return null;
+            var header = Encoding.ASCII.GetString(File.ReadAllBytes(path).Take(4096).ToArray());
+            if (!header.StartsWith("UnityFS\0")) return null;
+            var names = Regex.Matches(header, @"prefab ([^,\0]+)").Select(m => m.Groups[1].Value).ToArray();
+            return new AssetBundle { m_Names = names, name = Path.GetFileName(path) };
+        }
         public static AssetBundle LoadFromFile(string path, uint crc, ulong offset = 0) => LoadFromFile(path);
         public static AssetBundleCreateRequest LoadFromFileAsync(string path)
         {
@@ -81,7 +93,7 @@ namespace UnityEngine
         public Object LoadAsset(string name) => LoadAsset(name, typeof(GameObject));
         public Object LoadAsset(string name, Type type)
         {
-            if (type == typeof(GameObject) || type == typeof(Object))
+            if ((type == typeof(GameObject) || type == typeof(Object)) && m_Names.Contains(Path.GetFileNameWithoutExtension(name)))
             {
                 var go = new GameObject(Path.GetFileNameWithoutExtension(name));
                 Host.MarkAsPrefab(go);

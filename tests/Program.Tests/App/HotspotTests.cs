@@ -72,11 +72,14 @@ namespace Program.Tests.App
             Assert.False(Shown("MediaInteractive_externalLink(Clone)"));
 
             app.RunUntil(() => Shown("Marker_0_imageBox"), "the image box hotspot");
+            var audio = AppSession.Find("spotAudioSource").GetComponent<AudioSource>();
+            Assert.True(audio.clip != null && !audio.isPlaying, "the audio point silent until its hotspot opens");
             app.Command("gaze Marker_0_imageBox");
             app.RunFrames(60);   // gaze time of the hub: 1.5 s
             Assert.False(Shown("MediaInteractive_imageBox(Clone)"));
             app.RunUntil(() => Shown("MediaInteractive_imageBox(Clone)"), "the image box after the gaze time", 60);
-            var audio = AppSession.Find("spotAudioSource").GetComponent<AudioSource>();
+            // sizeValue 2 → 40 wide, as high as the 512×256 picture
+            Assert.Equal(new Vector2(40, 20), ((RectTransform)AppSession.Find("MediaInteractive_imageBox(Clone)").transform.Find("boxRectTransform")).rect.size);
             app.RunFrames(15);
             Assert.True(audio.isPlaying && audio.clip.length > 0.5f, "the hotspot's mp3 playing");
             Assert.Equal(0.8f, audio.volume);
@@ -86,10 +89,11 @@ namespace Program.Tests.App
         public void QuizAnswerIsJudgedRightOrWrongAfterTheResolveTimeAndTheResultShownForItsTime()
         {
             using var app = Open(3);
-            foreach (var (answer, verdict, color) in new[] { ("Answer_1", "wrong", "#C03030"), ("Answer_0", "right", "#20A040") })
+            foreach (var (answer, text, verdict, color) in new[] { ("Answer_1", "Mono image", "wrong", "#C03030"), ("Answer_0", "Stereo video", "right", "#20A040") })
             {
                 app.Command("click Marker_0_quiz");
                 var button = AppSession.Find(answer).GetComponent<Button>();
+                Assert.Equal(text, button.GetComponentInChildren<Text>().text);
                 app.Command("click " + answer);
                 app.RunFrames(115);   // resolve time 2 s
                 Assert.DoesNotContain(app.log, l => l.Contains("is " + verdict));
@@ -109,17 +113,24 @@ namespace Program.Tests.App
             using var app = Open(1, r => r["scenes"][0]["hotspots"][0]["attributes"]["maxItems"] = 3);
             VideoSceneScriptBase.GetCurrentPlayer().Pause();
             DataContainer.instance.sceneDataManager.GetSceneData(2).watchCount = 1;
+            DataContainer.instance.userSettingData.enableStreaming = false;
             app.Command("click Marker_0_menu");
             var cards = UnityEngine.Object.FindObjectsOfType<MenuMediaItem>();
             Assert.Equal(new[] { 3, 4, 5 }, cards.Select(c => c.sceneObj.id).OrderBy(i => i));
+            Assert.All(cards, c => Assert.True(c.transform.localPosition.magnitude < 0.001f, "the card at its parent's zero"));
             var card = cards.Single(c => c.sceneObj.id == 3);
             app.RunUntil(() => card.currentStatus == MenuMediaItem.MenuMediaItemStatus.NotDownloaded, "card 3 not downloaded, size known");
             Assert.False(card.IsScenePlayable());
+            // each state shows only its own group's buttons
+            string[] ShownButtons() => card.GetComponentsInChildren<Button>().Select(b => b.name).OrderBy(n => n).ToArray();
+            Assert.Equal(new[] { "Card3_downloadButton" }, ShownButtons());   // streaming is off
 
             app.Command("click Card3_downloadButton");
             Assert.Equal(MenuMediaItem.MenuMediaItemStatus.Downloading, card.currentStatus);
+            Assert.Equal(new[] { "Card3_cancalLoadButton" }, ShownButtons());
             app.RunUntil(() => card.currentStatus == MenuMediaItem.MenuMediaItemStatus.Downloaded, "card 3 downloaded");
-            Assert.Equal("100%", AppSession.Find("percentText").GetComponent<Text>().text);
+            Assert.Equal(new[] { "Card3_deleteButton", "Card3_playButton" }, ShownButtons());
+            Assert.Null(AppSession.Find("percentText"));
             Assert.True(card.IsScenePlayable());
 
             app.Command("click Card3_playButton");

@@ -70,11 +70,14 @@ namespace Program.Tests.App
         [Fact]
         public void AVideoThatCannotBePlayedIsReportedAs522WithThePlayersMessage()
         {
-            using var app = Open(1, NoHotspots);
+            // scene 2 without interactions: no hotspots, no watermark
+            using var app = Open(1, (s, r) => { NoHotspots(s, r); r["scenes"][1]["hotspots"] = new JArray(); r["settings"]["enableWatermark"] = false; });
             NavigationManager.StartLoadScene(2);
             File.Delete(CacheManager.GetCachedFilePath(app.server.BaseUrl + "/media/video_3dlr.mp4", false));
             app.RunUntil(() => Opened(app, 2), "scene 2 open with its error");
-            Assert.Contains(app.Reports, r => (int)JObject.Parse(r)["errorCode"] == 522 && ((string)JObject.Parse(r)["techMsg"]).Contains("error=Cannot read file"));
+            app.RunUntil(() => app.Reports.Any(r => (int)JObject.Parse(r)["errorCode"] == 522 && ((string)JObject.Parse(r)["techMsg"]).Contains("error=Cannot read file")), "the 522 report");
+            app.RunFrames(10);
+            Assert.DoesNotContain(app.log, l => l.StartsWith("Exception"));
         }
 
         [Theory]
@@ -151,9 +154,18 @@ namespace Program.Tests.App
             app.RunUntil(() => Opened(app, 4), "back in scene 4");
             Assert.True(bundle == null, "the bundle unloaded");
 
+            // an asset the bundle does not name is null
+            DataContainer.instance.sceneDataManager.GetSceneData(6).customData["MainObjName"] = "Ghost";
             NavigationManager.StartLoadScene(6);
-            File.Delete(CacheManager.GetCachedFilePath(app.server.BaseUrl + "/media/native_scene.unity3d", false));
+            app.RunUntil(() => app.log.Any(l => l.Contains("The Object you want to instantiate is null")), "scene 6 without its object");
+            Assert.Null(AppSession.Find("Ghost(Clone)"));
+
+            NavigationManager.StartLoadScene(4);
+            app.RunUntil(() => Opened(app, 4), "back in scene 4");
+            NavigationManager.StartLoadScene(6);
+            File.WriteAllText(CacheManager.GetCachedFilePath(app.server.BaseUrl + "/media/native_scene.unity3d", false), "no bundle");
             app.RunUntil(() => Opened(app, 6), "scene 6 open without its bundle");
+            Assert.Contains(app.log, l => l.EndsWith("Failed to load AssetBundle!"));
             Assert.Null(AppSession.Find("NativeContent(Clone)"));
         }
 

@@ -113,6 +113,7 @@ namespace Program.Tests.App
 
             Assert.True(DataContainer.instance.offlineMode);
             Assert.Contains(LocalizeReader.GetString("UserMessage_OfflineMode"), DataContainer.instance.appToUserMessage);
+            Assert.DoesNotContain(app.log, l => l.Contains("load failed"));   // the hotspot icons come from the cache
             // a scene downloaded later in this run (no server data was set in it)
             app.StartServer();
             var scenes = DataContainer.instance.sceneDataManager;
@@ -142,6 +143,7 @@ namespace Program.Tests.App
             Assert.False(scenes.HasSceneUpdate(1));
             Assert.False(scenes.SceneExist(2) || scenes.SceneExist(2, true));
             Assert.DoesNotContain(2, JObject.Parse(File.ReadAllText(Path.Combine(app.dataDir, "SceneData", "SceneList.json")))["sceneList"].Values<int>());
+            Assert.False(File.Exists(Path.Combine(app.dataDir, "SceneData", "Scene_2_True.json")));
             Assert.All(removedFiles, f => Assert.False(File.Exists(f)));
             Assert.True(File.Exists(Cached("video_mono.mp4")));
         }
