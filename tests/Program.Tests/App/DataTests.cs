@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Program.Tests.App
 {
-    /// <summary>Rules under the jobs: v5 conversion, quality choice, saved data, the scene library's version switch.</summary>
+    /// <summary>Rules under the jobs: v5 conversion, quality choice, saved data.</summary>
     public class DataTests
     {
         /// <summary>The served root fetched and converted by the app (RetrieveAPIV5Root → ConvertApiV5Root).</summary>
@@ -117,41 +117,6 @@ namespace Program.Tests.App
             Assert.Equal(42, SceneDataModel.LoadData(new SceneDataModel(3, quizScene.current) { watchCount = 42 }).watchCount);
             Assert.Contains("\"watchCount\": 42", File.ReadAllText(quizScene.filePath));
             Assert.Null(SceneDataModel.LoadData(new SceneDataModel(99, false), false));
-        }
-
-        [Fact]
-        public void NewSceneVersionWaitsUntilDownloadedWhileFreeChangesApplyAtOnce()
-        {
-            using var app = StartData();
-            AppHost.Build("AppManager", typeof(AppManager));
-            var manager = DataContainer.instance.sceneDataManager;
-            void Apply(ConvertedRootDataModel c) => manager.SetNewSceneCollectionData(c.sceneDataList, c.startSceneId, c.mediaSourceDict, c.mediaSourceDeleteSet.ToArray());
-
-            Apply(Fetch(app));   // first data: every scene is new, so current at once
-            Assert.True(manager.SceneExist(4) && !manager.HasSceneUpdate(4));
-            Assert.False(manager.IsScenePlayable(manager.GetSceneData(4)));
-
-            EditRoot(app, d =>
-            {
-                Scene(d, 4)["contentMedia"] = 105; Scene(d, 4)["lastUpdate"] = "2030-01-01 00:00:00";   // needs a new download
-                Scene(d, 5)["title"] = "renamed";                                                        // needs none
-                ((JArray)d["scenes"]).Remove(Scene(d, 7));
-            });
-            Apply(Fetch(app));
-            Assert.Equal("renamed", manager.GetSceneData(5).name);
-            Assert.False(manager.SceneExist(7));
-            Assert.True(manager.HasSceneUpdate(4));
-            Assert.Equal((104, 105), (manager.GetSceneData(4).mediaSourceId, manager.GetSceneData(4, true).mediaSourceId));
-            Assert.False(manager.IsScenePlayable(manager.GetSceneData(4, true)));
-
-            bool sized = false, done = false;
-            manager.RetrieveFullFileSize(AppManager.instance, 4, () => sized = true, (code, user, tech, stack) => Assert.Fail(tech));
-            app.RunUntil(() => sized, "the sizes");
-            manager.DownloadScene(4, () => done = true, (code, user, tech, stack) => Assert.Fail(tech));
-            app.RunUntil(() => done, "the download");
-            Assert.False(manager.HasSceneUpdate(4));
-            Assert.Equal(105, manager.GetSceneData(4).mediaSourceId);
-            Assert.True(manager.IsScenePlayable(manager.GetSceneData(4)));
         }
     }
 }

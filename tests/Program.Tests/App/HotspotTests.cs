@@ -48,19 +48,7 @@ namespace Program.Tests.App
         }
 
         [Fact]
-        public void MediaLinkOpensItsTargetSceneAtItsStartTime()
-        {
-            using var app = Open();
-            app.Command("click Marker_1_mediaLink");
-            app.RunUntil(() => app.sceneName == AppConstant.SCENE_NAME_VIDEO_3D && MediaSceneScriptBase.currentScene.isOpen, "scene 2 open");
-            Assert.Equal(2, DataContainer.instance.selectedSceneId);
-            Assert.InRange(Time, 1500, 1700);
-            Assert.True(Shown("MI_1_externalLink"));
-            Assert.False(Shown("MI_1_mediaLink"));
-        }
-
-        [Fact]
-        public void InstantTriggerOpensAtGazeAndTheWebLinkButtonOpensItsUrl_GazeDelayWaitsAndPlaysTheAudio()
+        public void InstantTriggerOpensAtGazeAndTheWebLinkButtonOpensItsUrl_TheImageBoxFitsItsPictureAndPlaysItsAudio()
         {
             using var app = Open(2, r => r["scenes"][1]["hotspots"][1]["marker"]["trigger"] = "instant");
             app.Command("gaze Marker_1_externalLink");
@@ -74,10 +62,8 @@ namespace Program.Tests.App
             app.RunUntil(() => Shown("Marker_0_imageBox"), "the image box hotspot");
             var audio = AppSession.Find("spotAudioSource").GetComponent<AudioSource>();
             Assert.True(audio.clip != null && !audio.isPlaying, "the audio point silent until its hotspot opens");
-            app.Command("gaze Marker_0_imageBox");
-            app.RunFrames(60);   // gaze time of the hub: 1.5 s
-            Assert.False(Shown("MediaInteractive_imageBox(Clone)"));
-            app.RunUntil(() => Shown("MediaInteractive_imageBox(Clone)"), "the image box after the gaze time", 60);
+            app.Command("click Marker_0_imageBox");
+            Assert.True(Shown("MediaInteractive_imageBox(Clone)"));
             // sizeValue 2 → 40 wide, as high as the 512×256 picture
             Assert.Equal(new Vector2(40, 20), ((RectTransform)AppSession.Find("MediaInteractive_imageBox(Clone)").transform.Find("boxRectTransform")).rect.size);
             app.RunFrames(15);

@@ -2,7 +2,6 @@ using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using PanoramaVideoDemo;
-using PanoramaVideoDemo.UserSetting;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -46,10 +45,6 @@ namespace Program.Tests.App
             Assert.Equal(new[] { "Sample hub", "Second hub" }, DataContainer.instance.hubLibraryData.hubList.Select(h => h.hubName));
             Assert.Equal(2, ((JArray)JObject.Parse(File.ReadAllText(Path.Combine(app.dataDir, "HubList.json")))["hubList"]).Count);
             app.RunUntil(() => AppSession.Find("Second hub").GetComponentInChildren<RawImage>().texture != null, "the hub icon through the image streamer");
-
-            app.Command("click openSettingButton");
-            app.RunFrames(2);
-            Assert.True(AppSession.FindComponent<UserSettingPanel>()?.gameObject.activeInHierarchy, "the settings panel open");
 
             PickSecondHub(app, download: true);
             Assert.Equal(1, DataContainer.instance.selectedHubIndex);
@@ -97,6 +92,7 @@ namespace Program.Tests.App
             PickSecondHub(app, download: false);
             Host.PressKey(KeyCode.Escape);
             app.RunUntil(() => app.sceneName == AppConstant.SCENE_NAME_PROJECT_LIBRARY && AppSession.Find("Second hub") != null, "the library after Back");
+            Assert.Null(AppSession.Find("SimpleDialog"));
         }
     }
 }

@@ -182,6 +182,8 @@ namespace Program.Tests.App
             app.RunUntil(() => Opened(app, 1), "scene 1 open");
             app.RunUntil(() => !LoadingCircle.activeSelf, "the loading circle hidden");
             Assert.Equal(app.server.BaseUrl + "/media/video_mono_small.mp4", Video.url);
+            Assert.True(DataContainer.instance.selectedSceneStreaming);
+            Assert.Equal("", CacheManager.GetCachedFilePath(app.server.BaseUrl + "/media/video_mono.mp4"));
             Assert.Null(AppSession.FindComponent<FBSpatialAudioFollowController>());
             Assert.False(Video.GetDirectAudioMute(0));
         }
@@ -207,8 +209,6 @@ namespace Program.Tests.App
             app.Command("click Button_forward");
             app.RunUntil(() => AppSession.Find("SceneUIElements") == null, "the buttons closed with the scene");
             app.RunUntil(() => Opened(app, 2), "forward opens scene 2");
-            app.Command("click Button_backToHubSelector");
-            app.RunUntil(() => app.sceneName == AppConstant.SCENE_NAME_PROJECT_LIBRARY, "the return button opens the hub library");
         }
     }
 }

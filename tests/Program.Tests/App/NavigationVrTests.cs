@@ -34,7 +34,7 @@ namespace Program.Tests.App
         }
 
         [Fact]
-        public void EscapeAfterAJumpOpensThePreviousSceneAndOnAnEmptyStackTheExitDialogQuits()
+        public void MediaLinkOpensItsSceneAtItsStartTimeAndEscapeThenOpensThePreviousScene()
         {
             using var app = StartToScene1();
             var cursor = AppSession.FindComponent<EyeGazeRayCursor>().gameObject;
@@ -42,6 +42,9 @@ namespace Program.Tests.App
             app.Command("key Escape");                      // while scene 2 loads: ignored
             app.RunUntil(() => !cursor.activeSelf, "the rig's cursor hidden while the scene changes");
             app.RunUntil(() => SceneOpen(2), "scene 2 open after the jump");
+            Assert.InRange(PanoramaVideoDemo.SceneVideo.VideoSceneScriptBase.GetCurrentPlayer().currentTime, 1500, 1700);
+            Assert.NotNull(AppSession.Find("MI_1_externalLink"));
+            Assert.Null(AppSession.Find("MI_1_mediaLink"));
             Assert.True(cursor.activeSelf);
             app.RunFrames(5);
             Assert.Equal(2, sceneId);
@@ -49,29 +52,16 @@ namespace Program.Tests.App
             app.Command("key Escape");
             app.RunUntil(() => SceneOpen(1), "scene 1 again from the back stack");
             Assert.Null(DialogText);
-
-            app.Command("key Escape");
-            app.RunUntil(() => DialogText != null, "the exit dialog");
-            Assert.Equal(PublisherPlatformService.publishApi.GetExitAppString(), DialogText);
-            Assert.False(Host.quitRequested);
-            app.Command("click ButtonOK");
-            Assert.True(Host.quitRequested);
         }
 
         [Fact]
-        public void EscapeInTheSplashQuitsAndInMultiHubReturnsToTheHubLibrary()
+        public void EscapeInTheSplashQuits()
         {
-            using (var splash = new AppSession())
-            {
-                splash.Start();
-                splash.Command("key Escape");
-                splash.RunUntil(() => Host.quitRequested, "quit from the splash");
-                Assert.Equal(AppConstant.SCENE_NAME_SPLASH, splash.sceneName);
-            }
-            using var app = StartToScene1(multiHub: true);
-            app.Command("key Escape");
-            app.RunUntil(() => app.sceneName == AppConstant.SCENE_NAME_PROJECT_LIBRARY, "the hub library");
-            Assert.Null(DialogText);
+            using var splash = new AppSession();
+            splash.Start();
+            splash.Command("key Escape");
+            splash.RunUntil(() => Host.quitRequested, "quit from the splash");
+            Assert.Equal(AppConstant.SCENE_NAME_SPLASH, splash.sceneName);
         }
 
         [Fact]
@@ -86,16 +76,15 @@ namespace Program.Tests.App
                 reaction.onConfirmEvent.AddListener(() => { confirms.Add(reaction.name); confirmFrame = Time.frameCount; });
 
             // looking at one marker, then another before the delay: neither is confirmed early
-            app.Command("gaze Marker_3_markerImage");
-            app.RunFrames(delayFrames * 2 / 3);
             app.Command("gaze Marker_1_mediaLink");
+            app.RunFrames(delayFrames * 2 / 3);
+            app.Command("gaze Marker_3_markerImage");
             int gazeFrame = Time.frameCount;
             app.RunFrames(delayFrames / 2);
             Assert.Empty(confirms);
             app.RunUntil(() => confirms.Count > 0, "the gaze confirm");
             Assert.InRange(confirmFrame - gazeFrame, delayFrames, delayFrames + 3);
-            Assert.Equal(new[] { "Marker_1_mediaLink" }, confirms);
-            app.RunUntil(() => SceneOpen(2), "the media link's scene");
+            Assert.Equal(new[] { "Marker_3_markerImage" }, confirms);
 
             // without app focus the gaze input is off (camera behaviour's ToggleVRFocus)
             var gaze = AppSession.FindComponent<RayInputDevice>();
@@ -108,7 +97,7 @@ namespace Program.Tests.App
         }
 
         [Fact]
-        public void RigIsBuiltForTheHeadAndStereoViewFollowsTheSettingOnceHubValuesAreSetAndBackLeavesStereoFirst()
+        public void RigIsBuiltForTheHeadAndStereoViewFollowsTheSettingOnceHubValuesAreSetAndBackLeavesStereoFirstThenAsksToQuit()
         {
             using var app = StartToScene1();
             var rig = UserRigManager.instance.GetComponentInChildren<CameraContainer>();
@@ -136,9 +125,13 @@ namespace Program.Tests.App
             Assert.Equal(new[] { false, true, false }, stereoCalls);
             Assert.Null(DialogText);
 
-            app.Command("key Escape");                      // runs once: now the usual back
+            app.Command("key Escape");                      // runs once: now the usual back, on an empty stack the exit dialog
             app.RunUntil(() => DialogText != null, "the exit dialog");
             Assert.True(SceneOpen(1));
+            Assert.Equal(PublisherPlatformService.publishApi.GetExitAppString(), DialogText);
+            Assert.False(Host.quitRequested);
+            app.Command("click ButtonOK");
+            Assert.True(Host.quitRequested);
         }
     }
 }

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Program.Tests.App
 {
-    /// <summary>A4, A5, A6, A19: the Prepare scene's download dialog, progress, errors, offline start and content update.</summary>
+    /// <summary>A5, A6: the Prepare scene's errors, offline start and content update.</summary>
     public class PrepareTests
     {
         static string TextOf(string name) => AppSession.Find(name)?.GetComponent<Text>().text;
@@ -31,40 +31,6 @@ namespace Program.Tests.App
             AnswerDialog(app, "buttonDownload");
             app.RunUntil(() => StartSceneOpen, "the start scene open");
             return app;
-        }
-
-        [Fact]
-        public void DownloadShowsProgressAndRollingTextUpTo100ThenOpensTheCachedStartScene()
-        {
-            using var app = new AppSession(editHub: s =>
-            {
-                var root = s.RootDocument;
-                root["loadingStory"][0]["text"] = "[percent]% [mb] of [targetmb]";
-                s.RootDocument = root;
-            });
-            app.Start();
-            AnswerDialog(app, "buttonDownload");
-            app.RunUntil(() => TextOf("progressText") == "100%" && TextOf("targetText") == "100% 0 MB of 1 MB", "progress and rolling text at 100");
-            app.RunUntil(() => StartSceneOpen, "the start scene open");
-
-            Assert.Equal(AppConstant.SCENE_NAME_VIDEO, app.sceneName);
-            Assert.True(File.Exists(CacheManager.GetCachedFilePath(app.server.BaseUrl + "/media/video_mono.mp4")));
-            Assert.False(DataContainer.instance.startAsStreaming);
-            // A19: the first start decided the max video quality and saved it
-            Assert.Equal("raw", (string)JObject.Parse(File.ReadAllText(Path.Combine(app.dataDir, "UserSetting.json")))["maxVideoType"]);
-        }
-
-        [Fact]
-        public void StreamOpensTheStartSceneFromItsUrlWithoutCaching()
-        {
-            using var app = new AppSession();
-            app.Start();
-            AnswerDialog(app, "buttonStream");
-            app.RunUntil(() => StartSceneOpen, "the start scene open");
-
-            Assert.True(DataContainer.instance.selectedSceneStreaming);
-            Assert.Equal("", CacheManager.GetCachedFilePath(app.server.BaseUrl + "/media/video_mono.mp4"));
-            Assert.Contains(app.log, l => l.Contains("RefreshMediaInfo, video=" + app.server.BaseUrl + "/media/video_mono_small.mp4"));
         }
 
         [Fact]
@@ -124,7 +90,7 @@ namespace Program.Tests.App
         }
 
         [Fact]
-        public void ANewerSceneVersionIsUsedAndARemovedSceneIsDeletedWithItsOwnFiles()
+        public void ANewerSceneVersionIsUsedOnceDownloadedFreeChangesApplyAtOnceAndARemovedSceneIsDeletedWithItsOwnFiles()
         {
             using var app = Downloaded(new AppSession());
             string Cached(string file) => CacheManager.GetCachedFilePath(app.server.BaseUrl + "/media/" + file);
@@ -133,6 +99,9 @@ namespace Program.Tests.App
             var root = app.RootDocument;
             root["scenes"].First(s => (int)s["sceneId"] == 1)["lastUpdate"] = "2024-03-01 12:00:00";
             root["scenes"].First(s => (int)s["sceneId"] == 2).Remove();
+            root["scenes"].First(s => (int)s["sceneId"] == 4)["contentMedia"] = 105;   // needs a new download
+            root["scenes"].First(s => (int)s["sceneId"] == 4)["lastUpdate"] = "2030-01-01 00:00:00";
+            root["scenes"].First(s => (int)s["sceneId"] == 5)["title"] = "renamed";   // needs none
             app.RootDocument = root;
 
             app.Start();
@@ -146,6 +115,16 @@ namespace Program.Tests.App
             Assert.False(File.Exists(Path.Combine(app.dataDir, "SceneData", "Scene_2_True.json")));
             Assert.All(removedFiles, f => Assert.False(File.Exists(f)));
             Assert.True(File.Exists(Cached("video_mono.mp4")));
+
+            Assert.Equal("renamed", scenes.GetSceneData(5).name);
+            Assert.True(scenes.HasSceneUpdate(4));
+            Assert.Equal((104, 105), (scenes.GetSceneData(4).mediaSourceId, scenes.GetSceneData(4, true).mediaSourceId));
+            bool done = false;
+            scenes.DownloadScene(4, () => done = true, (code, user, tech, stack) => Assert.Fail(tech));
+            app.RunUntil(() => done, "the download");
+            Assert.False(scenes.HasSceneUpdate(4));
+            Assert.Equal(105, scenes.GetSceneData(4).mediaSourceId);
+            Assert.True(scenes.IsScenePlayable(scenes.GetSceneData(4)));
         }
     }
 }

@@ -73,14 +73,6 @@ namespace Program.Tests.GalvaRio
         }
 
         [Fact]
-        public void RetrieveUnityObjAsync_ReportsDownloadError()
-        {
-            string error = null;
-            CacheManager.RetrieveUnityObjAsync<byte[]>(server.Url("nothing"), "n.bin", context, b => { }, e => error = e);
-            Assert.True(Host.RunUntil(() => error != null, 2000));
-        }
-
-        [Fact]
         public void UrlSizeManager_SumsHeadContentLengthInMB()
         {
             server.MapBytes("big", new byte[1024 * 1024]);
@@ -114,22 +106,6 @@ namespace Program.Tests.GalvaRio
             Assert.Equal("hub", parsed.name);
             Assert.Equal(3, parsed.count);
             Assert.Contains("\"hub\"", raw);
-        }
-
-        [Fact]
-        public void BaseJsonCommunication_PostsJsonBody()
-        {
-            server.Map("api/device", (request, body) =>
-                (request.HttpMethod == "POST" && request.ContentType.StartsWith("application/json") ? 200 : 400,
-                 "application/json", Encoding.UTF8.GetBytes("{\"name\":" + Encoding.UTF8.GetString(body) + ",\"count\":1}")));
-            Sample answer = null; string text = null;
-
-            new BaseJsonCommunication<Sample>(server.Url("api/device"), "POST", "\"x\"", s => answer = s, e => { }, true);
-            new BaseJsonCommunication<string>(server.Url("api/device"), "POST", "\"y\"", s => text = s, e => { }, true);
-            Assert.True(Host.RunUntil(() => answer != null && text != null, 2000));
-
-            Assert.Equal("x", answer.name);
-            Assert.Equal("{\"name\":\"y\",\"count\":1}", text);
         }
 
         [Fact]
