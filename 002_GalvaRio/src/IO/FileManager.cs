@@ -9,17 +9,11 @@ namespace GalvaRio.IO
 
         public static void Save(string content, string fullFilePath) { manager.Save(content, fullFilePath); }
 
-        public static void Save(byte[] content, string fullFilePath) { manager.Save(content, fullFilePath); }
-
         public static string LoadFileText(string fullFilePath) { return manager.LoadFileText(fullFilePath); }
 
         public static void DeleteFile(string fullFilePath) { manager.DeleteFile(fullFilePath); }
 
-        public static void CopyFile(string oldFilePath, string newFilePath) { manager.CopyFile(oldFilePath, newFilePath); }
-
         public static void MoveFile(string sourceFileName, string destFileName) { manager.MoveFile(sourceFileName, destFileName); }
-
-        public static void CopyDirectory(string sourceDirName, string destDirName, bool copySubDirs = true) { manager.CopyDirectory(sourceDirName, destDirName, copySubDirs); }
 
         public static bool ExistFile(string fullFilePath, bool checkSize = false) { return manager.ExistFile(fullFilePath, checkSize); }
 

@@ -35,10 +35,6 @@ namespace Program.Tests.GalvaRio
             Assert.False(FileManager.ExistFile(path));
             Assert.True(FileManager.ExistFile(moved));
 
-            FileManager.Save(new byte[0], path);
-            Assert.True(FileManager.ExistFile(path));
-            Assert.False(FileManager.ExistFile(path, true));
-
             FileManager.DeleteFile(moved);
             FileManager.DeleteFile(moved);
             Assert.False(FileManager.ExistFile(moved));
