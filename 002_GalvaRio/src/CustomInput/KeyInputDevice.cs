@@ -1,32 +1,13 @@
 /*
- * Key input device: each frame it asks its IKeyInputProcessor about every key name it watches and
- * passes down, hold and up (up is also a click) to the bound KeyInputReactions.
+ * Key input device: the source KeyInputReactions bind to.
  */
 using System.Collections.Generic;
-using System.Linq;
-using UnityEngine;
 
 namespace GalvaRio.CustomInput
 {
     public class KeyInputDevice : InputDevice, IInputSource<KeyInputReaction>
     {
-        [SerializeField]
-        private List<string> keyNameList = new List<string>();
-
-        private IKeyInputProcessor keyInputProcessor;
         private HashSet<KeyInputReaction> bindedReactionSet = new HashSet<KeyInputReaction>();
-
-        /// <summary>
-        /// Sets the processor that answers the key queries and, when given, the key names to watch.
-        /// </summary>
-        public void SetKeyInputProcessor(IKeyInputProcessor processor, params string[] keyNames)
-        {
-            keyInputProcessor = processor;
-            if (keyNames.Length > 0)
-            {
-                keyNameList = new List<string>(keyNames);
-            }
-        }
 
         public void BindReaction(KeyInputReaction reaction)
         {
@@ -51,36 +32,6 @@ namespace GalvaRio.CustomInput
         protected override void RefreshAllReaction()
         {
             RefreshBindedReaction<KeyInputReaction>();
-        }
-
-        private void Update()
-        {
-            if (keyInputProcessor == null)
-            { return; }
-
-            foreach (string keyName in keyNameList)
-            {
-                bool down = keyInputProcessor.GetKeyDown(keyName);
-                bool hold = keyInputProcessor.GetKeyHold(keyName);
-                bool up = keyInputProcessor.GetKeyUp(keyName);
-                if (!down && !hold && !up)
-                { continue; }
-
-                foreach (KeyInputReaction reaction in bindedReactionSet.ToArray())
-                {
-                    if (reaction == null || !reaction.isActiveAndEnabled)
-                    { continue; }
-                    if (down)
-                    { reaction.KeyDown(keyName); }
-                    if (hold)
-                    { reaction.KeyHold(keyName); }
-                    if (up)
-                    {
-                        reaction.KeyUp(keyName);
-                        reaction.KeyClick(keyName);
-                    }
-                }
-            }
         }
     }
 }

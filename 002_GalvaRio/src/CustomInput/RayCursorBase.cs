@@ -1,10 +1,10 @@
 /*
  * Base of the cursors a RayInputDevice drives. The device tells it when the ray enters, stays on
- * and leaves a reaction and when the confirm button goes down and up. A gaze delay click waits the
- * given time and then raises gazeClickConfirmEvent, which the device turns into a confirm.
+ * and leaves a reaction, when the confirm button goes down and up, and when a gaze delay click
+ * starts and stops; the cursor raises gazeClickConfirmEvent once the delay has passed, which the
+ * device turns into a confirm.
  */
 using System;
-using System.Collections;
 using UnityEngine;
 
 namespace GalvaRio.CustomInput
@@ -13,72 +13,32 @@ namespace GalvaRio.CustomInput
     {
         public event Action gazeClickConfirmEvent;
 
-        [SerializeField]
-        protected int defaultGazeClickDelayMS = 2000;
-
         protected bool autoHideCursor = false;
 
-        private Coroutine gazeClickDelayCoroutine;
+        public abstract void EnableCursor();
 
-        public virtual void EnableCursor()
-        {
-            gameObject.SetActive(true);
-        }
-
-        public virtual void DisableCursor()
-        {
-            StopGazeClickDelay();
-            gameObject.SetActive(false);
-        }
+        public abstract void DisableCursor();
 
         public virtual void SetCursorAutoHide(bool shouldAutoHide)
         {
             autoHideCursor = shouldAutoHide;
         }
 
-        public virtual void StartGazeClickDelay()
-        {
-            StartGazeClickDelay(defaultGazeClickDelayMS);
-        }
+        public abstract void StartGazeClickDelay();
 
-        public virtual void StartGazeClickDelay(int customDelayTimeMS)
-        {
-            StopGazeClickDelay();
-            if (isActiveAndEnabled)
-            {
-                gazeClickDelayCoroutine = StartCoroutine(GazeClickDelay(customDelayTimeMS));
-            }
-        }
+        public abstract void StartGazeClickDelay(int customDelayTimeMS);
 
-        public virtual void StopGazeClickDelay()
-        {
-            if (gazeClickDelayCoroutine != null)
-            {
-                StopCoroutine(gazeClickDelayCoroutine);
-                gazeClickDelayCoroutine = null;
-            }
-        }
+        public abstract void StopGazeClickDelay();
 
-        public virtual void CursorEnter(GameObject targetObject, Vector3 intersectionPosition, bool isInteractive)
-        {
-        }
+        public abstract void CursorEnter(GameObject targetObject, Vector3 intersectionPosition, bool isInteractive);
 
-        public virtual void CursorStay(GameObject targetObject, Vector3 intersectionPosition, bool isInteractive)
-        {
-        }
+        public abstract void CursorStay(GameObject targetObject, Vector3 intersectionPosition, bool isInteractive);
 
-        public virtual void CursorExit(GameObject targetObject)
-        {
-            StopGazeClickDelay();
-        }
+        public abstract void CursorExit(GameObject targetObject);
 
-        public virtual void CursorDown()
-        {
-        }
+        public abstract void CursorDown();
 
-        public virtual void CursorUp()
-        {
-        }
+        public abstract void CursorUp();
 
         public virtual void ConfirmGazeClick()
         {
@@ -86,13 +46,6 @@ namespace GalvaRio.CustomInput
             {
                 gazeClickConfirmEvent();
             }
-        }
-
-        private IEnumerator GazeClickDelay(int delayTimeMS)
-        {
-            yield return new WaitForSeconds(delayTimeMS / 1000f);
-            gazeClickDelayCoroutine = null;
-            ConfirmGazeClick();
         }
     }
 }

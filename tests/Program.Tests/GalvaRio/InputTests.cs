@@ -8,16 +8,6 @@ namespace Program.Tests.GalvaRio
 {
     public class InputTests : GalvaRioTestBase
     {
-        private class FakeKeys : IKeyInputProcessor
-        {
-            public string down, up;
-            public bool GetKeyDown(string keyName) { return keyName == down; }
-            public bool GetKeyUp(string keyName) { return keyName == up; }
-            public bool GetKeyHold(string keyName) { return false; }
-        }
-
-        private class TestCursor : RayCursorBase { }
-
         private RayInputReaction Target(string name, out Collider collider)
         {
             var go = new GameObject(name);
@@ -41,62 +31,24 @@ namespace Program.Tests.GalvaRio
         }
 
         [Fact]
-        public void RayInput_GazeEntersConfirmsByKeyAndLeaves()
+        public void RayInput_GazeEntersAndLeaves()
         {
             RayInputDevice device = Device();
             RayInputReaction reaction = Target("hotspot", out Collider collider);
-            int rayIn = 0, rayOut = 0, confirm = 0;
+            int rayIn = 0, rayOut = 0;
             reaction.onRayInEvent.AddListener(() => rayIn++);
             reaction.onRayOutEvent.AddListener(() => rayOut++);
-            reaction.onConfirmEvent.AddListener(() => confirm++);
-
-            var keys = new FakeKeys();
-            var keyDevice = new GameObject("keys").AddComponent<KeyInputDevice>();
-            keyDevice.SetKeyInputProcessor(keys, "Confirm");
-            var keyObject = new GameObject("keyReaction");
-            keyObject.SetActive(false);
-            var keyReaction = keyObject.AddComponent<KeyInputReaction>();
-            SetField(keyReaction, "inputSourceList", new System.Collections.Generic.List<GameObject> { keyDevice.gameObject });
-            keyObject.SetActive(true);
-            device.SetConfirmButtonClick(keyReaction);
 
             Host.gazeTarget = collider;
             Host.Step();
             Host.Step();
             Assert.Equal(1, rayIn);
 
-            keys.down = "Confirm";
-            Host.Step();
-            keys.down = null;
-            keys.up = "Confirm";
-            Host.Step();
-            keys.up = null;
-            Assert.Equal(1, confirm);
-
             Host.gazeTarget = null;
             Host.Step();
             Assert.Equal(1, rayOut);
         }
 
-        [Fact]
-        public void RayInput_GazeDelayClickConfirmsAfterTheDelay()
-        {
-            RayInputDevice device = Device();
-            device.SetNewCursor(new GameObject("cursor").AddComponent<TestCursor>());
-            device.SetEnableGazeClick(true);
-            RayInputReaction reaction = Target("hotspot", out Collider collider);
-            reaction.gazeDelayClickConfirm = true;
-            reaction.gazeDelayClickConfirmUseCustomTime = true;
-            reaction.gazeDelayClickConfirmCustomTimeMS = 500;
-            int confirm = 0;
-            reaction.onConfirmEvent.AddListener(() => confirm++);
-
-            Host.gazeTarget = collider;
-            for (int i = 0; i < 20; i++) Host.Step();
-            Assert.Equal(0, confirm);
-            Assert.True(Host.RunUntil(() => confirm == 1, 60));
-        }
-    
         [Fact]
         public void ScreenInput_ClickAndDragReachTheBoundReaction()
         {
