@@ -2,7 +2,6 @@ namespace PanoramaVideoDemo.VRSystem
 {
     /// <summary>
     /// VR backend of the app. Serialized by index in NodeControllerDefineAsset, so new values go last.
-    /// None and NonVR are other spellings of NoneVR.
     /// </summary>
     public enum XRSystemType
     {
@@ -12,8 +11,6 @@ namespace PanoramaVideoDemo.VRSystem
         Oculus,
         OpenVR,
         PicoVR,
-        None = NoneVR,
-        NonVR = NoneVR,
     }
 
     /// <summary>

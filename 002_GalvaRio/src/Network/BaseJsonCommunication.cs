@@ -13,7 +13,7 @@ namespace GalvaRio.Network
         public BaseJsonCommunication(string _url, string _method, string _jsonBody,
             Action<T> _successCallBack, Action<string> _errorCallback, bool _isAsync)
             : base(_url, _method, string.IsNullOrEmpty(_jsonBody) ? null : Encoding.UTF8.GetBytes(_jsonBody), "application/json",
-                  _successCallBack, _errorCallback, (data) => DataLoader.ConvertData<T>(data, _url), _isAsync)
+                  _successCallBack, _errorCallback, (data) => DataLoader.ConvertData<T>(data, _url))
         {
         }
     }

@@ -23,12 +23,12 @@ namespace GalvaRio.Network
         private readonly Action<string> errorCallback;
 
         public DataLoaderGeneral(string _url, Action<T> _successCallBack, Action<string> _errorCallback, Func<byte[], T> _converter, bool _isAsync)
-            : this(_url, UnityWebRequest.kHttpVerbGET, null, null, _successCallBack, _errorCallback, _converter, _isAsync)
+            : this(_url, UnityWebRequest.kHttpVerbGET, null, null, _successCallBack, _errorCallback, _converter)
         {
         }
 
         protected DataLoaderGeneral(string _url, string _method, byte[] _body, string _contentType,
-            Action<T> _successCallBack, Action<string> _errorCallback, Func<byte[], T> _converter, bool _isAsync)
+            Action<T> _successCallBack, Action<string> _errorCallback, Func<byte[], T> _converter)
             : base(_url, null)
         {
             method = _method;
@@ -37,7 +37,6 @@ namespace GalvaRio.Network
             converter = _converter;
             successCallback = _successCallBack;
             errorCallback = _errorCallback;
-            isAsync = _isAsync;
             StartLoad();
         }
 
