@@ -63,7 +63,7 @@ namespace PanoramaVideoDemo.SceneLibrary
                 hubButton.onClick.AddListener(() => SelectHub(hubIndex));
 
                 if (hubIconPrefab != null && !string.IsNullOrEmpty(hubs[i].iconUrl))
-                    Instantiate(hubIconPrefab, hubButton.transform, false).StartRetrieveImage(hubs[i].iconUrl, null, msg => Debug.LogWarning("ProjectLibrarySceneScript hub icon not loaded: " + msg));
+                    Instantiate(hubIconPrefab, hubButton.transform, false).StartRetrieveImage(hubs[i].iconUrl, null, msg => Debug.LogWarning("ProjectLibrarySceneScript.ShowHubs() hub icon not loaded: " + msg));
             }
         }
 

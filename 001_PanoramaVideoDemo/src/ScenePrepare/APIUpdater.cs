@@ -39,7 +39,7 @@ namespace PanoramaVideoDemo.ScenePrepare
 
         private void OnRootFailed(int errorCode, string userMsg, string techMsg, string stackTrace = null)
         {
-            Debug.LogErrorFormat("APIUpdater: hub data not loaded. code={0} {1}", errorCode, techMsg);
+            Debug.LogErrorFormat("APIUpdater.OnRootFailed() hub data not loaded. code={0} {1}", errorCode, techMsg);
             if (this != null && onDataLoadErrorEvent != null)
                 onDataLoadErrorEvent(errorCode, userMsg, techMsg, stackTrace);
         }

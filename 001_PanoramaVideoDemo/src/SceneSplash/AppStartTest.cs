@@ -17,7 +17,7 @@ namespace PanoramaVideoDemo.SceneSplash
             {
                 appCanStart = canStart;
                 if (!canStart)
-                    Debug.LogErrorFormat("AppStartTest: the platform does not allow the app to start. {0}", message);
+                    Debug.LogErrorFormat("AppStartTest.Start() the platform does not allow the app to start. {0}", message);
             });
         }
     }

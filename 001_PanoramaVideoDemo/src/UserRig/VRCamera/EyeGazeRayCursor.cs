@@ -122,7 +122,10 @@ namespace PanoramaVideoDemo.UserRig.VRCamera
 
         public override void StopGazeClickDelay()
         {
-            if (this.gazeDelayCoroutine != null) this.StopCoroutine(this.gazeDelayCoroutine);
+            if (this.gazeDelayCoroutine != null)
+            {
+                this.StopCoroutine(this.gazeDelayCoroutine);
+            }
             if (this.animatorPropertySetterQueue != null)
             {
                 this.animatorPropertySetterQueue.Enqueue(() => this.gazeClickCDAnimator.SetBool(KEY_IS_HOVER_PARAM, false));
