@@ -5,71 +5,58 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace GalvaRio.CustomInput
-{
-    public abstract class InputDevice : MonoBehaviour
-    {
-        private static int lastDeviceID = 0;
+namespace GalvaRio.CustomInput {
+	public abstract class InputDevice : MonoBehaviour {
+		private static int lastDeviceID = 0;
 
-        protected int deviceID { get; private set; }
+		protected int deviceID { get; private set; }
 
-        protected virtual void Awake()
-        {
-            deviceID = ++lastDeviceID;
-        }
+		protected virtual void Awake() {
+			deviceID = ++lastDeviceID;
+		}
 
-        protected virtual void OnEnable()
-        {
-            RefreshAllReaction();
-        }
+		protected virtual void OnEnable() {
+			RefreshAllReaction();
+		}
 
-        protected virtual void OnDisable()
-        {
-        }
+		protected virtual void OnDisable() {
+		}
 
-        protected abstract void ClearAllReaction();
+		protected abstract void ClearAllReaction();
 
-        /// <summary>
-        /// Drops bound reactions that were destroyed meanwhile.
-        /// </summary>
-        protected abstract void RefreshAllReaction();
+		/// <summary>
+		/// Drops bound reactions that were destroyed meanwhile.
+		/// </summary>
+		protected abstract void RefreshAllReaction();
 
-        protected abstract HashSet<T> GetBindedReactionSet<T>() where T : InputReaction;
+		protected abstract HashSet<T> GetBindedReactionSet<T>() where T : InputReaction;
 
-        protected void BindReactionBase<T>(T reaction) where T : InputReaction
-        {
-            HashSet<T> set = GetBindedReactionSet<T>();
-            if (set != null && reaction != null)
-            {
-                set.Add(reaction);
-            }
-        }
+		protected void BindReactionBase<T>(T reaction) where T : InputReaction {
+			HashSet<T> set = GetBindedReactionSet<T>();
+			if (set != null && reaction != null) {
+				set.Add(reaction);
+			}
+		}
 
-        protected void UnbindReactionBase<T>(T reaction) where T : InputReaction
-        {
-            HashSet<T> set = GetBindedReactionSet<T>();
-            if (set != null)
-            {
-                set.Remove(reaction);
-            }
-        }
+		protected void UnbindReactionBase<T>(T reaction) where T : InputReaction {
+			HashSet<T> set = GetBindedReactionSet<T>();
+			if (set != null) {
+				set.Remove(reaction);
+			}
+		}
 
-        protected void ClearBindedReaction<T>() where T : InputReaction
-        {
-            HashSet<T> set = GetBindedReactionSet<T>();
-            if (set != null)
-            {
-                set.Clear();
-            }
-        }
+		protected void ClearBindedReaction<T>() where T : InputReaction {
+			HashSet<T> set = GetBindedReactionSet<T>();
+			if (set != null) {
+				set.Clear();
+			}
+		}
 
-        protected void RefreshBindedReaction<T>() where T : InputReaction
-        {
-            HashSet<T> set = GetBindedReactionSet<T>();
-            if (set != null)
-            {
-                set.RemoveWhere(x => x == null);
-            }
-        }
-    }
+		protected void RefreshBindedReaction<T>() where T : InputReaction {
+			HashSet<T> set = GetBindedReactionSet<T>();
+			if (set != null) {
+				set.RemoveWhere(x => x == null);
+			}
+		}
+	}
 }

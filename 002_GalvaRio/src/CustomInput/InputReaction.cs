@@ -5,26 +5,20 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace GalvaRio.CustomInput
-{
-    public abstract class InputReaction : MonoBehaviour
-    {
-        [SerializeField]
-        protected List<GameObject> inputSourceList = new List<GameObject>();
+namespace GalvaRio.CustomInput {
+	public abstract class InputReaction : MonoBehaviour {
+		[SerializeField]
+		protected List<GameObject> inputSourceList = new List<GameObject>();
 
-        protected virtual void Awake()
-        {
-            foreach (GameObject inputSource in inputSourceList)
-            {
-                if (inputSource != null)
-                {
-                    AutoBind(inputSource);
-                }
-            }
-        }
+		protected virtual void Awake() {
+			foreach (GameObject inputSource in inputSourceList) {
+				if (inputSource != null) {
+					AutoBind(inputSource);
+				}
+			}
+		}
 
-        protected virtual void AutoBind(GameObject inputSource)
-        {
-        }
-    }
+		protected virtual void AutoBind(GameObject inputSource) {
+		}
+	}
 }

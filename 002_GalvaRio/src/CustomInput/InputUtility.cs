@@ -8,62 +8,50 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace GalvaRio.CustomInput
-{
-    public static class InputUtility
-    {
-        public static void GetRaycastResult(Ray ray, float rayLength, LayerMask includedLayers,
-            ref HashSet<RayInputReaction> activeReactionSet, out RayInputReaction topReaction, out Vector3 topPoint,
-            bool showDebugRay = false)
-        {
-            activeReactionSet.Clear();
-            topReaction = null;
-            topPoint = default;
-            RayInputReaction lowReaction = null;
-            Vector3 lowPoint = default;
+namespace GalvaRio.CustomInput {
+	public static class InputUtility {
+		public static void GetRaycastResult(Ray ray, float rayLength, LayerMask includedLayers,
+			ref HashSet<RayInputReaction> activeReactionSet, out RayInputReaction topReaction, out Vector3 topPoint,
+			bool showDebugRay = false) {
+			activeReactionSet.Clear();
+			topReaction = null;
+			topPoint = default;
+			RayInputReaction lowReaction = null;
+			Vector3 lowPoint = default;
 
-            RaycastHit[] hits = Physics.RaycastAll(ray, rayLength, includedLayers);
-            Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
+			RaycastHit[] hits = Physics.RaycastAll(ray, rayLength, includedLayers);
+			Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
 
-            foreach (RaycastHit hit in hits)
-            {
-                RayInputReaction reaction = hit.collider.GetComponent<RayInputReaction>();
-                if (reaction == null || !reaction.isActiveAndEnabled)
-                {
-                    continue;
-                }
-                activeReactionSet.Add(reaction);
+			foreach (RaycastHit hit in hits) {
+				RayInputReaction reaction = hit.collider.GetComponent<RayInputReaction>();
+				if (reaction == null || !reaction.isActiveAndEnabled) {
+					continue;
+				}
+				activeReactionSet.Add(reaction);
 
-                if (reaction.lowPriority)
-                {
-                    if (lowReaction == null)
-                    {
-                        lowReaction = reaction;
-                        lowPoint = hit.point;
-                    }
-                }
-                else if (topReaction == null || (reaction.highPriority && !topReaction.highPriority))
-                {
-                    topReaction = reaction;
-                    topPoint = hit.point;
-                }
+				if (reaction.lowPriority) {
+					if (lowReaction == null) {
+						lowReaction = reaction;
+						lowPoint = hit.point;
+					}
+				} else if (topReaction == null || (reaction.highPriority && !topReaction.highPriority)) {
+					topReaction = reaction;
+					topPoint = hit.point;
+				}
 
-                if (reaction.blockRay)
-                {
-                    break;
-                }
-            }
+				if (reaction.blockRay) {
+					break;
+				}
+			}
 
-            if (topReaction == null && lowReaction != null)
-            {
-                topReaction = lowReaction;
-                topPoint = lowPoint;
-            }
+			if (topReaction == null && lowReaction != null) {
+				topReaction = lowReaction;
+				topPoint = lowPoint;
+			}
 
-            if (showDebugRay)
-            {
-                Debug.DrawRay(ray.origin, ray.direction * rayLength, topReaction != null ? Color.green : Color.red);
-            }
-        }
-    }
+			if (showDebugRay) {
+				Debug.DrawRay(ray.origin, ray.direction * rayLength, topReaction != null ? Color.green : Color.red);
+			}
+		}
+	}
 }

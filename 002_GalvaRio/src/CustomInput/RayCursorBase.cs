@@ -7,45 +7,40 @@
 using System;
 using UnityEngine;
 
-namespace GalvaRio.CustomInput
-{
-    public abstract class RayCursorBase : MonoBehaviour
-    {
-        public event Action gazeClickConfirmEvent;
+namespace GalvaRio.CustomInput {
+	public abstract class RayCursorBase : MonoBehaviour {
+		public event Action gazeClickConfirmEvent;
 
-        protected bool autoHideCursor = false;
+		protected bool autoHideCursor = false;
 
-        public abstract void EnableCursor();
+		public abstract void EnableCursor();
 
-        public abstract void DisableCursor();
+		public abstract void DisableCursor();
 
-        public virtual void SetCursorAutoHide(bool shouldAutoHide)
-        {
-            autoHideCursor = shouldAutoHide;
-        }
+		public virtual void SetCursorAutoHide(bool shouldAutoHide) {
+			autoHideCursor = shouldAutoHide;
+		}
 
-        public abstract void StartGazeClickDelay();
+		public abstract void StartGazeClickDelay();
 
-        public abstract void StartGazeClickDelay(int customDelayTimeMS);
+		public abstract void StartGazeClickDelay(int customDelayTimeMS);
 
-        public abstract void StopGazeClickDelay();
+		public abstract void StopGazeClickDelay();
 
-        public abstract void CursorEnter(GameObject targetObject, Vector3 intersectionPosition, bool isInteractive);
+		public abstract void CursorEnter(GameObject targetObject, Vector3 intersectionPosition, bool isInteractive);
 
-        public abstract void CursorStay(GameObject targetObject, Vector3 intersectionPosition, bool isInteractive);
+		public abstract void CursorStay(GameObject targetObject, Vector3 intersectionPosition, bool isInteractive);
 
-        public abstract void CursorExit(GameObject targetObject);
+		public abstract void CursorExit(GameObject targetObject);
 
-        public abstract void CursorDown();
+		public abstract void CursorDown();
 
-        public abstract void CursorUp();
+		public abstract void CursorUp();
 
-        public virtual void ConfirmGazeClick()
-        {
-            if (gazeClickConfirmEvent != null)
-            {
-                gazeClickConfirmEvent();
-            }
-        }
-    }
+		public virtual void ConfirmGazeClick() {
+			if (gazeClickConfirmEvent != null) {
+				gazeClickConfirmEvent();
+			}
+		}
+	}
 }
