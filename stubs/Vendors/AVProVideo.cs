@@ -18,8 +18,6 @@ namespace RenderHeads.Media.AVProVideo
 
         public void AddListener(Action<MediaPlayer, EventType, ErrorCode> call) { listeners += call; }
 
-        public void RemoveListener(Action<MediaPlayer, EventType, ErrorCode> call) { listeners -= call; }
-
         public void Invoke(MediaPlayer player, EventType type, ErrorCode code) { listeners?.Invoke(player, type, code); }
     }
 
@@ -27,9 +25,7 @@ namespace RenderHeads.Media.AVProVideo
     {
         bool CanPlay();
         bool IsPlaying();
-        bool IsFinished();
         void Seek(float timeMs);
-        float GetCurrentTimeMs();
     }
 
     public class MediaPlayer : MonoBehaviour
@@ -175,15 +171,11 @@ namespace RenderHeads.Media.AVProVideo
 
             public bool IsPlaying() { return playing; }
 
-            public bool IsFinished() { return finished; }
-
             public void Seek(float timeMs)
             {
                 this.timeMs = durationMs > 0f ? Mathf.Clamp(timeMs, 0f, durationMs) : Mathf.Max(0f, timeMs);
                 finished = false;
             }
-
-            public float GetCurrentTimeMs() { return timeMs; }
         }
     }
 

@@ -9,7 +9,6 @@ namespace UnityEngine
 {
     public static class Resources
     {
-        public static Object Load(string path) => Load(path, typeof(Object));
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
         public static Object Load(string path, Type systemTypeInstance)
         {
@@ -23,25 +22,6 @@ namespace UnityEngine
             }
             return systemTypeInstance.IsInstanceOfType(o) ? o : (o is GameObject g && typeof(Component).IsAssignableFrom(systemTypeInstance) ? g.GetComponent(systemTypeInstance) : null);
         }
-        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
-        public static ResourceRequest LoadAsync(string path, Type type)
-        {
-            var r = new ResourceRequest { m_Asset = Load(path, type) };
-            AsyncOperation op = r;
-            Action tick = null; int frame = Time.frameCount;
-            tick = () => { if (Time.frameCount > frame) { Host.onFrame -= tick; op.Complete(); } };
-            Host.onFrame += tick;
-            return r;
-        }
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            var p = (path ?? "").TrimEnd('/');
-            return Host.s_Resources.Keys.Where(k => p == "" || k.StartsWith(p + "/", StringComparison.OrdinalIgnoreCase) || string.Equals(k, p, StringComparison.OrdinalIgnoreCase))
-                .Select(k => Load<T>(k)).Where(x => x != null).ToArray();
-        }
-        public static void UnloadAsset(Object assetToUnload) { }
-        public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
     }
 
     public class TextAsset : Object
@@ -49,9 +29,6 @@ namespace UnityEngine
         readonly byte[] m_Bytes;
         public TextAsset() : this("") { }
         public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
-        public TextAsset(byte[] bytes, string name = "") { m_Bytes = bytes ?? new byte[0]; this.name = name; }
-        /// <summary>Stand-in: a TextAsset holding a file's bytes, named after the file (without extension).</summary>
-        public static TextAsset FromFile(string path) => new TextAsset(File.ReadAllBytes(path), Path.GetFileNameWithoutExtension(path));
         public string text
         {
             get
@@ -60,8 +37,6 @@ namespace UnityEngine
                 return Encoding.UTF8.GetString(m_Bytes, skip, m_Bytes.Length - skip);
             }
         }
-        public byte[] bytes => (byte[])m_Bytes.Clone();
-        public long dataSize => m_Bytes.Length;
         public override string ToString() => text;
     }
 

@@ -8,8 +8,6 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
-
     public sealed class GameObject : Object
     {
         internal readonly List<Component> m_Components = new List<Component>();
@@ -37,24 +35,11 @@ namespace UnityEngine
         }
         internal GameObject(string name, bool noTransform) { this.name = name; m_Scene = Runtime.CurrentScene; Runtime.Register(this); }
 
-        public static GameObject CreatePrimitive(PrimitiveType type)
-        {
-            var go = new GameObject(type.ToString());
-            go.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = type.ToString() };
-            go.AddComponent<MeshRenderer>();
-            if (type == PrimitiveType.Sphere) go.AddComponent<SphereCollider>();
-            else if (type == PrimitiveType.Plane || type == PrimitiveType.Quad) go.AddComponent<MeshCollider>();
-            else go.AddComponent<BoxCollider>();
-            return go;
-        }
-
         public Transform transform { get { return m_Transform; } }
         public GameObject gameObject { get { return this; } }
         public int layer { get; set; }
         public string tag { get { return m_Tag; } set { m_Tag = string.IsNullOrEmpty(value) ? "Untagged" : value; } }
         public bool CompareTag(string tag) { return m_Tag == tag; }
-        public bool isStatic { get; set; }
-        public Scene scene { get { var s = transform.root.gameObject.m_Scene; return s == null ? default(Scene) : s.handle; } }
         public bool activeSelf { get { return m_ActiveSelf; } }
         public bool activeInHierarchy
         {
@@ -66,7 +51,6 @@ namespace UnityEngine
                 return true;
             }
         }
-        [Obsolete] public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
         public void SetActive(bool value)
         {
@@ -107,11 +91,7 @@ namespace UnityEngine
         IEnumerable<Component> Live() { return m_Components.Where(c => !c.m_Destroyed); }
         public T GetComponent<T>() { foreach (var c in Live()) if (c is T t) return t; return default(T); }
         public Component GetComponent(Type type) { return Live().FirstOrDefault(c => type.IsInstanceOfType(c)); }
-        public Component GetComponent(string type) { return Live().FirstOrDefault(c => c.GetType().Name == type || c.GetType().FullName == type); }
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
         public T[] GetComponents<T>() { return Live().OfType<T>().ToArray(); }
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(Live().OfType<T>()); }
-        public Component[] GetComponents(Type type) { return Live().Where(type.IsInstanceOfType).ToArray(); }
 
         IEnumerable<GameObject> Descendants(bool includeInactive)
         {
@@ -128,36 +108,10 @@ namespace UnityEngine
         }
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive) { return Descendants(includeInactive).SelectMany(g => g.Live()).OfType<T>().FirstOrDefault(); }
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
-        public Component GetComponentInChildren(Type type, bool includeInactive) { return Descendants(includeInactive).SelectMany(g => g.Live()).FirstOrDefault(type.IsInstanceOfType); }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return Descendants(includeInactive).SelectMany(g => g.Live()).OfType<T>().ToArray(); }
-        public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return Descendants(includeInactive).SelectMany(g => g.Live()).Where(type.IsInstanceOfType).ToArray(); }
-        public T GetComponentInParent<T>() { return GetComponentInParent<T>(false); }
-        public T GetComponentInParent<T>(bool includeInactive) { return Ancestors(includeInactive).SelectMany(g => g.Live()).OfType<T>().FirstOrDefault(); }
-        public Component GetComponentInParent(Type type) { return Ancestors(false).SelectMany(g => g.Live()).FirstOrDefault(type.IsInstanceOfType); }
         public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
         public T[] GetComponentsInParent<T>(bool includeInactive) { return Ancestors(includeInactive).SelectMany(g => g.Live()).OfType<T>().ToArray(); }
-
-        // --- messages ---
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            bool any = false;
-            foreach (var mb in Live().OfType<MonoBehaviour>().ToArray()) any |= Runtime.InvokeMessage(mb, methodName, value);
-            if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var g in Descendants(false).ToArray()) g.SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-        }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var g in Ancestors(false).ToArray()) g.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-        }
 
         // --- find ---
         public static GameObject Find(string name)
@@ -174,8 +128,5 @@ namespace UnityEngine
             }
             return Runtime.LiveGameObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject FindGameObjectWithTag(string tag) { return Runtime.LiveGameObjects().FirstOrDefault(g => g.m_Tag == tag && g.activeInHierarchy); }
-        public static GameObject[] FindGameObjectsWithTag(string tag) { return Runtime.LiveGameObjects().Where(g => g.m_Tag == tag && g.activeInHierarchy).ToArray(); }
     }
 }

@@ -23,34 +23,11 @@ namespace UnityEngine
         JoystickButton10, JoystickButton11, JoystickButton12, JoystickButton13, JoystickButton14, JoystickButton15, JoystickButton16, JoystickButton17, JoystickButton18, JoystickButton19
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-    public enum TouchType { Direct, Indirect, Stylus }
-    public struct Touch
-    {
-        public int fingerId { get; set; }
-        public Vector2 position { get; set; }
-        public Vector2 rawPosition { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
-        public TouchPhase phase { get; set; }
-        public TouchType type { get; set; }
-        public float pressure { get; set; }
-    }
-
     public class Gyroscope
     {
         public bool enabled { get; set; }
         public Quaternion attitude => Quaternion.identity;
-        public Vector3 rotationRate => Vector3.zero;
-        public Vector3 rotationRateUnbiased => Vector3.zero;
-        public Vector3 gravity => new Vector3(0, -1, 0);
-        public Vector3 userAcceleration => Vector3.zero;
-        public float updateInterval { get; set; } = 0.0167f;
     }
-
-    public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
-    public enum IMECompositionMode { Auto, On, Off }
 
     public static class Input
     {
@@ -89,27 +66,8 @@ namespace UnityEngine
 
         static bool Mouse(KeyCode k, bool[] arr) => k >= KeyCode.Mouse0 && k <= KeyCode.Mouse6 && arr[k - KeyCode.Mouse0];
         public static bool GetKey(KeyCode key) => s_Held.Contains(key) || Mouse(key, s_Mouse);
-        public static bool GetKeyDown(KeyCode key) => s_Down.Contains(key) || Mouse(key, s_MouseDown);
         public static bool GetKeyUp(KeyCode key) => s_Up.Contains(key) || Mouse(key, s_MouseUp);
-        public static bool GetKey(string name) => GetKey(Parse(name));
-        public static bool GetKeyDown(string name) => GetKeyDown(Parse(name));
-        public static bool GetKeyUp(string name) => GetKeyUp(Parse(name));
-        static KeyCode Parse(string name)
-        {
-            name = name.Trim().ToLowerInvariant();
-            switch (name)
-            {
-                case "escape": return KeyCode.Escape; case "space": return KeyCode.Space; case "return": case "enter": return KeyCode.Return;
-                case "up": return KeyCode.UpArrow; case "down": return KeyCode.DownArrow; case "left": return KeyCode.LeftArrow; case "right": return KeyCode.RightArrow;
-                case "left ctrl": return KeyCode.LeftControl; case "right ctrl": return KeyCode.RightControl; case "left alt": return KeyCode.LeftAlt; case "right alt": return KeyCode.RightAlt;
-                case "left shift": return KeyCode.LeftShift; case "right shift": return KeyCode.RightShift; case "backspace": return KeyCode.Backspace; case "tab": return KeyCode.Tab;
-            }
-            if (name.Length == 1 && name[0] >= '0' && name[0] <= '9') return KeyCode.Alpha0 + (name[0] - '0');
-            if (Enum.TryParse(name, true, out KeyCode k)) return k;
-            throw new ArgumentException("Input Key named: " + name + " is unknown");
-        }
 
-        public static bool GetMouseButton(int b) => b >= 0 && b < 7 && s_Mouse[b];
         public static bool GetMouseButtonDown(int b) => b >= 0 && b < 7 && s_MouseDown[b];
         public static bool GetMouseButtonUp(int b) => b >= 0 && b < 7 && s_MouseUp[b];
 
@@ -126,32 +84,12 @@ namespace UnityEngine
                 default: return new KeyCode[0];
             }
         }
-        public static bool GetButton(string name) => ButtonKeys(name).Any(GetKey) || (s_Axes.TryGetValue(name, out var v) && v != 0);
-        public static bool GetButtonDown(string name) => ButtonKeys(name).Any(GetKeyDown);
         public static bool GetButtonUp(string name) => ButtonKeys(name).Any(GetKeyUp);
         public static float GetAxis(string name) => s_Axes.TryGetValue(name, out var v) ? v : 0f;
-        public static float GetAxisRaw(string name) => s_Axes.TryGetValue(name, out var v) ? v : 0f;
-        public static void ResetInputAxes() { s_Axes.Clear(); }
 
         public static Vector3 mousePosition { get; internal set; } = new Vector3(960, 540, 0);
-        public static Vector2 mouseScrollDelta => Vector2.zero;
         public static bool mousePresent => true;
-        public static bool anyKey => s_Held.Count > 0 || s_Mouse.Any(x => x);
-        public static bool anyKeyDown => s_Down.Count > 0 || s_MouseDown.Any(x => x);
-        public static string inputString => "";
-        public static int touchCount => 0;
-        public static Touch[] touches => new Touch[0];
-        public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
-        public static bool touchSupported => false;
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool simulateMouseWithTouches { get; set; } = true;
         public static Gyroscope gyro => s_Gyro;
-        public static Vector3 acceleration => Vector3.zero;
-        public static DeviceOrientation deviceOrientation => DeviceOrientation.Unknown;
-        public static bool compensateSensors { get; set; } = true;
-        public static IMECompositionMode imeCompositionMode { get; set; }
-        public static string compositionString => "";
-        public static Vector2 compositionCursorPos { get; set; }
         public static string[] GetJoystickNames() => new string[0];
     }
 }

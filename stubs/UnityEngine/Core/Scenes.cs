@@ -7,22 +7,13 @@ using UnityEngine.StandIn;
 namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode { Single, Additive }
-    public enum UnloadSceneOptions { None, UnloadAllEmbeddedSceneObjects }
 
     public struct Scene : IEquatable<Scene>
     {
         readonly Runtime.SceneData m_Data;
         internal Scene(Runtime.SceneData d) { m_Data = d; }
         public string name => m_Data?.name;
-        public int buildIndex => m_Data?.buildIndex ?? -1;
-        public string path => m_Data == null ? "" : "Assets/Scenes/" + m_Data.name + ".unity";
-        public bool isLoaded => m_Data != null && (SceneManager.s_Loaded.Contains(m_Data) || m_Data == Runtime.DontDestroyScene);
-        public bool IsValid() => m_Data != null;
         public int handle => m_Data == null ? 0 : m_Data.GetHashCode();
-        public int rootCount => m_Data == null ? 0 : Runtime.SceneRoots(m_Data).Count();
-        public GameObject[] GetRootGameObjects() => m_Data == null ? new GameObject[0] : Runtime.SceneRoots(m_Data).ToArray();
-        public static bool operator ==(Scene a, Scene b) => a.m_Data == b.m_Data;
-        public static bool operator !=(Scene a, Scene b) => a.m_Data != b.m_Data;
         public bool Equals(Scene o) => m_Data == o.m_Data;
         public override bool Equals(object o) => o is Scene s && s.m_Data == m_Data;
         public override int GetHashCode() => handle;
@@ -38,21 +29,8 @@ namespace UnityEngine.SceneManagement
 
         internal static void ResetState() { s_Loaded.Clear(); s_Pending.Clear(); sceneLoaded = null; sceneUnloaded = null; activeSceneChanged = null; }
 
-        public static int sceneCount => s_Loaded.Count;
-        public static int sceneCountInBuildSettings => Host.s_SceneOrder.Count;
         public static Scene GetActiveScene() => Runtime.CurrentScene.handle;
-        public static bool SetActiveScene(Scene scene)
-        {
-            var d = s_Loaded.FirstOrDefault(x => x.handle == scene);
-            if (d == null) return false;
-            var old = Runtime.CurrentScene.handle; Runtime.CurrentScene = d; activeSceneChanged?.Invoke(old, scene);
-            return true;
-        }
-        public static Scene GetSceneAt(int index) => s_Loaded[index].handle;
-        public static Scene GetSceneByName(string name) => s_Loaded.FirstOrDefault(x => x.name == name)?.handle ?? default(Scene);
-        public static Scene GetSceneByBuildIndex(int index) => s_Loaded.FirstOrDefault(x => x.buildIndex == index)?.handle ?? default(Scene);
 
-        static string NameOf(int index) => index >= 0 && index < Host.s_SceneOrder.Count ? Host.s_SceneOrder[index] : null;
         static bool Check(string name)
         {
             if (name != null && Host.s_Scenes.ContainsKey(name)) return true;
@@ -62,7 +40,6 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
         public static void LoadScene(string sceneName, LoadSceneMode mode) { if (Check(sceneName)) s_Pending.Add((sceneName, mode, null)); }
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) { LoadScene(NameOf(sceneBuildIndex), mode); }
         public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
@@ -71,16 +48,6 @@ namespace UnityEngine.SceneManagement
             s_Pending.Add((sceneName, mode, op));
             return op;
         }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) { return LoadSceneAsync(NameOf(sceneBuildIndex), mode); }
-        public static AsyncOperation UnloadSceneAsync(string sceneName)
-        {
-            var d = s_Loaded.FirstOrDefault(x => x.name == sceneName);
-            var op = new AsyncOperation();
-            if (d == null) return null;
-            Unload(d); op.Complete();
-            return op;
-        }
-        public static AsyncOperation UnloadSceneAsync(Scene scene) { return UnloadSceneAsync(scene.name); }
 
         static void Unload(Runtime.SceneData d)
         {
@@ -126,4 +93,3 @@ namespace UnityEngine.SceneManagement
         }
     }
 }
-

@@ -9,8 +9,6 @@ namespace UnityEngine.Networking
     {
         public bool isDone { get; private set; }
         public byte[] data { get { return GetData(); } }
-        public string text { get { return GetText(); } }
-        public string error { get; internal set; }
 
         protected virtual byte[] GetData() { return null; }
         protected virtual string GetText() { var d = GetData(); return d == null ? "" : Encoding.UTF8.GetString(d); }
@@ -33,7 +31,6 @@ namespace UnityEngine.Networking
         readonly MemoryStream m_Stream = new MemoryStream();
         protected override bool ReceiveData(byte[] data, int dataLength) { m_Stream.Write(data, 0, dataLength); return true; }
         protected override byte[] GetData() { return m_Stream.ToArray(); }
-        public static string GetContent(UnityWebRequest www) { return www.downloadHandler.text; }
     }
 
     /// <summary>Streams the body into a file; its folder is created; removeFileOnAbort deletes it on Abort.</summary>
@@ -78,11 +75,6 @@ namespace UnityEngine.Networking
     {
         readonly byte[] m_Buffer;
         public DownloadHandlerScript() { }
-        public DownloadHandlerScript(byte[] preallocatedBuffer)
-        {
-            if (preallocatedBuffer == null || preallocatedBuffer.Length < 1) throw new ArgumentException("Cannot create preallocated download handler, buffer is empty");
-            m_Buffer = preallocatedBuffer;
-        }
         internal override bool Receive(byte[] chunk, int count)
         {
             if (m_Buffer == null) return ReceiveData(chunk, count);
@@ -101,7 +93,6 @@ namespace UnityEngine.Networking
         internal byte[] m_Data;
         public byte[] data { get { return m_Data; } }
         public string contentType { get; set; }
-        public float progress { get; internal set; }
         public virtual void Dispose() { }
     }
 

@@ -20,10 +20,6 @@ namespace UnityEngine.Networking
 
         public const string kHttpVerbGET = "GET";
         public const string kHttpVerbHEAD = "HEAD";
-        public const string kHttpVerbPOST = "POST";
-        public const string kHttpVerbPUT = "PUT";
-        public const string kHttpVerbCREATE = "CREATE";
-        public const string kHttpVerbDELETE = "DELETE";
 
         static readonly HttpClient s_Client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = true }) { Timeout = Timeout.InfiniteTimeSpan };
         static readonly List<UnityWebRequest> s_Running = new List<UnityWebRequest>();
@@ -38,8 +34,6 @@ namespace UnityEngine.Networking
         bool m_Started, m_Aborted, m_Disposed;
 
         public UnityWebRequest() : this(null, kHttpVerbGET) { }
-        public UnityWebRequest(string url) : this(url, kHttpVerbGET) { }
-        public UnityWebRequest(Uri uri) : this(uri.AbsoluteUri, kHttpVerbGET) { }
         public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
         public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler) : this(url, method)
         {
@@ -48,14 +42,10 @@ namespace UnityEngine.Networking
         }
 
         public string url { get; set; }
-        public Uri uri { get { return new Uri(url); } set { url = value.AbsoluteUri; } }
         public string method { get; set; }
         public DownloadHandler downloadHandler { get; set; }
         public UploadHandler uploadHandler { get; set; }
         public int timeout { get; set; }
-        public int redirectLimit { get; set; } = 32;
-        public bool chunkedTransfer { get; set; }
-        public bool useHttpContinue { get; set; } = true;
         public bool disposeDownloadHandlerOnDispose { get; set; } = true;
         public bool disposeUploadHandlerOnDispose { get; set; } = true;
         public bool isDone { get; private set; }
@@ -64,10 +54,8 @@ namespace UnityEngine.Networking
         public long responseCode { get; private set; }
         public ulong downloadedBytes { get; private set; }
         public ulong uploadedBytes { get; private set; }
-        public bool isModifiable { get { return !m_Started; } }
         [Obsolete] public bool isNetworkError { get { return result == Result.ConnectionError || result == Result.DataProcessingError; } }
         [Obsolete] public bool isHttpError { get { return result == Result.ProtocolError; } }
-        public float uploadProgress { get { return !m_Started ? -1f : isDone || uploadHandler == null ? 1f : uploadedBytes > 0 ? 1f : 0f; } }
         public float downloadProgress
         {
             get
@@ -80,33 +68,7 @@ namespace UnityEngine.Networking
         }
 
         // --- factories (Unity ~2019 API) ---
-        public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null); }
-        public static UnityWebRequest Get(Uri uri) { return Get(uri.AbsoluteUri); }
         public static UnityWebRequest Head(string uri) { return new UnityWebRequest(uri, kHttpVerbHEAD); }
-        public static UnityWebRequest Head(Uri uri) { return Head(uri.AbsoluteUri); }
-        public static UnityWebRequest Delete(string uri) { return new UnityWebRequest(uri, kHttpVerbDELETE); }
-        public static UnityWebRequest Put(string uri, byte[] bodyData) { return new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData)); }
-        public static UnityWebRequest Put(string uri, string bodyData) { return Put(uri, Encoding.UTF8.GetBytes(bodyData)); }
-        /// <summary>As in Unity 2019: the string is URL-escaped and sent as application/x-www-form-urlencoded.</summary>
-        public static UnityWebRequest Post(string uri, string postData)
-        {
-            byte[] data = string.IsNullOrEmpty(postData) ? null : Encoding.UTF8.GetBytes(WWWForm.Escape(postData));
-            return new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(data) { contentType = "application/x-www-form-urlencoded" });
-        }
-        public static UnityWebRequest Post(string uri, WWWForm formData)
-        {
-            var req = new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(formData.data));
-            foreach (var h in formData.headers) req.SetRequestHeader(h.Key, h.Value);
-            return req;
-        }
-        public static UnityWebRequest Post(string uri, Dictionary<string, string> formFields)
-        {
-            var form = new WWWForm();
-            foreach (var f in formFields) form.AddField(f.Key, f.Value);
-            return Post(uri, form);
-        }
-        public static string EscapeURL(string s) { return WWWForm.Escape(s); }
-        public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s.Replace('+', ' ')); }
 
         public void SetRequestHeader(string name, string value)
         {
@@ -114,7 +76,6 @@ namespace UnityEngine.Networking
             m_RequestHeaders[name] = value;
         }
         public string GetRequestHeader(string name) { return m_RequestHeaders.TryGetValue(name, out var v) ? v : null; }
-        public string GetResponseHeader(string name) { return m_ResponseHeaders != null && m_ResponseHeaders.TryGetValue(name, out var v) ? v : null; }
         public Dictionary<string, string> GetResponseHeaders() { return m_ResponseHeaders; }
 
         public UnityWebRequestAsyncOperation SendWebRequest()
@@ -131,7 +92,6 @@ namespace UnityEngine.Networking
             Task.Run(() => Transfer(m_Cancel.Token));
             return m_Operation;
         }
-        [Obsolete] public UnityWebRequestAsyncOperation Send() { return SendWebRequest(); }
 
         public void Abort()
         {

@@ -64,12 +64,10 @@ namespace UnityEngine.StandIn
 
         public static void PressKey(KeyCode key) { Input.s_PendingKeys.Enqueue(key); }
         public static void SetMouseButton(int button, bool down) { Input.s_PendingMouse.Enqueue((button, down)); }
-        public static void SetAxis(string name, float value) { Input.s_Axes[name] = value; }
         public static void SetMousePosition(Vector3 position) { Input.mousePosition = position; }
         public static Collider gazeTarget { get; set; }
 
         public static void SendApplicationFocus(bool focus) { Application.isFocused = focus; Application.RaiseFocus(focus); Runtime.Broadcast("OnApplicationFocus", focus); }
-        public static void SendApplicationPause(bool pause) { Runtime.Broadcast("OnApplicationPause", pause); }
         public static void Quit()
         {
             Runtime.Broadcast("OnApplicationQuit", null);

@@ -20,7 +20,6 @@ namespace UnityEngine.StandIn
         static readonly Dictionary<(Type, string, int), MethodInfo> s_Methods = new Dictionary<(Type, string, int), MethodInfo>();
         internal static SceneData DontDestroyScene = NewScene("DontDestroyOnLoad", -1);
         internal static SceneData CurrentScene = NewScene("", -1);
-        static int s_NextSceneHandle = 1;
 
         class Invocation { public MonoBehaviour owner; public string method; public float due; public float rate; }
 
@@ -43,7 +42,6 @@ namespace UnityEngine.StandIn
         internal static void Register(Object o) { s_Objects.Add(o); }
         internal static IEnumerable<GameObject> LiveGameObjects() { return s_Objects.OfType<GameObject>().Where(g => !g.m_Destroyed && !IsAsset(g)).ToList(); }
         internal static IEnumerable<GameObject> SceneRoots(SceneData s) { return s_Objects.OfType<GameObject>().Where(g => !g.m_Destroyed && !g.m_IsPrefab && g.transform.parent == null && g.m_Scene == s).ToList(); }
-        internal static int RootIndex(Transform t) { return SceneRoots(t.gameObject.m_Scene).ToList().IndexOf(t.gameObject); }
         static bool IsAsset(GameObject g) { for (var t = g.transform; t != null; t = t.m_Parent) if (t.m_GameObject.m_IsPrefab) return true; return false; }
 
         internal static IEnumerable<Object> FindLive(Type type, bool includeInactive)
@@ -228,9 +226,7 @@ namespace UnityEngine.StandIn
         }
 
         // --- Invoke ---
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float rate) { s_Invokes.Add(new Invocation { owner = owner, method = method, due = Time.time + time, rate = rate }); }
         internal static void CancelInvoke(MonoBehaviour owner, string method) { s_Invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method)); }
-        internal static bool IsInvoking(MonoBehaviour owner, string method) { return s_Invokes.Any(i => i.owner == (object)owner && (method == null || i.method == method)); }
         static void RunInvokes()
         {
             foreach (var inv in s_Invokes.ToArray())

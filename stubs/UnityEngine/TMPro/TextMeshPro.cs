@@ -8,19 +8,12 @@ namespace TMPro
 {
     public enum TextRenderFlags { DontRender = 0x0, Render = 0xFF }
 
-    public enum TextAlignmentOptions
-    {
-        TopLeft = 257, Top = 258, TopRight = 260, Left = 513, Center = 514, Right = 516,
-        BottomLeft = 1025, Bottom = 1026, BottomRight = 1028, Justified = 528
-    }
-
     public struct TMP_CharacterInfo
     {
         public char character;
         public int index;
         public bool isVisible;
         public int vertexIndex;
-        public int materialReferenceIndex;
         public int lineNumber;
         public float pointSize;
         public float origin;
@@ -64,7 +57,6 @@ namespace TMPro
 
         [SerializeField] protected string m_text = string.Empty;
         [SerializeField] protected float m_fontSize = 36f;
-        [SerializeField] protected TextAlignmentOptions m_textAlignment = TextAlignmentOptions.TopLeft;
         [SerializeField] protected bool m_isRichText = true;
         protected Mesh m_mesh;
         TMP_TextInfo m_textInfo;
@@ -74,11 +66,7 @@ namespace TMPro
         protected abstract float emScale { get; }
 
         public virtual string text { get { return m_text; } set { if (m_text == value) return; m_text = value ?? string.Empty; havePropertiesChanged = true; SetVerticesDirty(); } }
-        public void SetText(string sourceText) { text = sourceText; }
         public override Color color { get { return base.color; } set { if (base.color == value) return; base.color = value; havePropertiesChanged = true; } }
-        public float fontSize { get { return m_fontSize; } set { if (m_fontSize == value) return; m_fontSize = value; havePropertiesChanged = true; SetVerticesDirty(); } }
-        public TextAlignmentOptions alignment { get { return m_textAlignment; } set { m_textAlignment = value; havePropertiesChanged = true; SetVerticesDirty(); } }
-        public bool richText { get { return m_isRichText; } set { m_isRichText = value; havePropertiesChanged = true; SetVerticesDirty(); } }
         public bool havePropertiesChanged { get; set; } = true;
         public TextRenderFlags renderMode { get; set; } = TextRenderFlags.Render;
         public TMP_TextInfo textInfo { get { if (m_textInfo == null) m_textInfo = new TMP_TextInfo(this); return m_textInfo; } }
@@ -172,10 +160,5 @@ namespace TMPro
                 return m_mesh;
             }
         }
-    }
-
-    public class TextMeshProUGUI : TMP_Text
-    {
-        protected override float emScale { get { return 1f; } }
     }
 }

@@ -21,20 +21,14 @@ namespace UnityEngine.UI
 
         [SerializeField] protected Material m_Material;
         [SerializeField] private Color m_Color = Color.white;
-        [SerializeField] private bool m_RaycastTarget = true;
         bool m_VertsDirty, m_MaterialDirty;
 
         protected static Mesh workerMesh { get { if (s_Mesh == null) s_Mesh = new Mesh { name = "Shared UI Mesh" }; return s_Mesh; } }
 
         public virtual Color color { get { return m_Color; } set { if (m_Color == value) return; m_Color = value; SetVerticesDirty(); } }
-        public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
         public virtual Material defaultMaterial { get { return null; } }
         public virtual Material material { get { return m_Material != null ? m_Material : defaultMaterial; } set { if (m_Material == value) return; m_Material = value; SetMaterialDirty(); } }
-        public virtual Material materialForRendering { get { return material; } }
-        public virtual Texture mainTexture { get { return null; } }
         public RectTransform rectTransform { get { return transform as RectTransform; } }
-        public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
-        public int depth { get { return -1; } }
 
         public virtual void SetAllDirty() { SetLayoutDirty(); SetVerticesDirty(); SetMaterialDirty(); }
         public virtual void SetLayoutDirty() { }
@@ -44,7 +38,6 @@ namespace UnityEngine.UI
         protected override void OnEnable() { base.OnEnable(); SetAllDirty(); }
         protected override void OnDisable() { s_Dirty.Remove(this); base.OnDisable(); }
         protected override void OnRectTransformDimensionsChange() { if (gameObject.activeInHierarchy) SetVerticesDirty(); }
-        protected override void OnDidApplyAnimationProperties() { SetAllDirty(); }
 
         /// <summary>The stand-in rebuilds the geometry on PreRender whether or not it was marked dirty.</summary>
         public virtual void Rebuild(CanvasUpdate update)
@@ -77,9 +70,6 @@ namespace UnityEngine.UI
             vh.AddTriangle(2, 3, 0);
         }
 
-        public virtual void SetNativeSize() { }
-        public virtual bool Raycast(Vector2 sp, Camera eventCamera) { return isActiveAndEnabled && raycastTarget; }
-
         static void MarkDirty(Graphic g)
         {
             s_Dirty.Add(g);
@@ -103,8 +93,6 @@ namespace UnityEngine.UI
 
     public abstract class MaskableGraphic : Graphic
     {
-        [SerializeField] private bool m_Maskable = true;
-        public bool maskable { get { return m_Maskable; } set { m_Maskable = value; } }
     }
 
     public abstract class BaseMeshEffect : UIBehaviour, IMeshModifier
@@ -114,7 +102,6 @@ namespace UnityEngine.UI
 
         protected override void OnEnable() { base.OnEnable(); if (graphic != null) graphic.SetVerticesDirty(); }
         protected override void OnDisable() { if (graphic != null) graphic.SetVerticesDirty(); base.OnDisable(); }
-        protected override void OnDidApplyAnimationProperties() { if (graphic != null) graphic.SetVerticesDirty(); }
 
         public abstract void ModifyMesh(VertexHelper vh);
     }

@@ -45,7 +45,6 @@ namespace UnityEngine.UI
         public void Dispose() { Clear(); }
 
         public int currentVertCount { get { return m_Positions.Count; } }
-        public int currentIndexCount { get { return m_Indices.Count; } }
 
         public void PopulateUIVertex(ref UIVertex vertex, int i)
         {
@@ -83,38 +82,7 @@ namespace UnityEngine.UI
         }
         public void AddVert(Vector3 position, Color32 color, Vector4 uv0, Vector4 uv1, Vector3 normal, Vector4 tangent) { AddVert(position, color, uv0, uv1, Vector4.zero, Vector4.zero, normal, tangent); }
         public void AddVert(Vector3 position, Color32 color, Vector4 uv0) { AddVert(position, color, uv0, Vector4.zero, UIVertex.simpleVert.normal, UIVertex.simpleVert.tangent); }
-        public void AddVert(UIVertex v) { AddVert(v.position, v.color, v.uv0, v.uv1, v.uv2, v.uv3, v.normal, v.tangent); }
 
         public void AddTriangle(int idx0, int idx1, int idx2) { m_Indices.Add(idx0); m_Indices.Add(idx1); m_Indices.Add(idx2); }
-
-        public void AddUIVertexQuad(UIVertex[] verts)
-        {
-            int start = currentVertCount;
-            for (int i = 0; i < 4; i++) AddVert(verts[i]);
-            AddTriangle(start, start + 1, start + 2);
-            AddTriangle(start + 2, start + 3, start);
-        }
-
-        public void AddUIVertexStream(List<UIVertex> verts, List<int> indices)
-        {
-            if (verts != null) foreach (var v in verts) AddVert(v);
-            if (indices != null) m_Indices.AddRange(indices);
-        }
-
-        public void AddUIVertexTriangleStream(List<UIVertex> verts)
-        {
-            if (verts == null) return;
-            int start = currentVertCount;
-            foreach (var v in verts) AddVert(v);
-            for (int i = 0; i < verts.Count; i++) m_Indices.Add(start + i);
-        }
-
-        /// <summary>The triangle list: one vertex per index.</summary>
-        public void GetUIVertexStream(List<UIVertex> stream)
-        {
-            stream.Clear();
-            var v = new UIVertex();
-            foreach (int i in m_Indices) { PopulateUIVertex(ref v, i); stream.Add(v); }
-        }
     }
 }

@@ -12,23 +12,14 @@ using UnityEngine.StandIn;
 namespace UnityEngine.Video
 {
     public enum VideoSource { VideoClip = 0, Url = 1 }
-    public enum VideoRenderMode { CameraFarPlane = 0, CameraNearPlane = 1, RenderTexture = 2, MaterialOverride = 3, APIOnly = 4 }
-    public enum VideoAudioOutputMode { None = 0, AudioSource = 1, Direct = 2, APIOnly = 3 }
-    public enum VideoAspectRatio { NoScaling = 0, FitVertically = 1, FitHorizontally = 2, FitInside = 3, FitOutside = 4, Stretch = 5 }
-    public enum VideoTimeSource { AudioDSPTimeSource = 0, GameTimeSource = 1 }
 
     public sealed class VideoClip : Object
     {
         public VideoClip() { }
-        /// <summary>Stand-in: a clip backed by a movie file; the player reads its header on Prepare.</summary>
-        public VideoClip(string originalPath) { this.originalPath = originalPath; name = Path.GetFileNameWithoutExtension(originalPath); }
         public string originalPath { get; internal set; }
         public double length { get; internal set; }
-        public ulong frameCount { get; internal set; }
-        public double frameRate { get; internal set; }
         public uint width { get; internal set; }
         public uint height { get; internal set; }
-        public ushort audioTrackCount { get; internal set; }
     }
 
     public sealed class VideoPlayer : Behaviour
@@ -36,7 +27,6 @@ namespace UnityEngine.Video
         public delegate void EventHandler(VideoPlayer source);
         public delegate void ErrorEventHandler(VideoPlayer source, string message);
         public delegate void FrameReadyEventHandler(VideoPlayer source, long frameIdx);
-        public delegate void TimeEventHandler(VideoPlayer source, double seconds);
 
         public event EventHandler prepareCompleted;
         public event EventHandler loopPointReached;
@@ -45,7 +35,6 @@ namespace UnityEngine.Video
         public event EventHandler seekCompleted;
         public event ErrorEventHandler errorReceived;
         public event FrameReadyEventHandler frameReady;
-        public event TimeEventHandler clockResyncOccurred;
 
         const float kFrameRate = 30f;
         static readonly List<VideoPlayer> s_Live = new List<VideoPlayer>();
@@ -61,39 +50,19 @@ namespace UnityEngine.Video
         volatile Probe m_Probe;
         double m_Time;
         long m_LastFrame = -1;
-        readonly Dictionary<ushort, bool> m_Mute = new Dictionary<ushort, bool>(), m_TrackEnabled = new Dictionary<ushort, bool>();
+        readonly Dictionary<ushort, bool> m_Mute = new Dictionary<ushort, bool>();
         readonly Dictionary<ushort, float> m_Volume = new Dictionary<ushort, float>();
-        readonly Dictionary<ushort, AudioSource> m_AudioSources = new Dictionary<ushort, AudioSource>();
 
         public VideoSource source { get { return m_Source; } set { if (m_Source == value) return; m_Source = value; ResetPlayer(); } }
         public string url { get { return m_Url; } set { if (m_Url == value) return; m_Url = value; if (m_Source == VideoSource.Url) ResetPlayer(); } }
         public VideoClip clip { get { return m_Clip; } set { if (m_Clip == value) return; m_Clip = value; if (m_Source == VideoSource.VideoClip) ResetPlayer(); } }
-        public bool playOnAwake { get; set; } = true;
-        public bool waitForFirstFrame { get; set; } = true;
         public bool isLooping { get; set; }
         public bool skipOnDrop { get; set; } = true;
         public bool sendFrameReadyEvents { get; set; }
         public float playbackSpeed { get; set; } = 1f;
-        public VideoRenderMode renderMode { get; set; } = VideoRenderMode.MaterialOverride;
-        public RenderTexture targetTexture { get; set; }
-        public Renderer targetMaterialRenderer { get; set; }
-        public string targetMaterialProperty { get; set; } = "_MainTex";
-        public Camera targetCamera { get; set; }
-        public float targetCameraAlpha { get; set; } = 1f;
-        public VideoAspectRatio aspectRatio { get; set; } = VideoAspectRatio.FitHorizontally;
-        public VideoAudioOutputMode audioOutputMode { get; set; } = VideoAudioOutputMode.AudioSource;
-        public VideoTimeSource timeSource { get; set; } = VideoTimeSource.GameTimeSource;
-        public ushort controlledAudioTrackCount { get; set; } = 1;
-        public ushort audioTrackCount { get { return (ushort)(isPrepared ? 1 : 0); } }
 
         public bool isPrepared { get; private set; }
         public bool isPlaying { get; private set; }
-        public bool isPaused { get { return isPrepared && !isPlaying; } }
-        public bool canSetTime { get { return true; } }
-        public bool canSetSkipOnDrop { get { return true; } }
-        public bool canSetPlaybackSpeed { get { return true; } }
-        public bool canStep { get { return true; } }
-        public bool canSetTimeSource { get { return true; } }
         public Texture texture { get; private set; }
         public double length { get; private set; }
         public float frameRate { get { return isPrepared ? kFrameRate : 0f; } }
@@ -112,14 +81,9 @@ namespace UnityEngine.Video
             set { time = value / (double)kFrameRate; }
         }
 
-        public void EnableAudioTrack(ushort trackIndex, bool enabled) { m_TrackEnabled[trackIndex] = enabled; }
-        public bool IsAudioTrackEnabled(ushort trackIndex) { return !m_TrackEnabled.TryGetValue(trackIndex, out var e) || e; }
-        public void SetTargetAudioSource(ushort trackIndex, AudioSource source) { m_AudioSources[trackIndex] = source; }
-        public AudioSource GetTargetAudioSource(ushort trackIndex) { return m_AudioSources.TryGetValue(trackIndex, out var s) ? s : null; }
         public void SetDirectAudioMute(ushort trackIndex, bool mute) { m_Mute[trackIndex] = mute; }
         public bool GetDirectAudioMute(ushort trackIndex) { return m_Mute.TryGetValue(trackIndex, out var m) && m; }
         public void SetDirectAudioVolume(ushort trackIndex, float volume) { m_Volume[trackIndex] = Mathf.Clamp01(volume); }
-        public float GetDirectAudioVolume(ushort trackIndex) { return m_Volume.TryGetValue(trackIndex, out var v) ? v : 1f; }
 
         public void Prepare()
         {
@@ -158,8 +122,6 @@ namespace UnityEngine.Video
             m_PlayRequested = false;
             ResetPlayer();
         }
-
-        public void StepForward() { frame = frame + 1; }
 
         void ResetPlayer()
         {
