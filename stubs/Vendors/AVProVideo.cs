@@ -8,7 +8,7 @@ using UnityEngine;
 
 namespace RenderHeads.Media.AVProVideo
 {
-    public enum ErrorCode { None = 0, LoadFailed = 100, DecodeFailed = 200 }
+    public enum ErrorCode { None = 0, LoadFailed = 100 }
 
     public class MediaPlayerEvent
     {
@@ -30,7 +30,7 @@ namespace RenderHeads.Media.AVProVideo
 
     public class MediaPlayer : MonoBehaviour
     {
-        public enum FileLocation { AbsolutePathOrURL, RelativeToProjectFolder, RelativeToStreamingAssetsFolder, RelativeToDataFolder, RelativeToPersistentDataFolder }
+        public enum FileLocation { AbsolutePathOrURL, RelativeToStreamingAssetsFolder = 2, RelativeToPersistentDataFolder = 4 }
 
         public FileLocation m_VideoLocation = FileLocation.RelativeToStreamingAssetsFolder;
         public string m_VideoPath;

@@ -7,7 +7,7 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine.UI
 {
-    public enum CanvasUpdate { Prelayout = 0, Layout = 1, PostLayout = 2, PreRender = 3, LatePreRender = 4, MaxUpdateValue = 5 }
+    public enum CanvasUpdate { Prelayout = 0, PreRender = 3 }
 
     public interface IMeshModifier { void ModifyMesh(VertexHelper verts); }
 

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 
 namespace UnityEngine.XR
 {
-    public enum XRNode { LeftEye = 0, RightEye = 1, CenterEye = 2, Head = 3, LeftHand = 4, RightHand = 5, GameController = 6, TrackingReference = 7, HardwareTracker = 8 }
-    public enum TrackingSpaceType { Stationary, RoomScale }
+    public enum XRNode { LeftEye = 0, CenterEye = 2, Head = 3, LeftHand = 4, RightHand = 5 }
+    public enum TrackingSpaceType { Stationary }
 
     public struct XRNodeState
     {
