@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: AudioSource, AudioClip, AudioListener, AudioSettings (state, silent; playback time advances with Time).
+// Stand-in for the Unity engine: AudioSource, AudioClip (state, silent; playback time advances with Time).
 using System;
 using System.Collections.Generic;
 using UnityEngine.StandIn;

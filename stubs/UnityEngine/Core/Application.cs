@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Application, Time, Screen, SystemInfo, QualitySettings, PlayerPrefs and their enums.
+// Stand-in for the Unity engine: Application, Time, Screen, SystemInfo, QualitySettings and their enums.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -114,12 +114,5 @@ namespace UnityEngine
         public static int vSyncCount { get; set; } = 1;
         public static int antiAliasing { get; set; }
         internal static void ResetState() { s_Level = 3; vSyncCount = 1; antiAliasing = 0; }
-    }
-
-    /// <summary>PlayerPrefs kept in memory (the stand-in keeps no registry).</summary>
-    public static class PlayerPrefs
-    {
-        static readonly Dictionary<string, object> s_Values = new Dictionary<string, object>();
-        public static void DeleteAll() { s_Values.Clear(); }
     }
 }

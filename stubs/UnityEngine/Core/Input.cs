@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Input (fed by Host), KeyCode, Touch, Gyroscope.
+// Stand-in for the Unity engine: Input (fed by Host), KeyCode, Gyroscope.
 using System;
 using System.Collections.Generic;
 using System.Linq;

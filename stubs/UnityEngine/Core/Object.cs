@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: Object, Component, Behaviour, ScriptableObject (identity, Instantiate, Destroy, Find).
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine.StandIn;

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine: Scene, SceneManager (scenes built by the Host's registered builders).
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine.StandIn;
 
 namespace UnityEngine.SceneManagement

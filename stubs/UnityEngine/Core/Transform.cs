@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: Transform and RectTransform (hierarchy, local/world pose, rect layout).
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (package com.unity.ugui): EventSystem, input modules, pointer event data and handler interfaces (state only; the Player sends clicks).
+// Stand-in for the Unity engine (package com.unity.ugui): EventSystem, input modules (state only; the Player sends clicks).
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems

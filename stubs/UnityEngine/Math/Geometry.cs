@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Rect, RectInt, Bounds, RectOffset, Ray, Plane.
+// Stand-in for the Unity engine: Rect, Bounds, RectOffset, Ray.
 using System;
 
 namespace UnityEngine

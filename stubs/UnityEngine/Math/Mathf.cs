@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Mathf, Random, AnimationCurve/Keyframe.
+// Stand-in for the Unity engine: Mathf, AnimationCurve/Keyframe.
 using System;
 using System.Collections.Generic;
 

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Vector2/3/4, Vector2Int/3Int.
+// Stand-in for the Unity engine: Vector2/3/4.
 using System;
 
 namespace UnityEngine

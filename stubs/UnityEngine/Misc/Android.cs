@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Android Java bridge (declared only; never reached on this OS), Handheld.
+// Stand-in for the Unity engine: Android Java bridge (declared only; never reached on this OS).
 using System;
 
 namespace UnityEngine

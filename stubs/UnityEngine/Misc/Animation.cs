@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Animator (parameters as state), Animation, RuntimeAnimatorController.
+// Stand-in for the Unity engine: Animator (parameters as state).
 using System;
 using System.Collections.Generic;
 

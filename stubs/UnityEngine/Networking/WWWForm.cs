@@ -1,8 +1,5 @@
-// Stand-in for the Unity engine (package com.unity.modules.unitywebrequest): WWWForm, posted as application/x-www-form-urlencoded.
+// Stand-in for the Unity engine (package com.unity.modules.unitywebrequest): WWWForm (the fields it is given).
 using System.Collections.Generic;
-using System.Linq;
-using System.Net;
-using System.Text;
 
 namespace UnityEngine
 {

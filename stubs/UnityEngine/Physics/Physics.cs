@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Physics raycasts (hit only Host.gazeTarget), colliders, Rigidbody, LayerMask.
+// Stand-in for the Unity engine: Physics raycasts (hit only Host.gazeTarget), colliders, LayerMask.
 using System;
 using System.Collections.Generic;
 using UnityEngine.StandIn;

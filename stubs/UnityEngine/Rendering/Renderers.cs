@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Renderer family, Mesh/MeshFilter, Camera, Light, TextMesh, ParticleSystem, Projector, Gizmos (state only, no drawing).
+// Stand-in for the Unity engine: Renderer family, Mesh/MeshFilter, Camera, TextMesh, ParticleSystem, Projector (state only, no drawing).
 using System;
 using System.Collections.Generic;
 using System.Linq;

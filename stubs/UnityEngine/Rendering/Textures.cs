@@ -1,8 +1,5 @@
 // Stand-in for the Unity engine: Texture, Texture2D (PNG/JPEG header sizes), RenderTexture, Sprite, Shader, Material, MaterialPropertyBlock.
-using System;
 using System.Collections.Generic;
-using System.IO;
-using System.IO.Compression;
 
 namespace UnityEngine
 {

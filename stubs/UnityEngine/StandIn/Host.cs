@@ -29,7 +29,7 @@ namespace UnityEngine.StandIn
             Runtime.ResetAll();
             s_Scenes.Clear(); s_SceneOrder.Clear(); s_Resources.Clear(); s_Loaded.Clear();
             Input.ResetState(); Time.ResetState(); SceneManager.ResetState(); Application.ResetState(); Debug.ResetState();
-            XR.XRSettings.ResetState(); QualitySettings.ResetState(); PlayerPrefs.DeleteAll();
+            XR.XRSettings.ResetState(); QualitySettings.ResetState();
             gazeTarget = null; quitRequested = false; systemLanguage = SystemLanguage.English;
             onReset?.Invoke();
         }

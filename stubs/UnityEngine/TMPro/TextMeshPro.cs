@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (package com.unity.textmeshpro, the older API with Vector2 uvs0): TMP_Text, TextMeshPro, TextMeshProUGUI.
+// Stand-in for the Unity engine (package com.unity.textmeshpro, the older API with Vector2 uvs0): TMP_Text, TextMeshPro.
 // ForceMeshUpdate lays the characters out as fixed-width quads (rich-text tags removed) and fills textInfo, bounds and mesh from them.
 using System.Text.RegularExpressions;
 using UnityEngine;

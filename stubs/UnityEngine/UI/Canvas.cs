@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine (packages com.unity.modules.ui, com.unity.ugui): Canvas, CanvasGroup, CanvasScaler, GraphicRaycaster as plain state.
-using UnityEngine.EventSystems;
+// Stand-in for the Unity engine (packages com.unity.modules.ui, com.unity.ugui): Canvas, CanvasGroup as plain state.
 
 namespace UnityEngine
 {

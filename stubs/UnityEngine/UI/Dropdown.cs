@@ -2,9 +2,7 @@
 // Show() builds the list through CreateDropdownList (one Toggle item per option) and a blocker, Hide() removes them through DestroyDropdownList / DestroyBlocker.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (package com.unity.ugui): layout components as plain state, AspectRatioFitter sizing its RectTransform, masks.
+// Stand-in for the Unity engine (package com.unity.ugui): AspectRatioFitter sizing its RectTransform.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI

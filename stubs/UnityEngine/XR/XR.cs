@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: legacy built-in XR (XRSettings as state, XRDevice absent, InputTracking with no nodes).
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine.XR
 {
