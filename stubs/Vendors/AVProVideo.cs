@@ -8,7 +8,7 @@ using UnityEngine;
 
 namespace RenderHeads.Media.AVProVideo
 {
-    public enum ErrorCode { None = 0, LoadFailed = 100, DecodeFailed = 200 }
+    public enum ErrorCode { None = 0, LoadFailed = 100 }
 
     public class MediaPlayerEvent
     {
@@ -18,8 +18,6 @@ namespace RenderHeads.Media.AVProVideo
 
         public void AddListener(Action<MediaPlayer, EventType, ErrorCode> call) { listeners += call; }
 
-        public void RemoveListener(Action<MediaPlayer, EventType, ErrorCode> call) { listeners -= call; }
-
         public void Invoke(MediaPlayer player, EventType type, ErrorCode code) { listeners?.Invoke(player, type, code); }
     }
 
@@ -27,14 +25,12 @@ namespace RenderHeads.Media.AVProVideo
     {
         bool CanPlay();
         bool IsPlaying();
-        bool IsFinished();
         void Seek(float timeMs);
-        float GetCurrentTimeMs();
     }
 
     public class MediaPlayer : MonoBehaviour
     {
-        public enum FileLocation { AbsolutePathOrURL, RelativeToProjectFolder, RelativeToStreamingAssetsFolder, RelativeToDataFolder, RelativeToPersistentDataFolder }
+        public enum FileLocation { AbsolutePathOrURL, RelativeToStreamingAssetsFolder = 2, RelativeToPersistentDataFolder = 4 }
 
         public FileLocation m_VideoLocation = FileLocation.RelativeToStreamingAssetsFolder;
         public string m_VideoPath;
@@ -176,15 +172,11 @@ namespace RenderHeads.Media.AVProVideo
 
             public bool IsPlaying() { return playing; }
 
-            public bool IsFinished() { return finished; }
-
             public void Seek(float timeMs)
             {
                 this.timeMs = durationMs > 0f ? Mathf.Clamp(timeMs, 0f, durationMs) : Mathf.Max(0f, timeMs);
                 finished = false;
             }
-
-            public float GetCurrentTimeMs() { return timeMs; }
         }
     }
 

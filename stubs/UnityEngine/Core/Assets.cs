@@ -10,7 +10,6 @@ namespace UnityEngine
 {
     public static class Resources
     {
-        public static Object Load(string path) => Load(path, typeof(Object));
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
         public static Object Load(string path, Type systemTypeInstance)
         {
@@ -24,25 +23,6 @@ namespace UnityEngine
             }
             return systemTypeInstance.IsInstanceOfType(o) ? o : (o is GameObject g && typeof(Component).IsAssignableFrom(systemTypeInstance) ? g.GetComponent(systemTypeInstance) : null);
         }
-        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
-        public static ResourceRequest LoadAsync(string path, Type type)
-        {
-            var r = new ResourceRequest { m_Asset = Load(path, type) };
-            AsyncOperation op = r;
-            Action tick = null; int frame = Time.frameCount;
-            tick = () => { if (Time.frameCount > frame) { Host.onFrame -= tick; op.Complete(); } };
-            Host.onFrame += tick;
-            return r;
-        }
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            var p = (path ?? "").TrimEnd('/');
-            return Host.s_Resources.Keys.Where(k => p == "" || k.StartsWith(p + "/", StringComparison.OrdinalIgnoreCase) || string.Equals(k, p, StringComparison.OrdinalIgnoreCase))
-                .Select(k => Load<T>(k)).Where(x => x != null).ToArray();
-        }
-        public static void UnloadAsset(Object assetToUnload) { }
-        public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
     }
 
     public class TextAsset : Object
@@ -50,9 +30,6 @@ namespace UnityEngine
         readonly byte[] m_Bytes;
         public TextAsset() : this("") { }
         public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
-        public TextAsset(byte[] bytes, string name = "") { m_Bytes = bytes ?? new byte[0]; this.name = name; }
-        /// <summary>Stand-in: a TextAsset holding a file's bytes, named after the file (without extension).</summary>
-        public static TextAsset FromFile(string path) => new TextAsset(File.ReadAllBytes(path), Path.GetFileNameWithoutExtension(path));
         public string text
         {
             get
@@ -61,8 +38,6 @@ namespace UnityEngine
                 return Encoding.UTF8.GetString(m_Bytes, skip, m_Bytes.Length - skip);
             }
         }
-        public byte[] bytes => (byte[])m_Bytes.Clone();
-        public long dataSize => m_Bytes.Length;
         public override string ToString() => text;
     }
 
@@ -81,16 +56,7 @@ namespace UnityEngine
             var names = Regex.Matches(header, @"prefab ([^,\0]+)").Select(m => m.Groups[1].Value).ToArray();
             return new AssetBundle { m_Names = names, name = Path.GetFileName(path) };
         }
-        public static AssetBundle LoadFromFile(string path, uint crc, ulong offset = 0) => LoadFromFile(path);
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path)
-        {
-            var r = new AssetBundleCreateRequest { assetBundle = LoadFromFile(path) };
-            r.Complete();
-            return r;
-        }
-        public bool isStreamedSceneAssetBundle => false;
         public T LoadAsset<T>(string name) where T : Object => LoadAsset(name, typeof(T)) as T;
-        public Object LoadAsset(string name) => LoadAsset(name, typeof(GameObject));
         public Object LoadAsset(string name, Type type)
         {
             if ((type == typeof(GameObject) || type == typeof(Object)) && m_Names.Contains(Path.GetFileNameWithoutExtension(name)))
@@ -101,10 +67,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public string[] GetAllAssetNames() => new string[0];
-        public string[] GetAllScenePaths() => new string[0];
         public void Unload(bool unloadAllLoadedObjects) { m_Destroyed = true; }
-        public static void UnloadAllAssetBundles(bool unloadAllObjects) { }
     }
-    public class AssetBundleCreateRequest : AsyncOperation { public AssetBundle assetBundle { get; internal set; } }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Input (fed by Host), KeyCode, Touch, Gyroscope.
+// Stand-in for the Unity engine: Input (fed by Host), KeyCode, Gyroscope.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,50 +7,15 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Clear = 12, Return = 13, Pause = 19, Escape = 27, Space = 32, Exclaim = 33, DoubleQuote = 34, Hash = 35, Dollar = 36,
-        Ampersand = 38, Quote = 39, LeftParen = 40, RightParen = 41, Asterisk = 42, Plus = 43, Comma = 44, Minus = 45, Period = 46, Slash = 47,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        Colon = 58, Semicolon = 59, Less = 60, Equals = 61, Greater = 62, Question = 63, At = 64, LeftBracket = 91, Backslash = 92, RightBracket = 93, Caret = 94, Underscore = 95, BackQuote = 96,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127, Keypad0 = 256, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9,
-        KeypadPeriod = 266, KeypadDivide, KeypadMultiply, KeypadMinus, KeypadPlus, KeypadEnter, KeypadEquals,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow, Insert, Home, End, PageUp, PageDown,
-        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12, F13, F14, F15,
-        Numlock = 300, CapsLock, ScrollLock, RightShift, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt, RightCommand, LeftCommand, LeftWindows = 311, RightWindows, AltGr, Help = 315, Print, SysReq, Break, Menu,
-        RightApple = 309, LeftApple = 310,
-        Mouse0 = 323, Mouse1, Mouse2, Mouse3, Mouse4, Mouse5, Mouse6,
-        JoystickButton0 = 330, JoystickButton1, JoystickButton2, JoystickButton3, JoystickButton4, JoystickButton5, JoystickButton6, JoystickButton7, JoystickButton8, JoystickButton9,
-        JoystickButton10, JoystickButton11, JoystickButton12, JoystickButton13, JoystickButton14, JoystickButton15, JoystickButton16, JoystickButton17, JoystickButton18, JoystickButton19
-    }
-
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-    public enum TouchType { Direct, Indirect, Stylus }
-    public struct Touch
-    {
-        public int fingerId { get; set; }
-        public Vector2 position { get; set; }
-        public Vector2 rawPosition { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
-        public TouchPhase phase { get; set; }
-        public TouchType type { get; set; }
-        public float pressure { get; set; }
+        None = 0, Return = 13, Escape = 27, Space = 32, KeypadEnter = 271, LeftShift = 304, RightControl, LeftControl, RightAlt, LeftAlt, Mouse0 = 323, Mouse1, Mouse2, Mouse6 = 329,
+        JoystickButton0 = 330, JoystickButton1, JoystickButton2, JoystickButton3
     }
 
     public class Gyroscope
     {
         public bool enabled { get; set; }
         public Quaternion attitude => Quaternion.identity;
-        public Vector3 rotationRate => Vector3.zero;
-        public Vector3 rotationRateUnbiased => Vector3.zero;
-        public Vector3 gravity => new Vector3(0, -1, 0);
-        public Vector3 userAcceleration => Vector3.zero;
-        public float updateInterval { get; set; } = 0.0167f;
     }
-
-    public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
-    public enum IMECompositionMode { Auto, On, Off }
 
     public static class Input
     {
@@ -89,27 +54,8 @@ namespace UnityEngine
 
         static bool Mouse(KeyCode k, bool[] arr) => k >= KeyCode.Mouse0 && k <= KeyCode.Mouse6 && arr[k - KeyCode.Mouse0];
         public static bool GetKey(KeyCode key) => s_Held.Contains(key) || Mouse(key, s_Mouse);
-        public static bool GetKeyDown(KeyCode key) => s_Down.Contains(key) || Mouse(key, s_MouseDown);
         public static bool GetKeyUp(KeyCode key) => s_Up.Contains(key) || Mouse(key, s_MouseUp);
-        public static bool GetKey(string name) => GetKey(Parse(name));
-        public static bool GetKeyDown(string name) => GetKeyDown(Parse(name));
-        public static bool GetKeyUp(string name) => GetKeyUp(Parse(name));
-        static KeyCode Parse(string name)
-        {
-            name = name.Trim().ToLowerInvariant();
-            switch (name)
-            {
-                case "escape": return KeyCode.Escape; case "space": return KeyCode.Space; case "return": case "enter": return KeyCode.Return;
-                case "up": return KeyCode.UpArrow; case "down": return KeyCode.DownArrow; case "left": return KeyCode.LeftArrow; case "right": return KeyCode.RightArrow;
-                case "left ctrl": return KeyCode.LeftControl; case "right ctrl": return KeyCode.RightControl; case "left alt": return KeyCode.LeftAlt; case "right alt": return KeyCode.RightAlt;
-                case "left shift": return KeyCode.LeftShift; case "right shift": return KeyCode.RightShift; case "backspace": return KeyCode.Backspace; case "tab": return KeyCode.Tab;
-            }
-            if (name.Length == 1 && name[0] >= '0' && name[0] <= '9') return KeyCode.Alpha0 + (name[0] - '0');
-            if (Enum.TryParse(name, true, out KeyCode k)) return k;
-            throw new ArgumentException("Input Key named: " + name + " is unknown");
-        }
 
-        public static bool GetMouseButton(int b) => b >= 0 && b < 7 && s_Mouse[b];
         public static bool GetMouseButtonDown(int b) => b >= 0 && b < 7 && s_MouseDown[b];
         public static bool GetMouseButtonUp(int b) => b >= 0 && b < 7 && s_MouseUp[b];
 
@@ -126,32 +72,12 @@ namespace UnityEngine
                 default: return new KeyCode[0];
             }
         }
-        public static bool GetButton(string name) => ButtonKeys(name).Any(GetKey) || (s_Axes.TryGetValue(name, out var v) && v != 0);
-        public static bool GetButtonDown(string name) => ButtonKeys(name).Any(GetKeyDown);
         public static bool GetButtonUp(string name) => ButtonKeys(name).Any(GetKeyUp);
         public static float GetAxis(string name) => s_Axes.TryGetValue(name, out var v) ? v : 0f;
-        public static float GetAxisRaw(string name) => s_Axes.TryGetValue(name, out var v) ? v : 0f;
-        public static void ResetInputAxes() { s_Axes.Clear(); }
 
         public static Vector3 mousePosition { get; internal set; } = new Vector3(960, 540, 0);
-        public static Vector2 mouseScrollDelta => Vector2.zero;
         public static bool mousePresent => true;
-        public static bool anyKey => s_Held.Count > 0 || s_Mouse.Any(x => x);
-        public static bool anyKeyDown => s_Down.Count > 0 || s_MouseDown.Any(x => x);
-        public static string inputString => "";
-        public static int touchCount => 0;
-        public static Touch[] touches => new Touch[0];
-        public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
-        public static bool touchSupported => false;
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool simulateMouseWithTouches { get; set; } = true;
         public static Gyroscope gyro => s_Gyro;
-        public static Vector3 acceleration => Vector3.zero;
-        public static DeviceOrientation deviceOrientation => DeviceOrientation.Unknown;
-        public static bool compensateSensors { get; set; } = true;
-        public static IMECompositionMode imeCompositionMode { get; set; }
-        public static string compositionString => "";
-        public static Vector2 compositionCursorPos { get; set; }
         public static string[] GetJoystickNames() => new string[0];
     }
 }

@@ -108,7 +108,7 @@ namespace Program.Tests.App
             app.RunUntil(() => card.currentStatus == MenuMediaItem.MenuMediaItemStatus.NotDownloaded, "card 3 not downloaded, size known");
             Assert.False(card.IsScenePlayable());
             // each state shows only its own group's buttons
-            string[] ShownButtons() => card.GetComponentsInChildren<Button>().Select(b => b.name).OrderBy(n => n).ToArray();
+            string[] ShownButtons() => card.GetComponentsInChildren<Button>(false).Select(b => b.name).OrderBy(n => n).ToArray();
             Assert.Equal(new[] { "Card3_downloadButton" }, ShownButtons());   // streaming is off
 
             app.Command("click Card3_downloadButton");
