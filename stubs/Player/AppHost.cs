@@ -95,10 +95,9 @@ namespace Player
             // each option inside its group (the panel's data hides groups), the blocker's ray target inside the overlay
             [typeof(UserSettingPanel)] = c =>
             {
-                foreach (var pair in new[] { "controllerGroup controllerToggle", "googleAnalyticGroup googleAnalyticToggle", "streamingGoup streamingToggle",
+                Place(c, "controllerGroup controllerToggle", "googleAnalyticGroup googleAnalyticToggle", "streamingGoup streamingToggle",
                     "streamQualityGroup streamQualityRayReaction", "downloadAllGroup downloadAllToggle", "resetSettingGroup resetSettingButton", "imprintGroup imprintButton",
-                    "privacyPolicyGroup privacyPolicyButton", "cookieNoticeGroup cookieNoticeButton", "blockOverlayGO blockPanelReaction" }.Select(p => p.Split(' ')))
-                    ((Component)Get(c, pair[1])).transform.SetParent(((GameObject)Get(c, pair[0])).transform, false);
+                    "privacyPolicyGroup privacyPolicyButton", "cookieNoticeGroup cookieNoticeButton", "blockOverlayGO blockPanelReaction");
                 var quality = (Component)Get(c, "streamQualityRayReaction");
                 Set(c, "streamQualityDropdown", quality.GetComponent<Dropdown>());
                 Set(c, "streamQualityDropdownWrapper", quality.GetComponent<GalvaRio.CustomInput.Wrapper.DropdownWrapper>());
@@ -110,14 +109,10 @@ namespace Player
             // the image streamer shows its picture in the view's image
             [typeof(ImageBoxUIView)] = c => Set(Get(c, "imageStreamer"), "targetImage", Get(c, "image")),
             // each button in its object and each part in the state group its [Header] names
-            [typeof(MenuMediaItem)] = c =>
-            {
-                foreach (var pair in new[] { "downloadButtonGO downloadButton", "streamingButtonGO streamingButton", "downloadReadyGroup downloadButtonGO",
-                    "downloadReadyGroup downloadButtonRayInputReaction", "downloadButton downloadButtonText", "downloadReadyGroup streamingButtonGO",
-                    "downloadReadyGroup totalDataSizeText", "downloadingGroup progressBarPercent", "downloadingGroup percentText", "downloadingGroup cancalLoadButton",
-                    "downloadingGroup downloadedDataSizeText", "playReadyGroup playButton", "playReadyGroup playButtonRayInputReaction", "deleteGroup deleteButton" }.Select(p => p.Split(' ')))
-                    Part(c, pair[1]).SetParent(Part(c, pair[0]), false);
-            },
+            [typeof(MenuMediaItem)] = c => Place(c, "downloadButtonGO downloadButton", "streamingButtonGO streamingButton", "downloadReadyGroup downloadButtonGO",
+                "downloadReadyGroup downloadButtonRayInputReaction", "downloadButton downloadButtonText", "downloadReadyGroup streamingButtonGO",
+                "downloadReadyGroup totalDataSizeText", "downloadingGroup progressBarPercent", "downloadingGroup percentText", "downloadingGroup cancalLoadButton",
+                "downloadingGroup downloadedDataSizeText", "playReadyGroup playButton", "playReadyGroup playButtonRayInputReaction", "deleteGroup deleteButton"),
         };
 
         /// <summary>"Class.field" → a value the scene gave that field.</summary>
@@ -364,10 +359,12 @@ namespace Player
             return null;
         }
 
-        /// <summary>The transform of a component or GameObject field.</summary>
-        static Transform Part(object target, string field)
+        /// <summary>Each "parent part" pair of the component's fields (GameObjects or components): the part moved under the parent.</summary>
+        static void Place(Component target, params string[] pairs)
         {
-            return Get(target, field) is GameObject go ? go.transform : ((Component)Get(target, field)).transform;
+            Transform Part(string field) => Get(target, field) is GameObject go ? go.transform : ((Component)Get(target, field)).transform;
+            foreach (var pair in pairs.Select(p => p.Split(' ')))
+                Part(pair[1]).SetParent(Part(pair[0]), false);
         }
 
         static Type Concrete(Type type)
