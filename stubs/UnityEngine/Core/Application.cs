@@ -72,15 +72,13 @@ namespace UnityEngine
         public static float realtimeSinceStartup => unscaledTime;
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
-        static float s_LevelLoadTime;
         internal static void Advance()
         {
             frameCount++;
             unscaledDeltaTime = kStep; unscaledTime += kStep;
             deltaTime = kStep * timeScale; time += deltaTime;
         }
-        internal static void MarkLevelLoad() { s_LevelLoadTime = time; }
-        internal static void ResetState() { deltaTime = unscaledDeltaTime = time = unscaledTime = 0; frameCount = 0; timeScale = 1; s_LevelLoadTime = 0; }
+        internal static void ResetState() { deltaTime = unscaledDeltaTime = time = unscaledTime = 0; frameCount = 0; timeScale = 1; }
     }
 
     public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }

@@ -77,7 +77,6 @@ namespace UnityEngine.SceneManagement
                 foreach (var s in s_Loaded.ToArray()) Unload(s);
                 foreach (var g in Runtime.SceneRoots(old)) Runtime.DestroyNow(g);
                 Runtime.CurrentScene = d;
-                Time.MarkLevelLoad();
             }
             s_Loaded.Add(d);
             var prev = Runtime.CurrentScene;

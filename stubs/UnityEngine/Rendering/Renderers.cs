@@ -118,9 +118,9 @@ namespace UnityEngine
 
     public sealed class ParticleSystem : Component
     {
-        bool m_Playing, m_Paused, m_Started;
+        bool m_Playing;
         public void Play() { Play(true); }
-        public void Play(bool withChildren) { m_Playing = true; m_Paused = false; m_Started = true; if (withChildren) foreach (var p in Kids()) p.Play(false); }
+        public void Play(bool withChildren) { m_Playing = true; if (withChildren) foreach (var p in Kids()) p.Play(false); }
         IEnumerable<ParticleSystem> Kids() => GetComponentsInChildren<ParticleSystem>(true).Where(p => p != this);
     }
 }

@@ -15,13 +15,10 @@ namespace UnityEngine.StandIn
 
         static readonly List<Object> s_Objects = new List<Object>();
         static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
-        static readonly List<Invocation> s_Invokes = new List<Invocation>();
         static readonly List<KeyValuePair<Object, float>> s_DestroyQueue = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<(Type, string, int), MethodInfo> s_Methods = new Dictionary<(Type, string, int), MethodInfo>();
         internal static SceneData DontDestroyScene = NewScene("DontDestroyOnLoad", -1);
         internal static SceneData CurrentScene = NewScene("", -1);
-
-        class Invocation { public MonoBehaviour owner; public string method; public float due; public float rate; }
 
         internal static SceneData NewScene(string name, int index)
         {
@@ -34,7 +31,7 @@ namespace UnityEngine.StandIn
         {
             s_MainThread = Environment.CurrentManagedThreadId;
             foreach (var o in s_Objects.ToArray()) o.m_Destroyed = true;
-            s_Objects.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_DestroyQueue.Clear();
+            s_Objects.Clear(); s_Coroutines.Clear(); s_DestroyQueue.Clear();
             DontDestroyScene = NewScene("DontDestroyOnLoad", -1);
             CurrentScene = NewScene("", -1);
         }
@@ -225,19 +222,6 @@ namespace UnityEngine.StandIn
             }
         }
 
-        // --- Invoke ---
-        internal static void CancelInvoke(MonoBehaviour owner, string method) { s_Invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method)); }
-        static void RunInvokes()
-        {
-            foreach (var inv in s_Invokes.ToArray())
-            {
-                if (inv.owner.m_Destroyed) { s_Invokes.Remove(inv); continue; }
-                if (Time.time < inv.due || !inv.owner.gameObject.activeInHierarchy || !s_Invokes.Contains(inv)) continue;
-                if (inv.rate > 0) inv.due += inv.rate; else s_Invokes.Remove(inv);
-                InvokeMessage(inv.owner, inv.method);
-            }
-        }
-
         // --- frame ---
         static List<MonoBehaviour> Running()
         {
@@ -266,7 +250,6 @@ namespace UnityEngine.StandIn
             Call("FixedUpdate", true);
             Call("Update", true);
             RunCoroutines(Phase.Update);
-            RunInvokes();
             Call("LateUpdate", true);
             RunCoroutines(Phase.EndOfFrame);
             foreach (var kv in s_DestroyQueue.ToArray())
@@ -309,7 +292,7 @@ namespace UnityEngine.StandIn
         }
         static void DestroyComponent(Component c)
         {
-            if (c is MonoBehaviour mb) { StopCoroutines(mb, x => true); CancelInvoke(mb, null); }
+            if (c is MonoBehaviour mb) StopCoroutines(mb, x => true);
             if (c is Behaviour b && b.m_Awoken && !c.m_Destroyed) InvokeMessage(b, "OnDestroy");
             c.m_Destroyed = true;
             s_Objects.Remove(c);

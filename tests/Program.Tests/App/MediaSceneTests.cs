@@ -18,7 +18,7 @@ using Xunit;
 
 namespace Program.Tests.App
 {
-    /// <summary>A7–A13: video, image and native scenes, streaming and the scene control buttons, on the sample hub.</summary>
+    /// <summary>A7–A13: video, image and native scenes, streaming and the scene control buttons, on the sample hub; D2: a video scene started alone.</summary>
     public class MediaSceneTests
     {
         /// <summary>Runs the app (hub copy edited by edit) through the download dialog until the start scene is open.</summary>
@@ -186,6 +186,28 @@ namespace Program.Tests.App
             Assert.Equal("", CacheManager.GetCachedFilePath(app.server.BaseUrl + "/media/video_mono.mp4"));
             Assert.Null(AppSession.FindComponent<FBSpatialAudioFollowController>());
             Assert.False(Video.GetDirectAudioMute(0));
+        }
+
+        /// <summary>D2: a video scene started alone, with no app and no server, plays the local file of its test data from its start.</summary>
+        [Fact]
+        public void AVideoSceneStartedAlonePlaysTheLocalFileOfItsTestDataFromItsStart()
+        {
+            using var app = new AppSession();
+            string video = Path.Combine(app.root, "alone.mp4"), sceneFile = Path.Combine(app.root, "scene.json"), testDataFile = Path.Combine(app.root, "testData.json");
+            File.Copy(Path.Combine(app.hubDir, "media", "video_mono.mp4"), video);
+            File.WriteAllText(sceneFile, "{ \"id\": 1, \"customData\": {}, \"commandWithUI\": [], \"mediaInteractions\": [] }");
+            File.WriteAllText(testDataFile, new JObject
+            {
+                ["sceneDataPath"] = sceneFile, ["startPosMS"] = 1500, ["autoPlay"] = true,
+                ["mainSourceData"] = new JObject { ["id"] = 1, ["sourceType"] = "video", ["viewType"] = "sphere", ["uri"] = video,
+                    ["customDataKey"] = new JArray("xAngle", "yAngle"), ["customDataValue"] = new JArray("360", "180") },
+            }.ToString());
+            app.Start(AppConstant.SCENE_NAME_VIDEO, testDataFile);
+            app.RunUntil(() => app.log.Any(l => l.EndsWith("Load Scene finished. scene id=1")), "the scene loaded from its test data");
+            Assert.Equal("file://" + video, Video.url);
+            app.RunUntil(() => Video.isPlaying, "playing");
+            Assert.InRange(Video.time, 1.5, 1.6);
+            app.RunUntil(() => Video.time > 2, "the video's time advancing");
         }
 
         [Fact]
