@@ -37,12 +37,9 @@ namespace PanoramaVideoDemo
                 return (T)source;
             }
 
-            if (typeof(T) == typeof(int))
+            if (typeof(T) == typeof(int) && source is long) //JSON.NET will fix int to long
             {
-                if (source is long) //JSON.NET will fix int to long
-                {
-                    return (T)(object)(int)(long)source;
-                }
+                return (T)(object)(int)(long)source;
             }
             else if (typeof(T).IsEnum)
             {
@@ -173,6 +170,7 @@ namespace PanoramaVideoDemo
             if (posStrs.Length != 3)
             {
                 Debug.LogError("AppUtility.ParseVector3() target string split count is not 3 !!");
+                return Vector3.zero;
             }
             return new Vector3(float.Parse(posStrs[0]), float.Parse(posStrs[1]), float.Parse(posStrs[2]));
         }

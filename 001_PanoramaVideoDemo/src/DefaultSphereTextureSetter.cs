@@ -15,8 +15,8 @@ namespace PanoramaVideoDemo
                 if (texture != null)
                 {
                     meshRenderer.material.mainTexture = texture;
+                    break;
                 }
-                break;
             }
         }
 

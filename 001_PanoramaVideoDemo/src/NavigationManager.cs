@@ -199,8 +199,8 @@ namespace PanoramaVideoDemo
             var newMainSource = DataContainer.instance.sceneDataManager.GetMediaSource(selectedScene.mediaSourceId);
 
             //檔案類型截斷檢查
-            if (newMainSource.sourceType == MediaSourceType.unknown) {
-                Debug.LogErrorFormat("NavigationManager.StartLoadMedia(): no suitable scene. newMainSource.sourceType={0}", newMainSource.sourceType);
+            if (newMainSource == null || newMainSource.sourceType == MediaSourceType.unknown) {
+                Debug.LogErrorFormat("NavigationManager.StartLoadMedia(): no suitable scene. newMainSource.sourceType={0}", newMainSource?.sourceType);
                 return;
             }
 

@@ -64,13 +64,19 @@ namespace PanoramaVideoDemo
             base.ClearData();
 
 
-            foreach (var currentSession in sceneDownloadSessionDict.Values)
+            foreach (var currentId in sceneDownloadSessionDict.Keys)
             {
+                var currentSession = sceneDownloadSessionDict[currentId];
                 if (currentSession.downloadCoroutine != null)
                 {
                     AppManager.instance.StopCoroutine(currentSession.downloadCoroutine);
                 }
                 currentSession.ResetCallbacks(null, null);
+                foreach (var currentUrl in currentSession.urlInDownloading ?? new string[0])
+                {
+                    FileDownloader.CancelDownload(currentUrl);
+                }
+                AppManager.SetPreventSleep(false, typeof(SceneDataManager).Name + "_" + currentId);
             }
             sceneDownloadSessionDict.Clear();
         }

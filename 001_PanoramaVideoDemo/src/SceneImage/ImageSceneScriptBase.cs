@@ -29,11 +29,11 @@ namespace PanoramaVideoDemo.SceneImage
                 string x_key = MediaViewTypeParameter.xAngle.ToString();
                 string y_key = MediaViewTypeParameter.yAngle.ToString();
                 float x_angle = 360;
-                if (usedMediaSource.viewParameter.ContainsKey(x_key))
-                    float.TryParse(usedMediaSource.viewParameter[x_key], out x_angle);
+                if (usedMediaSource.viewParameter.ContainsKey(x_key) && !float.TryParse(usedMediaSource.viewParameter[x_key], out x_angle))
+                    x_angle = 360;
                 float y_angle = 180;
-                if (usedMediaSource.viewParameter.ContainsKey(y_key))
-                    float.TryParse(usedMediaSource.viewParameter[y_key], out y_angle);
+                if (usedMediaSource.viewParameter.ContainsKey(y_key) && !float.TryParse(usedMediaSource.viewParameter[y_key], out y_angle))
+                    y_angle = 180;
                 float scaleX = 360 / x_angle;
                 float scaleY = 180 / y_angle;
 

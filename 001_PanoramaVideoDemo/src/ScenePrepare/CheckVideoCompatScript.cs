@@ -61,7 +61,7 @@ namespace PanoramaVideoDemo.ScenePrepare
         {
             if (forceTestCompat)
             {
-                SetMaxVideoType(MediaQualityType.raw);
+                SetMaxVideoType(MediaQualityType.unset);
             }
 
             MediaQualityType current = DataContainer.instance.userSettingData.maxVideoType;

@@ -110,7 +110,7 @@ namespace PanoramaVideoDemo.SceneTest
                 OutputResult(string.Format("start media not found,  startMedia={0}", apiRootModel.settings.startScene), false);
             }
 
-            foreach (SceneDataModel s in convertedRootModel.sceneDataList)
+            foreach (SceneDataModel s in convertedRootModel.sceneDataList ?? new List<SceneDataModel>())
             {
                 // Gathers the UI commands and the optional start and end commands so all of them
                 // are checked the same way.

@@ -103,13 +103,15 @@ namespace PanoramaVideoDemo.SceneVideo
                 float xAngle = 360.0f;
                 if (usedMediaSource.viewParameter.ContainsKey(xAngleStr))
                 {
-                    float.TryParse(usedMediaSource.viewParameter[xAngleStr], out xAngle);
+                    if (!float.TryParse(usedMediaSource.viewParameter[xAngleStr], out xAngle))
+                        xAngle = 360.0f;
                 }
 
                 float yAngle = 180.0f;
                 if (usedMediaSource.viewParameter.ContainsKey(yAngleStr))
                 {
-                    float.TryParse(usedMediaSource.viewParameter[yAngleStr], out yAngle);
+                    if (!float.TryParse(usedMediaSource.viewParameter[yAngleStr], out yAngle))
+                        yAngle = 180.0f;
                 }
 
                 // Scale and offset stretch a partial-angle video over the mesh. Example: xAngle
@@ -261,7 +263,7 @@ namespace PanoramaVideoDemo.SceneVideo
         {
             // Only a locally played scene with its own audio source gets the follower, which is
             // given the raw-quality file path of that source and the player to follow.
-            if (usedScene.mediaAudioSourceId != 0 && !isMediaStreaming)
+            if (usedScene != null && usedScene.mediaAudioSourceId != 0 && !isMediaStreaming)
             {
                 // create audio when first time media find media is tbe
                 if (fbAudioFollower == null)

@@ -176,7 +176,7 @@ namespace PanoramaVideoDemo.MediaInteractive.BasicElement
 
                 // simple accumulate for valueward
                 float maxValue = 0.0f;
-                for (int index = 0; index < samples.Length - 1; index++)
+                for (int index = 0; index < samples.Length; index++)
                 {
                     maxValue += samples[index];
                 }

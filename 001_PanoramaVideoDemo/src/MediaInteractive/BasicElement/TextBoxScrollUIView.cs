@@ -32,6 +32,7 @@ namespace PanoramaVideoDemo.MediaInteractive.BasicElement
 
             contentTextList.Clear();
             titleText.text = string.Empty;
+            contentTextInitInstance.text = string.Empty;
 
             titleText.gameObject.SetActive(true);
         }

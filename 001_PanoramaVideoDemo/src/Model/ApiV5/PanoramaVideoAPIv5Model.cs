@@ -46,7 +46,7 @@ namespace PanoramaVideoDemo.Model.ApiV5
                 {
                     if (_hotspot.type.Equals(HotspotType.mediaLink.ToString()))
                     {
-                        if (_hotspot.attributes.targetMediaId >= 0)
+                        if (_hotspot.attributes.targetMediaId > 0)
                             this.relatedSceneIds.Add(_hotspot.attributes.targetMediaId);
                     }
                     else if (_hotspot.type.Equals(HotspotType.menu.ToString()))

@@ -38,7 +38,7 @@ namespace PanoramaVideoDemo.UserRig.VRCamera
             this.animatorPropertySetterQueue = new Queue<Action>();
             this.cursorIcon.enabled = AppFeatureOption.DefaultBehaviourOptions.ENABLE_CAMERA_GAZE_VISUALPOINT;
 
-            this.defaultGazeTimeMS = this.gazeTotalFrame / this.gazeFPS * 1000;
+            this.defaultGazeTimeMS = this.gazeTotalFrame * 1000 / this.gazeFPS;
         }
 
         private void Update()

@@ -43,7 +43,7 @@ namespace PanoramaVideoDemo.UserRig.VRCamera
             if (Input.GetKey(KeyCode.LeftAlt) || Input.GetKey(KeyCode.RightAlt))
             {
                 float xAngle = cameraTransform.eulerAngles.x - Input.GetAxis("Mouse Y");
-                if (xAngle < 90 || xAngle > -90)
+                if (xAngle < 90 || xAngle > 270)
                 {
                     cameraTransform.eulerAngles = cameraTransform.eulerAngles.SetOneValue(MethodExtend.CoordinateAxis.x, xAngle);
                 }
