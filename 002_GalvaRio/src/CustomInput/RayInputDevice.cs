@@ -67,8 +67,15 @@ namespace GalvaRio.CustomInput {
 			ClearAllReaction();
 		}
 
+		private void OnDestroy() {
+			if (cursor != null) {
+				cursor.gazeClickConfirmEvent -= GazeClickConfirm;
+			}
+		}
+
 		protected override void ClearAllReaction() {
 			ReleaseGazeInputReaction(lastInputReaction);
+			lastInputReaction.Clear();
 			ClearTopReaction();
 
 			ClearBindedReaction<RayInputReaction>();

@@ -44,9 +44,16 @@ namespace Program.Tests.GalvaRio
             Host.Step();
             Assert.Equal(1, rayIn);
 
+            // disabled and enabled again while still pointing at it: the reaction is left and entered again
+            device.enabled = false;
+            Assert.Equal(1, rayOut);
+            device.enabled = true;
+            Host.Step();
+            Assert.Equal(2, rayIn);
+
             Host.gazeTarget = null;
             Host.Step();
-            Assert.Equal(1, rayOut);
+            Assert.Equal(2, rayOut);
         }
 
         [Fact]
