@@ -34,7 +34,7 @@ namespace GalvaRio.CustomInput {
 		public UnityEvent onConfirmEvent;
 
 		#region DEBUG
-		private HashSet<int> activeRaySet = new HashSet<int>();
+		private List<int> activeRaySet = new List<int>();
 		private int activeRayCount {
 			get {
 				return activeRaySet.Count;
