@@ -146,7 +146,7 @@ namespace GalvaRio.Network
         }
         public override void ClearContent()
         {
-            meshMaterial.mainTextureScale = initialSize;
+            meshMaterial.mainTextureScale = initialScale;
             SetPropertyBlock(defaultColor, null);
         }
     }

@@ -1,8 +1,8 @@
 /*
  * Fetches a Texture2D for a URL, shows it in a RawImage and resizes that image's rect so the
  * picture keeps its own aspect ratio. StartRetrieveImage hands the URL to DataLoader or
- * CacheManager. Their success callback runs SetImage and then OnSuccess. SetImage records the
- * rect's size and aspect before AdjustAspect changes one side, and ClearContent later puts that
+ * CacheManager. Their success callback runs SetImage and then OnSuccess. The first SetImage records
+ * the rect's size and aspect before AdjustAspect changes one side, and ClearContent later puts that
  * recorded size back. url, noCache, useContext, SetInitialParameter and OnSuccess come from
  * ContentStreamerBaseComponent.
  */
@@ -42,7 +42,7 @@ namespace GalvaRio.Network {
         //Misc
         private Vector2 initialRectSize = Vector2.zero;
         /// <summary>
-        /// Width over height of the rect as measured by the latest SetImage; AdjustAspect compares
+        /// Width over height of the rect as measured by the first SetImage; AdjustAspect compares
         /// the texture aspect against it.
         /// </summary>
         private float initialAspectRatio;
@@ -89,10 +89,16 @@ namespace GalvaRio.Network {
             if (targetImage.rectTransform == null)
                 return;
 
-            // The size is measured on every call, so loading a second image without ClearContent
-            // in between fits it to the size left by the first one.
-            initialRectSize = targetImage.rectTransform.rect.size;
-            initialAspectRatio = 1f * targetImage.rectTransform.rect.width / targetImage.rectTransform.rect.height;
+            // The size is measured on the first call only; a later call puts that size back first,
+            // so a second image loaded without ClearContent in between is fitted to the original
+            // size, not the one left by the first.
+            if (initialRectSize.Equals(Vector2.zero)) {
+                initialRectSize = targetImage.rectTransform.rect.size;
+                initialAspectRatio = 1f * targetImage.rectTransform.rect.width / targetImage.rectTransform.rect.height;
+            } else {
+                targetImage.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, initialRectSize.x);
+                targetImage.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, initialRectSize.y);
+            }
             if (scaleType != ScaleType.None && newTexAspect != initialAspectRatio) {
                 AdjustAspect(newTexAspect);
             }

@@ -125,6 +125,31 @@ namespace Program.Tests.GalvaRio
             Assert.Equal(2, rawImage.texture.width);
             Assert.Equal(400f, rawImage.rectTransform.rect.width);
             Assert.Equal(200f, rawImage.rectTransform.rect.height);
+
+            // a second image without ClearContent is fitted to the original 400x400, which ClearContent restores
+            server.MapBytes("img/tall.png", Png(1, 2), "image/png");
+            ok = false;
+            streamer.StartRetrieveImage(server.Url("img/tall.png"), "tall.png", () => ok = true, e => { });
+            Assert.True(Host.RunUntil(() => ok, 2000));
+            Assert.Equal(200f, rawImage.rectTransform.rect.width);
+            Assert.Equal(400f, rawImage.rectTransform.rect.height);
+            streamer.ClearContent();
+            Assert.Equal(new Vector2(400, 400), rawImage.rectTransform.rect.size);
+        }
+
+        [Fact]
+        public void StreamerMeshImage_ClearContentRestoresTheInitialTextureScale()
+        {
+            var go = new GameObject("panel");
+            go.AddComponent<MeshRenderer>();
+            var streamer = go.AddComponent<StreamerMeshImage>();
+            streamer.SetInitialValue(new Vector2(4, 2), Vector2.one);
+            var material = go.GetComponent<MeshRenderer>().material;
+
+            streamer.SetImage(new Texture2D(1, 1));
+            Assert.Equal(new Vector2(0.5f, 1), material.mainTextureScale);
+            streamer.ClearContent();
+            Assert.Equal(Vector2.one, material.mainTextureScale);
         }
     }
 }
