@@ -102,7 +102,11 @@ namespace GalvaRio.Network
 
             for (int i = 0; i < fis.Length; i++)
             {
-                fis[i].Delete();
+                //Keep the temp file of another download still writing to it.
+                if (!downloaders.Values.Any(d => !d.finished && Path.GetFullPath(d.tempFilePath) == fis[i].FullName))
+                {
+                    fis[i].Delete();
+                }
             }
         }
 
@@ -382,7 +386,7 @@ namespace GalvaRio.Network
                 {
                     if(fileName.EndsWith(TEMPFILE_SUFFIX))
                     {
-                        FileManager.DeleteFile(GalvaRioUtility.PathCombiner(new string[] { path, fileName }));
+                        FileManager.DeleteFile(fileName);
                     }
                 }
             }

@@ -51,6 +51,25 @@ namespace Program.Tests.GalvaRio
         }
 
         [Fact]
+        public void CacheUrl_SecondDownloadToTheSameFileNameKeepsTheFirstOnesTempFile()
+        {
+            byte[] media = Enumerable.Range(0, 300000).Select(i => (byte)i).ToArray();
+            server.MapBytes("media/first/same.bin", media);
+            server.MapBytes("media/second/same.bin", media);
+            string tempFile = Path.Combine(NetworkConstant.PATH_CACHE, "same.bin" + FileDownloader.TEMPFILE_SUFFIX);
+
+            FileDownloader first = CacheManager.CacheUrl(server.Url("media/first/same.bin"), "same.bin", context);
+            Assert.True(Host.RunUntil(() => File.Exists(tempFile)));
+            Assert.False(first.finished);
+            FileDownloader second = CacheManager.CacheUrl(server.Url("media/second/same.bin"), "same.bin", context);
+            Assert.True(Host.RunUntil(() => first.finished && second.finished));
+
+            Assert.True(first.success);
+            Assert.True(second.success);
+            Assert.Equal(media, File.ReadAllBytes(Path.Combine(NetworkConstant.PATH_CACHE, "same.bin")));
+        }
+
+        [Fact]
         public void RetrieveUnityObjAsync_CachesFileAndMemoryThenRemoveItemsDeletes()
         {
             server.MapBytes("img/pic.png", Png(4, 2), "image/png");
