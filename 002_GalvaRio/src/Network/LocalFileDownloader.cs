@@ -75,8 +75,8 @@ namespace GalvaRio.Network
             fi.Directory.Create();
 
             yield return null;
-            destStream = File.Create(tempFilePath);      
             sourceStream = File.OpenRead(url);
+            destStream = File.Create(tempFilePath);      
 
             while (canContinue)
             {

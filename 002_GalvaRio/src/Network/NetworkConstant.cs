@@ -50,7 +50,7 @@ namespace GalvaRio.Network
             {
                 string path = Path.GetFullPath(".");
                 path = Path.Combine(path,folderName);
-                return folderName;
+                return path;
             }
         }
 
