@@ -51,6 +51,25 @@ namespace Program.Tests.GalvaRio
         }
 
         [Fact]
+        public void CacheUrl_SecondDownloadToTheSameFileNameKeepsTheFirstOnesTempFile()
+        {
+            byte[] media = Enumerable.Range(0, 300000).Select(i => (byte)i).ToArray();
+            server.MapBytes("media/first/same.bin", media);
+            server.MapBytes("media/second/same.bin", media);
+            string tempFile = Path.Combine(NetworkConstant.PATH_CACHE, "same.bin" + FileDownloader.TEMPFILE_SUFFIX);
+
+            FileDownloader first = CacheManager.CacheUrl(server.Url("media/first/same.bin"), "same.bin", context);
+            Assert.True(Host.RunUntil(() => File.Exists(tempFile)));
+            Assert.False(first.finished);
+            FileDownloader second = CacheManager.CacheUrl(server.Url("media/second/same.bin"), "same.bin", context);
+            Assert.True(Host.RunUntil(() => first.finished && second.finished));
+
+            Assert.True(first.success);
+            Assert.True(second.success);
+            Assert.Equal(media, File.ReadAllBytes(Path.Combine(NetworkConstant.PATH_CACHE, "same.bin")));
+        }
+
+        [Fact]
         public void RetrieveUnityObjAsync_CachesFileAndMemoryThenRemoveItemsDeletes()
         {
             server.MapBytes("img/pic.png", Png(4, 2), "image/png");
@@ -125,6 +144,31 @@ namespace Program.Tests.GalvaRio
             Assert.Equal(2, rawImage.texture.width);
             Assert.Equal(400f, rawImage.rectTransform.rect.width);
             Assert.Equal(200f, rawImage.rectTransform.rect.height);
+
+            // a second image without ClearContent is fitted to the original 400x400, which ClearContent restores
+            server.MapBytes("img/tall.png", Png(1, 2), "image/png");
+            ok = false;
+            streamer.StartRetrieveImage(server.Url("img/tall.png"), "tall.png", () => ok = true, e => { });
+            Assert.True(Host.RunUntil(() => ok, 2000));
+            Assert.Equal(200f, rawImage.rectTransform.rect.width);
+            Assert.Equal(400f, rawImage.rectTransform.rect.height);
+            streamer.ClearContent();
+            Assert.Equal(new Vector2(400, 400), rawImage.rectTransform.rect.size);
+        }
+
+        [Fact]
+        public void StreamerMeshImage_ClearContentRestoresTheInitialTextureScale()
+        {
+            var go = new GameObject("panel");
+            go.AddComponent<MeshRenderer>();
+            var streamer = go.AddComponent<StreamerMeshImage>();
+            streamer.SetInitialValue(new Vector2(4, 2), Vector2.one);
+            var material = go.GetComponent<MeshRenderer>().material;
+
+            streamer.SetImage(new Texture2D(1, 1));
+            Assert.Equal(new Vector2(0.5f, 1), material.mainTextureScale);
+            streamer.ClearContent();
+            Assert.Equal(Vector2.one, material.mainTextureScale);
         }
     }
 }
