@@ -46,16 +46,16 @@ public class TMPVertexCurveZ : MonoBehaviour
         VertexCurve.preWrapMode = WrapMode.Clamp;
         VertexCurve.postWrapMode = WrapMode.Clamp;
 
-        textComponent.havePropertiesChanged = true; // Need to force the text object to be generated so we have mesh data to work with.
         textComponent.ForceMeshUpdate();
+        textComponent.havePropertiesChanged = true; // Need to force the text object to be generated so we have mesh data to work with.
 
         float old_CurveScale = CurveScale;
         AnimationCurve old_curve = CopyAnimationCurve(VertexCurve);
 
         while (true)
         {
-            // Only CurveScale and the second key's value are compared against the snapshot.
-            if (textComponent.havePropertiesChanged && old_CurveScale == CurveScale && old_curve[1].value == VertexCurve[1].value)
+            // Skipped while the text is unchanged; of the curve, only CurveScale and the second key's value are compared against the snapshot.
+            if (!textComponent.havePropertiesChanged && old_CurveScale == CurveScale && old_curve[1].value == VertexCurve[1].value)
             {
                 yield return null;
                 continue;
@@ -113,7 +113,7 @@ public class TMPVertexCurveZ : MonoBehaviour
                 // character is turned about Y.
                 float _angle = Mathf.Acos(Vector3.Dot(p0, p01curve.normalized)) * Mathf.Rad2Deg;
                 Vector3 _cross = Vector3.Cross(p0, p01curve);
-                float yawAng = _cross.x > 0 ? _angle : 360 - _angle;
+                float yawAng = _cross.z < 0 ? _angle : 360 - _angle;
 
                 // The curve value becomes the Z offset and the turn becomes a yaw, both applied to
                 // the four corners about the baseline center.

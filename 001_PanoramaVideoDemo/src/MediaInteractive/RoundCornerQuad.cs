@@ -39,7 +39,7 @@ namespace PanoramaVideoDemo.MediaInteractive
         {
             if (m_MeshFilter == null) m_MeshFilter = GetComponent<MeshFilter>();
             if (m_MeshFilter == null) m_MeshFilter = gameObject.AddComponent<MeshFilter>();
-            m_Mesh = new Mesh();
+            if (m_Mesh == null) m_Mesh = new Mesh();
             m_MeshFilter.mesh = BuildMesh();
 
             if (AutoApplyColliderSize)

@@ -5,6 +5,7 @@ using PanoramaVideoDemo;
 using PanoramaVideoDemo.Menu;
 using PanoramaVideoDemo.SceneVideo;
 using UnityEngine;
+using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
 
@@ -69,6 +70,46 @@ namespace Program.Tests.App
             app.RunFrames(15);
             Assert.True(audio.isPlaying && audio.clip.length > 0.5f, "the hotspot's mp3 playing");
             Assert.Equal(0.8f, audio.volume);
+        }
+
+        [Fact]
+        public void CurvedLabelTurnsWithTheSlopeOfItsCurveAndIsNotRebuiltWhileUnchanged()
+        {
+            Host.Reset();
+            try
+            {
+                var label = new GameObject("label").AddComponent<TMPro.TextMeshPro>();
+                label.text = "ABCDEFGHIJ";                  // character i centred at t = (i + 0.5) / 10
+                label.gameObject.AddComponent<TMPVertexCurveZ>();
+                Host.Step();
+                var vertices = label.mesh.vertices;
+                float RightMinusLeftZ(int character) => vertices[character * 4 + 2].z - vertices[character * 4 + 1].z;
+                Assert.True(RightMinusLeftZ(1) > 0, "rising part: the right edge further away");
+                Assert.True(RightMinusLeftZ(4) < 0, "falling part: the right edge nearer");
+
+                var generated = label.textInfo.meshInfo[0].vertices;
+                for (int i = 0; i < 10; i++) Host.Step();
+                Assert.Same(generated, label.textInfo.meshInfo[0].vertices);
+            }
+            finally { Host.Reset(); }
+        }
+
+        [Fact]
+        public void AutoUpdatedRoundCornerQuadKeepsOneMeshAndResizesIt()
+        {
+            Host.Reset();
+            try
+            {
+                var quad = new GameObject("bottomPanel").AddComponent<PanoramaVideoDemo.MediaInteractive.RoundCornerQuad>();
+                quad.AutoUpdate = true;
+                Host.Step();
+                var mesh = quad.GetComponent<MeshFilter>().sharedMesh;
+                quad.quadSize = new Vector2(4, 2);
+                Host.Step();
+                Assert.Same(mesh, quad.GetComponent<MeshFilter>().sharedMesh);
+                Assert.Equal(new Vector3(2, 1, 0), mesh.bounds.extents);
+            }
+            finally { Host.Reset(); }
         }
 
         [Fact]
