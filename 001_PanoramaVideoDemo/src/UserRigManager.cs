@@ -35,7 +35,7 @@ namespace PanoramaVideoDemo
 
         private VRControllerInputCombinerBase rightHandControllerInstance;
         private VRControllerInputCombinerBase leftHandControllerInstance;
-        private XRNode usedControllerNode;
+        private XRNode? usedControllerNode;
 
         private void Awake()
         {
@@ -50,7 +50,7 @@ namespace PanoramaVideoDemo
                 return;
             }
 
-            usedControllerNode = XRNode.RightHand;
+            usedControllerNode = null;
 
             Awake_InitCamera();
             Awake_InitEventSystem();
