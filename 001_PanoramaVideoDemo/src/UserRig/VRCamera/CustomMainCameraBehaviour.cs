@@ -79,6 +79,12 @@ namespace PanoramaVideoDemo.UserRig.VRCamera
             }
         }
 
+        protected virtual void OnDestroy()
+        {
+            AppManager.onAppFocusEvent -= this.ToggleVRFocus;
+            VRSystemManager.onVRReorientationTriggerEvent -= Reorientation;
+        }
+
         /// <summary>
         /// 初始化相机
         /// </summary>
