@@ -20,7 +20,7 @@ namespace PanoramaVideoDemo
 
             public bool  isNewScene;
 
-            public string[] urlInDownloading;
+            public string[] urlInDownloading = new string[0];
 
             public int currentProgress;
 
@@ -471,6 +471,10 @@ namespace PanoramaVideoDemo
 
         public override void CancelDownloadScene(int sceneId)
         {
+            if (!sceneDownloadSessionDict.ContainsKey(sceneId))
+            {
+                return;
+            }
             AppManager.instance.StopCoroutine(sceneDownloadSessionDict[sceneId].downloadCoroutine);
             sceneDownloadSessionDict[sceneId].downloadCoroutine = null;
 
