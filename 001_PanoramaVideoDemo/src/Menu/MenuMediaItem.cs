@@ -228,7 +228,7 @@ namespace PanoramaVideoDemo.Menu
                     downloadingGroup.SetActive(false);
                     loadingGroup.SetActive(false);
                     downloadedDataSizeText.enabled = false;
-                    if (deleteGroup != null) deleteGroup.SetActive(true);
+                    if (deleteGroup != null) deleteGroup.SetActive(DataContainer.instance.hubSetting.showDelete);
                     break;
                 case MenuMediaItemStatus.NeedUpdate:
                     fileSizeGroup.SetActive(true);
@@ -237,7 +237,7 @@ namespace PanoramaVideoDemo.Menu
                     downloadingGroup.SetActive(false);
                     loadingGroup.SetActive(false);
                     downloadedDataSizeText.enabled = false;
-                    if (deleteGroup != null) deleteGroup.SetActive(true);
+                    if (deleteGroup != null) deleteGroup.SetActive(DataContainer.instance.hubSetting.showDelete);
                     downloadButtonText.text = LocalizeReader.GetString("Menu_Update");
                     break;
                 default:
