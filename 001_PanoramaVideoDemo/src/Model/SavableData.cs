@@ -120,6 +120,10 @@ namespace PanoramaVideoDemo.Model
                 if (autoCreateIfNotExist) {
                     data = initialData;
 
+                    // an existing file that failed to read is kept beside the new one, not overwritten
+                    if (FileManager.ExistFile(data.filePath, false))
+                        FileManager.MoveFile(data.filePath, data.filePath + ".bak");
+
                     //建立預設的存檔，不需要分段速度慢
                     //之後會儲存檔案
                     Debug.LogWarningFormat("SavableData.LoadData(): {0} data does not exist. Will create a new one", typeof(T).Name);
