@@ -34,10 +34,10 @@ namespace PanoramaVideoDemo.Model
         #endregion
 
         #region Methods
-        public void SetPhysicData(Vector2 newPos, Vector3 newSize, float newDis, Quaternion newQuaternion = default(Quaternion))
+        public void SetPhysicData(Vector2 newPos, Vector3 newSize, float newDis, Quaternion? newQuaternion = null)
         {
             miPhysicData.position = newPos;
-            miPhysicData.rotation = newQuaternion;
+            miPhysicData.rotation = newQuaternion ?? Quaternion.identity;
             miPhysicData.size = newSize;
             miPhysicData.distance = newDis;
         }
