@@ -26,7 +26,7 @@ namespace PanoramaVideoDemo.Service
         {
             HashSet<MediaQualityType> resColor = new HashSet<MediaQualityType>(qualityCol);
             resColor.IntersectWith(resQualityOrder);
-            return resColor.First();
+            return resQualityOrder.FirstOrDefault(resColor.Contains);
         }
 
         /// <summary>
