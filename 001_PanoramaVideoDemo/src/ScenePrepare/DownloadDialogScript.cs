@@ -96,7 +96,7 @@ namespace PanoramaVideoDemo.ScenePrepare
                 fileSizeStr = LocalizeReader.GetString("PrepareScene_DownloadFile_Size", new string[] { MBinteger.ToString() });
                 fileSizeShowText.text = fileSizeStr;
             }
-            else
+            else if (calculatingCoroutine == null)
             {
                 // file size not known.
                 calculatingCoroutine = StartCoroutine(CalculatingIndicator_Coroutine());
