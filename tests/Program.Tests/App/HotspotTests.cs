@@ -32,6 +32,7 @@ namespace Program.Tests.App
             Assert.True(Vector3.Distance(new Vector3(-2.5f, 0, 4.330127f), link.position) < 0.01f);
             Assert.True(Vector3.Distance(link.position.normalized, link.forward) < 0.01f);
             Assert.True(Shown("MI_5_markerImage"), "watermark");
+            Assert.Equal(Quaternion.identity, DataContainer.instance.sceneDataManager.GetSceneData(1).mediaInteractions[0].miPhysicData.rotation);
 
             app.RunUntil(() => Shown("MI_2_videoBox"), "the video box hotspot (0.5–3.5 s)");
             Assert.InRange(Time, 500, 600);
@@ -124,6 +125,35 @@ namespace Program.Tests.App
             Assert.Equal(3, DataContainer.instance.selectedSceneId);
             var cached = global::GalvaRio.Network.CacheManager.GetCachedFilePath(app.server.BaseUrl + "/media/video_3dtb.mp4");
             Assert.Contains(app.log, l => l.Contains("RefreshMediaInfo, video=" + cached));
+        }
+
+        [Fact]
+        public void AHubThatHidesDeleteShowsNoDeleteButtonOnADownloadedCard()
+        {
+            using var app = Open(1, r => r["settings"]["optionShowDelete"] = false);
+            VideoSceneScriptBase.GetCurrentPlayer().Pause();
+            bool done = false;
+            DataContainer.instance.sceneDataManager.DownloadScene(3, () => done = true);
+            app.RunUntil(() => done, "scene 3 downloaded");
+            app.Command("click Marker_0_menu");
+            var card = UnityEngine.Object.FindObjectsOfType<MenuMediaItem>().Single(c => c.sceneObj.id == 3);
+            app.RunUntil(() => card.currentStatus == MenuMediaItem.MenuMediaItemStatus.Downloaded, "card 3 downloaded");
+            Assert.Equal(new[] { "Card3_playButton" }, card.GetComponentsInChildren<Button>(false).Select(b => b.name));
+        }
+
+        [Fact]
+        public void ACardCancelledInTheFrameItsDownloadStartedGoesBackToNotDownloaded()
+        {
+            using var app = Open();
+            VideoSceneScriptBase.GetCurrentPlayer().Pause();
+            app.Command("click Marker_0_menu");
+            var card = UnityEngine.Object.FindObjectsOfType<MenuMediaItem>().Single(c => c.sceneObj.id == 3);
+            app.RunUntil(() => card.currentStatus == MenuMediaItem.MenuMediaItemStatus.NotDownloaded, "card 3 not downloaded");
+            app.Command("click Card3_downloadButton");
+            app.Command("click Card3_cancalLoadButton");
+            Assert.Equal(MenuMediaItem.MenuMediaItemStatus.NotDownloaded, card.currentStatus);
+            Assert.False(DataContainer.instance.sceneDataManager.IsSceneDownloading(3));
+            DataContainer.instance.sceneDataManager.CancelDownloadScene(3);   // not downloading: nothing to cancel
         }
     }
 }

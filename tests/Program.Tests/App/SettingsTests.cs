@@ -81,6 +81,18 @@ namespace Program.Tests.App
         }
 
         [Fact]
+        public void AUserSettingThisVersionCannotReadIsKeptBesideTheDefaultOne()
+        {
+            using var app = new AppSession();
+            var file = Path.Combine(app.dataDir, "UserSetting.json");
+            const string unreadable = "{\"enableStreaming\": false, \"streamingQuality\": \"res8k\"}";
+            File.WriteAllText(file, unreadable);
+            app.Start();
+            app.RunUntil(() => app.sceneName == AppConstant.SCENE_NAME_PREPARE, "Prepare");
+            Assert.Equal(unreadable, File.ReadAllText(file + ".bak"));
+        }
+
+        [Fact]
         public void HotspotPanelResetsToTheHubDefaultShowsTheHubTextsAndHidesWhatItsDataHides()
         {
             using var app = new AppSession(editHub: a =>
