@@ -72,7 +72,7 @@ namespace PanoramaVideoDemo
                     AppManager.instance.StopCoroutine(currentSession.downloadCoroutine);
                 }
                 currentSession.ResetCallbacks(null, null);
-                foreach (var currentUrl in currentSession.urlInDownloading ?? new string[0])
+                foreach (var currentUrl in currentSession.urlInDownloading)
                 {
                     FileDownloader.CancelDownload(currentUrl);
                 }
