@@ -211,6 +211,8 @@ namespace PanoramaVideoDemo
                 { 
                     Debug.Log("MediaSceneScriptBase.LoadMediaMesh() experimental data detected. 180DegreeMedia.");
                     usedMediaSource.viewType = MediaViewType.sphere;
+                    if (usedMediaSource.viewParameter == null)
+                        usedMediaSource.viewParameter = new Dictionary<string, string>();
                     usedMediaSource.viewParameter[MediaViewTypeParameter.xAngle.ToString()] = "180";
                     usedMediaSource.viewParameter[MediaViewTypeParameter.yAngle.ToString()] = "180";
                 }
@@ -220,6 +222,9 @@ namespace PanoramaVideoDemo
             {
                 usedMediaSource.viewType = MediaViewType.sphere; // using default value
             }
+
+            if (meshController != null)
+                Destroy(meshController.gameObject);
 
             // Load fitting mesh by view type
 			meshController = Instantiate(mediaMeshAssetObject.GetPrefab(usedMediaSource.viewType), Vector3.zero, Quaternion.identity) as MediaMeshController;

@@ -233,7 +233,7 @@ namespace PanoramaVideoDemo.Playback
             player.Play();
             yield return null;
             
-            long targetFrame = (long)((seekPosition / ((player.frameCount * 1.0f / player.frameRate) * 1000)) * player.frameCount);
+            long targetFrame = System.Math.Min((long)((seekPosition / ((player.frameCount * 1.0f / player.frameRate) * 1000)) * player.frameCount), (long)player.frameCount - 1);
             player.frame = targetFrame;
             
             while (player.frame < targetFrame)

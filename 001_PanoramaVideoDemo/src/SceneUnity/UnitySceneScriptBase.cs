@@ -50,7 +50,8 @@ namespace PanoramaVideoDemo.SceneUnity
 
             Vector3 pos = AppUtility.ParseVector3(usedScene.customData["InstantiatePosition"]);
 
-            Instantiate(prefab, pos, Quaternion.identity);
+            if (prefab != null)
+                Instantiate(prefab, pos, Quaternion.identity);
 
             yield return null;
 

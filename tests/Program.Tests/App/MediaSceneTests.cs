@@ -97,9 +97,21 @@ namespace Program.Tests.App
         }
 
         [Fact]
-        public void EquiRect180StereoOpensTheStereoSceneWithTheHalfSphereView()
+        public void AStartPositionPastTheVideosEndStillOpensTheScene()
         {
-            using var app = Open(7);
+            // scene 2 (3 s) without interactions, staying at its end
+            using var app = Open(1, (s, r) => { NoHotspots(s, r); r["scenes"][1]["hotspots"] = new JArray(); r["scenes"][1]["meta"]["endAction"] = "0"; });
+            NavigationManager.StartLoadScene(2, startTime: 5000);
+            app.RunUntil(() => Opened(app, 2), "scene 2 open");
+            Assert.True(VideoSceneScriptBase.GetCurrentPlayer().isPlayReady);
+        }
+
+        [Theory]
+        [InlineData("360")]
+        [InlineData("2D")]   // a flat media source has no view parameters
+        public void EquiRect180StereoOpensTheStereoSceneWithTheHalfSphereView(string vrType)
+        {
+            using var app = Open(7, (s, r) => r["media"].First(m => (int)m["mediaId"] == 108)["vrType"] = vrType);
             Assert.Equal(AppConstant.SCENE_NAME_VIDEO_3D, app.sceneName);
             app.RunUntil(() => MeshMaterial.mainTexture != null, "the first frame on the mesh");
             Assert.Equal("MediaStereo180", MeshMaterial.name);
@@ -136,6 +148,15 @@ namespace Program.Tests.App
         }
 
         [Fact]
+        public void LoadingTheSceneAgainReplacesItsMesh()
+        {
+            using var app = Open(4);
+            MediaSceneScriptBase.currentScene.LoadNewScene();
+            app.RunFrames(2);
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<MediaMeshController>());
+        }
+
+        [Fact]
         public void NativeSceneInstantiatesItsObjectUnloadsItsBundleOnCloseAndOpensEvenWhenTheBundleFails()
         {
             using var app = Open(4);
@@ -157,7 +178,7 @@ namespace Program.Tests.App
             // an asset the bundle does not name is null
             DataContainer.instance.sceneDataManager.GetSceneData(6).customData["MainObjName"] = "Ghost";
             NavigationManager.StartLoadScene(6);
-            app.RunUntil(() => app.log.Any(l => l.Contains("The Object you want to instantiate is null")), "scene 6 without its object");
+            app.RunUntil(() => Opened(app, 6), "scene 6 open without its object");
             Assert.Null(AppSession.Find("Ghost(Clone)"));
 
             NavigationManager.StartLoadScene(4);
