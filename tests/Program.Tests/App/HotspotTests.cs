@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using PanoramaVideoDemo;
@@ -45,6 +46,15 @@ namespace Program.Tests.App
             app.RunUntil(() => !Shown("MI_2_videoBox"), "the hotspot gone after its end");
             Assert.InRange(Time, 3500, 3600);
             Assert.True(Shown("MI_1_mediaLink"));
+        }
+
+        [Fact]
+        public void AVideoBoxWhoseVideoCannotBeOpenedShowsItsCloseButton()
+        {
+            using var app = Open();
+            File.Delete(global::GalvaRio.Network.CacheManager.GetCachedFilePath(app.server.BaseUrl + "/media/video_mono_small.mp4"));
+            app.RunUntil(() => app.log.Any(l => l.Contains("[AVProVideo] Error")), "the box video failing");
+            Assert.True(AppSession.Find("closeButton").GetComponent<Button>().targetGraphic.enabled);
         }
 
         [Fact]

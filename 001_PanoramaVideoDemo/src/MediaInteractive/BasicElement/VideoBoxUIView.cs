@@ -148,6 +148,7 @@ namespace PanoramaVideoDemo.MediaInteractive.BasicElement
                         finishedPlaying = true;
                         break;
                     }
+                case MediaPlayerEvent.EventType.Error:
                 case MediaPlayerEvent.EventType.FirstFrameReady:
 
                     closeButton.targetGraphic.enabled = true;
