@@ -177,7 +177,7 @@ namespace PanoramaVideoDemo.MediaInteractive.BasicElement
 
             var buttonRawImage = featureButtonGraphic as RawImage;
 
-            if (buttonRawImage != null)
+            if (buttonRawImage != null && buttonRawImage.texture != null)
             {
                 var heightPerWidth = 1f * buttonRawImage.texture.height / buttonRawImage.texture.width;
 
