@@ -41,7 +41,7 @@ namespace PanoramaVideoDemo.MediaMesh
                 mainRenderer.material = mediaMaterials[index];
         }
 
-        public void SetMediaRendererTexture(Texture2D texture)
+        public void SetMediaRendererTexture(Texture texture)
         {
             mainRenderer.material.mainTexture = texture;
         }

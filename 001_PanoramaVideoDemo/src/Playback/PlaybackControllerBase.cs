@@ -27,7 +27,7 @@ namespace PanoramaVideoDemo.Playback
         {
         }
 
-        public abstract Texture2D GetCurrentTexture();
+        public abstract Texture GetCurrentTexture();
 
         public virtual void Load(string url, bool autoPlay, bool loop)
         {

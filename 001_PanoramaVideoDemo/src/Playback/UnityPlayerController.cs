@@ -67,9 +67,9 @@ namespace PanoramaVideoDemo.Playback
             this.errorMessage = message;
         }
 
-        public override Texture2D GetCurrentTexture()
+        public override Texture GetCurrentTexture()
         {
-            return (Texture2D)player.texture;
+            return player.texture;
         }
 
         /// <summary>

@@ -79,6 +79,7 @@ namespace UnityEngine
 
     public class RenderTexture : Texture
     {
+        public RenderTexture(int width, int height, int depth) { m_Width = width; m_Height = height; }
     }
 
     public enum SpriteMeshType { FullRect, Tight }

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (package com.unity.modules.video): VideoPlayer with no decoding. Prepare() checks the source on a background task
 // (local file exists, or an http(s) URL answers HEAD) and reads length and size from the MP4 header (moov/mvhd, trak/tkhd);
-// while playing, time and frame advance with Time.deltaTime; loopPointReached at the end; errorReceived for a missing or unreachable source.
+// the frame texture is a RenderTexture of that size, as the engine gives; while playing, time and frame advance with Time.deltaTime; loopPointReached at the end; errorReceived for a missing or unreachable source.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -167,7 +167,7 @@ namespace UnityEngine.Video
                 frameCount = (ulong)Math.Floor(length * kFrameRate + 1e-6);
                 width = probe.width > 0 ? probe.width : 1920;
                 height = probe.height > 0 ? probe.height : 1080;
-                texture = new Texture2D((int)width, (int)height) { name = "VideoTexture" };
+                texture = new RenderTexture((int)width, (int)height, 0) { name = "VideoTexture" };
                 isPrepared = true;
                 prepareCompleted?.Invoke(this);
                 if (m_PlayRequested && !isPlaying) { isPlaying = true; started?.Invoke(this); }
