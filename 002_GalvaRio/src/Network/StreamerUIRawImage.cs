@@ -1,10 +1,10 @@
 /*
  * Fetches a Texture2D for a URL, shows it in a RawImage and resizes that image's rect so the
  * picture keeps its own aspect ratio. StartRetrieveImage hands the URL to DataLoader or
- * CacheManager. Their success callback runs SetImage and then OnSuccess. The first SetImage records
- * the rect's size and aspect before AdjustAspect changes one side, and ClearContent later puts that
- * recorded size back. url, noCache, useContext, SetInitialParameter and OnSuccess come from
- * ContentStreamerBaseComponent.
+ * CacheManager. Their success callback runs SetImage and then OnSuccess. The first SetImage (at
+ * start or after ClearContent) records the rect's size and aspect before AdjustAspect changes one
+ * side, and ClearContent later puts that recorded size back. url, noCache, useContext,
+ * SetInitialParameter and OnSuccess come from ContentStreamerBaseComponent.
  */
 using System;
 using System.Collections.Generic;
@@ -42,8 +42,8 @@ namespace GalvaRio.Network {
         //Misc
         private Vector2 initialRectSize = Vector2.zero;
         /// <summary>
-        /// Width over height of the rect as measured by the first SetImage; AdjustAspect compares
-        /// the texture aspect against it.
+        /// Width over height of the rect as measured by the first SetImage after start or
+        /// ClearContent; AdjustAspect compares the texture aspect against it.
         /// </summary>
         private float initialAspectRatio;
 
@@ -89,9 +89,9 @@ namespace GalvaRio.Network {
             if (targetImage.rectTransform == null)
                 return;
 
-            // The size is measured on the first call only; a later call puts that size back first,
-            // so a second image loaded without ClearContent in between is fitted to the original
-            // size, not the one left by the first.
+            // The size is measured on the first call after start or ClearContent; a later call puts
+            // that size back first, so a second image loaded without ClearContent in between is
+            // fitted to the original size, not the one left by the first.
             if (initialRectSize.Equals(Vector2.zero)) {
                 initialRectSize = targetImage.rectTransform.rect.size;
                 initialAspectRatio = 1f * targetImage.rectTransform.rect.width / targetImage.rectTransform.rect.height;
@@ -142,8 +142,9 @@ namespace GalvaRio.Network {
         }
 
         /// <summary>
-        /// Hides the image with defaultColor and restores the size recorded by SetImage; a zero
-        /// recorded size means no image was ever measured, so the rect is left alone.
+        /// Hides the image with defaultColor, restores the size recorded by SetImage and forgets it,
+        /// so the next image is measured against the rect as it then stands; a zero recorded size
+        /// means no image was measured since, so the rect is left alone.
         /// </summary>
         public override void ClearContent() {
             targetImage.texture = null;
@@ -151,6 +152,7 @@ namespace GalvaRio.Network {
             if (!initialRectSize.Equals(Vector2.zero)) {
                 targetImage.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, initialRectSize.x);
                 targetImage.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, initialRectSize.y);
+                initialRectSize = Vector2.zero;
             }
         }
 

@@ -154,6 +154,14 @@ namespace Program.Tests.GalvaRio
             Assert.Equal(400f, rawImage.rectTransform.rect.height);
             streamer.ClearContent();
             Assert.Equal(new Vector2(400, 400), rawImage.rectTransform.rect.size);
+
+            // after ClearContent the next image is fitted to the rect as its caller then set it
+            rawImage.rectTransform.sizeDelta = new Vector2(400, 200);
+            server.MapBytes("img/square.png", Png(64, 64), "image/png");
+            ok = false;
+            streamer.StartRetrieveImage(server.Url("img/square.png"), "square.png", () => ok = true, e => { });
+            Assert.True(Host.RunUntil(() => ok, 2000));
+            Assert.Equal(new Vector2(200, 200), rawImage.rectTransform.rect.size);
         }
 
         [Fact]
