@@ -154,17 +154,17 @@ namespace PanoramaVideoDemo
 
         public static int GetAvailableStorageSpaceMB()
         {
-            int appropriate = 4096;     //if API not work, return 4GB
+            int availableSpaceMB = 4096;     //if API not work, return 4GB
             try
             {
-                appropriate = DiskUtils.CheckAvailableSpace(true);
+                availableSpaceMB = DiskUtils.CheckAvailableSpace(true);
             }
             catch (Exception ex)
             {
                 Debug.LogErrorFormat("DiskUtils.CheckAvailableSpace() is not useable!!!!!!! error={0}", ex.Message);
             }
 
-            return appropriate;
+            return availableSpaceMB;
         }
 
         public static event Action<bool> onAppFocusEvent;

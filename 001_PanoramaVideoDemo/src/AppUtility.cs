@@ -31,7 +31,7 @@ namespace PanoramaVideoDemo
         /// </summary>
         public static T JObjectToObject<T>(object source)
         {
-            T type = default(T);
+            T result = default(T);
             if (source is T)
             {
                 return (T)source;
@@ -49,15 +49,15 @@ namespace PanoramaVideoDemo
             }
             else
             {
-                type = ((JToken)source).ToObject<T>();
+                result = ((JToken)source).ToObject<T>();
             }
 
-            if (type == null)
+            if (result == null)
             {
                 Debug.LogError("AppUtility.JObjectToObject(): source can't be converted!");
             }
 
-            return type;
+            return result;
         }
 
         /// <summary>
@@ -71,16 +71,16 @@ namespace PanoramaVideoDemo
                 return defaultValue;
             }
 
-            T type = defaultValue;
+            T result = defaultValue;
             try
             {
-                type = (T)Enum.Parse(typeof(T), targetStr, true);
+                result = (T)Enum.Parse(typeof(T), targetStr, true);
             }
             catch
             {
                 Debug.LogErrorFormat("AppUtility.ParseStringToEnum(): string is not defined in this Enum type. targetStr={0} type={1}", targetStr, typeof(T).Name);
             }            
-            return type;
+            return result;
         }
 
         public static bool ParseStringToBool(string sourceStr, bool defaultValue)

@@ -367,10 +367,10 @@ namespace PanoramaVideoDemo
             }
 
             //先試看看能不能回到上一個Scene
-            bool ret = this.BackToLastScene();
+            bool wentBack = this.BackToLastScene();
 
             //如果無法回到Scene的話，根據目前場景決定
-            if (!ret) {
+            if (!wentBack) {
                 if (SceneManager.GetActiveScene().name.Equals("03SplashSphere")) {
                     //在開始畫面按下Back按鈕會直接離開程式
                     BackClicked_ConfirmQuit(true);

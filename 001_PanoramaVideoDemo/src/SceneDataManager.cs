@@ -210,8 +210,8 @@ namespace PanoramaVideoDemo
                 sceneId, newerVersion,
                urlsCopy.EnumerableToString(false));
 
-            var method1Enumerator = UrlSizeManager.RequestUrlSizeCoroutine(urlsCopy);
-            while (method1Enumerator.MoveNext())
+            var sizeEnumerator = UrlSizeManager.RequestUrlSizeCoroutine(urlsCopy);
+            while (sizeEnumerator.MoveNext())
             {
                 yield return null;
             }
@@ -239,11 +239,11 @@ namespace PanoramaVideoDemo
             yield return null;
 
             List<string> notDownloadedUrls = new List<string>();
-            foreach (var currentUrlStruct in urlsCopy)
+            foreach (var currentUrl in urlsCopy)
             {
-                if (!FileDownloader.AreFilesDownloaded(currentUrlStruct))
+                if (!FileDownloader.AreFilesDownloaded(currentUrl))
                 {
-                    notDownloadedUrls.Add(currentUrlStruct);
+                    notDownloadedUrls.Add(currentUrl);
 
                 }
             }

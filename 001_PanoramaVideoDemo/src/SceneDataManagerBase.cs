@@ -146,10 +146,10 @@ namespace PanoramaVideoDemo
         public HashSet<MediaSourceUrlStruct> GetAllMediaSourceUrlSet(bool trySearchNewScene = false)
         {
             HashSet<MediaSourceUrlStruct> finalSet = new HashSet<MediaSourceUrlStruct>();
-            foreach (int sourceIdKey in sceneDataDict.Keys)
+            foreach (int sceneId in sceneDataDict.Keys)
             {
-                bool tryNewVersion = trySearchNewScene && SceneExist(sourceIdKey, true);
-                var data = GetSceneData(sourceIdKey, tryNewVersion);
+                bool tryNewVersion = trySearchNewScene && SceneExist(sceneId, true);
+                var data = GetSceneData(sceneId, tryNewVersion);
                 if (data != null)
                 {
                     finalSet.UnionWith(GetMediaSourceUrlSet(data.requiredResourcesDict));
@@ -284,18 +284,18 @@ namespace PanoramaVideoDemo
             //在保存NewSceneDataDict之前，遍历newSceneDataCollection中所有节点
             if (newSceneDataCollection != null)
             {
-                foreach (SceneDataModel newI in newSceneDataCollection)
+                foreach (SceneDataModel newData in newSceneDataCollection)
                 {
-                    newI.current = false;
-                    newI.userDownloaded = false;
-                    if (newSceneDataDict.ContainsKey(newI.id))
+                    newData.current = false;
+                    newData.userDownloaded = false;
+                    if (newSceneDataDict.ContainsKey(newData.id))
                     {
-                        HashSet<MediaSourceUrlStruct> dataset = GetMediaSourceUrlSet(newSceneDataDict[newI.id].requiredResourcesDict);
-                        dataset.ExceptWith(GetMediaSourceUrlSet(newI.requiredResourcesDict));
+                        HashSet<MediaSourceUrlStruct> dataset = GetMediaSourceUrlSet(newSceneDataDict[newData.id].requiredResourcesDict);
+                        dataset.ExceptWith(GetMediaSourceUrlSet(newData.requiredResourcesDict));
                         SafeDeleteResources(dataset.Select(x => x.url).ToArray());
                     }
-                    newSceneDataDict[newI.id] = newI;
-                    SaveSceneData(newI);
+                    newSceneDataDict[newData.id] = newData;
+                    SaveSceneData(newData);
 
                 }
             }

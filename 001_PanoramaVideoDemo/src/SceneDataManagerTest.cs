@@ -39,9 +39,9 @@ namespace PanoramaVideoDemo
         public override bool AreAllScenesPlayable(bool trySearchNewScene = false)
         {
             HashSet<MediaSourceUrlStruct> mediaSourceUrlSet = GetAllMediaSourceUrlSet(trySearchNewScene);
-            foreach (var usrl in mediaSourceUrlSet)
+            foreach (var urlStruct in mediaSourceUrlSet)
             {
-                if (!mediaSourceDownloadedList.Contains(usrl)) return false;
+                if (!mediaSourceDownloadedList.Contains(urlStruct)) return false;
             }
             return true;
         }
@@ -76,9 +76,9 @@ namespace PanoramaVideoDemo
         public override bool IsScenePlayable(SceneDataModel sceneData, bool trySearchNewScene = false)
         {
             HashSet<MediaSourceUrlStruct> mediaSourceUrlSet = GetMediaSourceUrlSet(sceneData, trySearchNewScene);
-            foreach (var usrl in mediaSourceUrlSet)
+            foreach (var urlStruct in mediaSourceUrlSet)
             {
-                if (!mediaSourceDownloadedList.Contains(usrl)) return false;
+                if (!mediaSourceDownloadedList.Contains(urlStruct)) return false;
             }
             return true;
         }

@@ -60,7 +60,7 @@ namespace PanoramaVideoDemo
 
         private void OnSettingChanged()
         {
-            VRSystemService_OnVRNodeChangedEvent();
+            VRSystemManager_OnNodeChangedEvent();
         }
 
         private void Awake_InitCamera()
@@ -105,8 +105,8 @@ namespace PanoramaVideoDemo
             rightHandControllerInstance = Awake_InitController_Hand(XRNode.RightHand);
             leftHandControllerInstance = Awake_InitController_Hand(XRNode.LeftHand);
 
-            VRSystemService_OnVRNodeChangedEvent();
-            VRSystemManager.onNodeChangedEvent += VRSystemService_OnVRNodeChangedEvent;
+            VRSystemManager_OnNodeChangedEvent();
+            VRSystemManager.onNodeChangedEvent += VRSystemManager_OnNodeChangedEvent;
         }
 
         private VRControllerInputCombinerBase Awake_InitController_Hand(XRNode targetNode)
@@ -125,7 +125,7 @@ namespace PanoramaVideoDemo
             return controllerCombiner;
         }
 
-        private void VRSystemService_OnVRNodeChangedEvent()
+        private void VRSystemManager_OnNodeChangedEvent()
         {
             //Find valid hand controller
             XRNode validateNode = XRNode.Head;
@@ -156,7 +156,7 @@ namespace PanoramaVideoDemo
             }
             usedControllerNode = validateNode;
 
-            Debug.Log("UserRigManager.VRSystemService_onVRNodeChangedEvent() controller node changed, node=" + usedControllerNode);
+            Debug.Log("UserRigManager.VRSystemManager_OnNodeChangedEvent() controller node changed, node=" + usedControllerNode);
 
             //Disable redundent controller
             if (leftHandControllerInstance != null)

@@ -53,7 +53,7 @@ namespace PanoramaVideoDemo.ScenePrepare
 
             videoPlayErrorMark = false;
             player.errorReceived += Player_ErrorReceived;
-            player.loopPointReached += (VideoPlayer c0) => { };
+            player.loopPointReached += (VideoPlayer source) => { };
             player.frameDropped += Player_FrameDropped;
         }
 

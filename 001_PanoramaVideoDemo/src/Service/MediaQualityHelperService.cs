@@ -24,22 +24,22 @@ namespace PanoramaVideoDemo.Service
                 
         public static MediaQualityType GetResQualityIntersect(HashSet<MediaQualityType> qualityCol)
         {
-            HashSet<MediaQualityType> resColor = new HashSet<MediaQualityType>(qualityCol);
-            resColor.IntersectWith(resQualityOrder);
-            return resQualityOrder.FirstOrDefault(resColor.Contains);
+            HashSet<MediaQualityType> resQualities = new HashSet<MediaQualityType>(qualityCol);
+            resQualities.IntersectWith(resQualityOrder);
+            return resQualityOrder.FirstOrDefault(resQualities.Contains);
         }
 
         /// <summary>
-        /// Gets the quality by key word.
+        /// Gets the quality by hotspot type.
         /// for hotspot only
         /// </summary>
-        /// <returns>The quality by key word.</returns>
-        /// <param name="keyWord">Key word.</param>
+        /// <returns>The quality by hotspot type.</returns>
+        /// <param name="hotspotType">The hotspot type.</param>
         /// <param name="size">the image size</param>
         /// <param name="distance">the distance</param>
-        public static MediaQualityType GetQuality_Hotspot(HotspotType keyWord, Vector2 size, float distance)
+        public static MediaQualityType GetQuality_Hotspot(HotspotType hotspotType, Vector2 size, float distance)
         {
-            switch (keyWord)
+            switch (hotspotType)
             {
                 case HotspotType.videoBox:
                     return MediaQualityType.resHD;

@@ -14,13 +14,13 @@ namespace PanoramaVideoDemo.MediaInteractive.BasicElement
 
         private bool shouldAudioPlay;
         private bool enableCheckStrength;
-        private int strengthCalcThreshold;
+        private int framesSinceStrengthCalc;
         private float strength;
 
         private void Awake()
         {
             strength = 0.0f;
-            strengthCalcThreshold = 0;
+            framesSinceStrengthCalc = 0;
         }
 
         private void Start()
@@ -33,7 +33,7 @@ namespace PanoramaVideoDemo.MediaInteractive.BasicElement
             {
                 spotAudioSource.clip = null;
             }
-            strengthCalcThreshold = 0;
+            framesSinceStrengthCalc = 0;
             SetCheckStrength(false);
         }
 
@@ -163,9 +163,9 @@ namespace PanoramaVideoDemo.MediaInteractive.BasicElement
 
         private void UpdateAudioEffect()
         {
-            if (strengthCalcThreshold < VALUE_UPDATE_INTERVAL)
+            if (framesSinceStrengthCalc < VALUE_UPDATE_INTERVAL)
             {
-                strengthCalcThreshold++;
+                framesSinceStrengthCalc++;
                 return;
             }
 
@@ -175,19 +175,19 @@ namespace PanoramaVideoDemo.MediaInteractive.BasicElement
                 spotAudioSource.GetSpectrumData(samples, 0, FFTWindow.Rectangular);
 
                 // simple accumulate for valueward
-                float maxValue = 0.0f;
+                float sampleSum = 0.0f;
                 for (int index = 0; index < samples.Length; index++)
                 {
-                    maxValue += samples[index];
+                    sampleSum += samples[index];
                 }
-                strength = maxValue;
+                strength = sampleSum;
             }
             else
             {
                 // clear value on media stopped
                 strength = 0.0f;
             }
-            strengthCalcThreshold = 0;
+            framesSinceStrengthCalc = 0;
         }
     }
 }

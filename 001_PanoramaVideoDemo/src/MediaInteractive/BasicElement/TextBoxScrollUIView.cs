@@ -90,16 +90,16 @@ namespace PanoramaVideoDemo.MediaInteractive.BasicElement
 
             newContentStr = newContentStr.Trim();
 
-            var isFirstParagraph = false;
+            var firstParagraphSet = false;
 
             var paragraphs = newContentStr.Split('\n');
 
             foreach (var paragraph in paragraphs)
             {
-                if (!isFirstParagraph)
+                if (!firstParagraphSet)
                 {
                     contentTextInitInstance.text = paragraph;
-                    isFirstParagraph = true;
+                    firstParagraphSet = true;
                 }
                 else
                 {

@@ -64,9 +64,9 @@ namespace PanoramaVideoDemo.Model.ApiV5
                 HashSet<int> newFindSet = new HashSet<int>(returnSet);
                 foreach (var id in searchSet)
                 {
-                    ApiSceneModel macrt = GetMedia(id);
-                    if (macrt == null) continue;
-                    newFindSet.UnionWith(macrt.relatedSceneIds);
+                    ApiSceneModel scene = GetMedia(id);
+                    if (scene == null) continue;
+                    newFindSet.UnionWith(scene.relatedSceneIds);
                 }
                 searchSet = new HashSet<int>(newFindSet);
                 searchSet.ExceptWith(returnSet);
@@ -100,8 +100,8 @@ namespace PanoramaVideoDemo.Model.ApiV5
             List<ApiSceneModel> ml = new List<ApiSceneModel>();
             for (int i = 0; i < ids.Length; i++)
             {
-                ApiSceneModel macrt = GetMedia(ids[i]);
-                if (macrt != null)
+                ApiSceneModel scene = GetMedia(ids[i]);
+                if (scene != null)
                 {
                     ml.Add(GetMedia(ids[i]));
                 }
