@@ -100,8 +100,7 @@ namespace PanoramaVideoDemo
             {
                 if (hubDefaultSettingTextAsset != null)
                 {
-                    var tempModel = JsonConvert.DeserializeObject<HubSettingModel>(hubDefaultSettingTextAsset.text.Trim());
-                    DataContainer.instance.SetHubSetting(tempModel);
+                    DataContainer.instance.SetHubSetting(JsonConvert.DeserializeObject<HubSettingModel>(hubDefaultSettingTextAsset.text.Trim()));
                 }
                 else
                 {

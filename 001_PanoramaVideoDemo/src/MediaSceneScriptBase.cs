@@ -227,7 +227,7 @@ namespace PanoramaVideoDemo
                 Destroy(meshController.gameObject);
 
             // Load fitting mesh by view type
-			meshController = Instantiate(mediaMeshAssetObject.GetPrefab(usedMediaSource.viewType), Vector3.zero, Quaternion.identity) as MediaMeshController;
+			meshController = Instantiate(mediaMeshAssetObject.GetPrefab(usedMediaSource.viewType), Vector3.zero, Quaternion.identity);
 			meshController.SetMediaOpen(false);
 
             bool partialMode180 = false;

@@ -259,8 +259,7 @@ namespace PanoramaVideoDemo
                 {
                     if (mediaSourceDict.ContainsKey(source.Key))
                     {
-                        MediaSourceData m = mediaSourceDict[source.Key];
-                        HashSet<string> dataset = new HashSet<string>(m.GetAllUrls());
+                        HashSet<string> dataset = new HashSet<string>(mediaSourceDict[source.Key].GetAllUrls());
                         dataset.ExceptWith(source.Value.GetAllUrls());
                         DeleteUrls(dataset.ToArray());
                     }

@@ -17,8 +17,7 @@ namespace PanoramaVideoDemo
 
         public static SceneDataManagerTest CreateInstance(string _hubName = null)
         {
-            SceneDataManagerTest test = new SceneDataManagerTest(_hubName);
-            return test;
+            return new SceneDataManagerTest(_hubName);
         }
 
         protected override void InitManager()
@@ -126,8 +125,7 @@ namespace PanoramaVideoDemo
 
         protected override UserData.SceneListData LoadSceneListData()
         {
-            UserData.SceneListData testData = new UserData.SceneListData();
-            return testData;
+            return new UserData.SceneListData();
         }
 
         public override string GetMediaSourceMainFilePath(int sourceId, MediaQualityType requireQuality = MediaQualityType.raw, bool withPrefix = false)

@@ -97,7 +97,7 @@ namespace PanoramaVideoDemo
 
         private void Awake_InitEventSystem()
         {
-            GameObject eventSystemInstance = Instantiate(defaultEventSystemPrefab, transform, false);
+            Instantiate(defaultEventSystemPrefab, transform, false);
         }
 
         private void Awake_InitController()

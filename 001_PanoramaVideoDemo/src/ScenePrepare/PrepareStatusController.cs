@@ -94,8 +94,7 @@ namespace PanoramaVideoDemo.ScenePrepare
             switch(macro)
             {
                 case "percent":
-                    int temp = (int)(percentFloat * 100);
-                    return temp.ToString();
+                    return ((int)(percentFloat * 100)).ToString();
                 case "targetmb":
                     if (totalSize > 0)
                     {

@@ -76,9 +76,7 @@ namespace PanoramaVideoDemo.Service
             RegistryHubSetting result = JsonConvert.DeserializeObject<RegistryHubSetting>(text.Trim());
 
             //AppSettingModel
-            AppSettingModel model = result.CreateAppSetting();
-
-            return model;
+            return result.CreateAppSetting();
         }
         
         /// <summary>
@@ -91,9 +89,7 @@ namespace PanoramaVideoDemo.Service
             RegistryHubSetting result = JsonConvert.DeserializeObject<RegistryHubSetting>(text.Trim());
 
             //HubSettingModel
-            HubSettingModel model = result.CreateHubSetting();
-            
-            return model;
+            return result.CreateHubSetting();
         }
 
         #region API Call

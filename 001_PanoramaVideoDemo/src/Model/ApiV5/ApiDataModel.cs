@@ -87,8 +87,7 @@ namespace PanoramaVideoDemo.Model.ApiV5
             }
             else
             {
-                bool isNotFoundLogged = mediaIdNotFoundSet.Add(id);
-                if (isNotFoundLogged)
+                if (mediaIdNotFoundSet.Add(id))
                 {
                     Debug.LogWarningFormat("RootModel: media not found! full list={0}",mediaIdNotFoundSet.EnumerableToString(false));
                 }

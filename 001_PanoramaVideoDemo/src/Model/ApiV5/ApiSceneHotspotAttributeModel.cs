@@ -128,12 +128,11 @@ namespace PanoramaVideoDemo.Model.ApiV5
                 elements[i] = this.elements[i].CreateMenuElement();
             }
 
-            SceneMenuDataModel smm = new SceneMenuDataModel(elements, template, randomOrder, maxItems, hideItemsAfterPlay, ApiModelUtility.ApiSceneJumpActionIntToCmdModel(endActionOverride));
-            return smm;
+            return new SceneMenuDataModel(elements, template, randomOrder, maxItems, hideItemsAfterPlay, ApiModelUtility.ApiSceneJumpActionIntToCmdModel(endActionOverride));
         }
         public SettingPanelDataModel CreateSettingPanelData()
         {
-            SettingPanelDataModel spdm = new SettingPanelDataModel()
+            return new SettingPanelDataModel()
             {
                 showOptionEnableController = showController,
                 showOptionEnableDownloadAll = showDownloadAll,
@@ -143,7 +142,6 @@ namespace PanoramaVideoDemo.Model.ApiV5
                 showButtonCookieNotice = showCookieNotice,
                 showButtonImprint = showImprint
             };
-            return spdm;
         }
     }
     public class ApiHotspotModel_QuizAnswer

@@ -118,8 +118,7 @@ namespace PanoramaVideoDemo.Model.ApiV5
                 }
                 if (miType.Equals(HotspotType.settings.ToString()))
                 {
-                    var sdm = attributes.CreateSettingPanelData();
-                    mim.miAdditionalData.Add("SettingModel", sdm);
+                    mim.miAdditionalData.Add("SettingModel", attributes.CreateSettingPanelData());
                 }
             }
 

@@ -94,16 +94,12 @@ namespace PanoramaVideoDemo.UserRig.VRCamera
             if (!isInverted)
             {
                 var axisVector = Vector3.Cross(Vector3.up, sourceVector).normalized;
-                var verticalVector = Quaternion.Euler(0, -90, 0) * axisVector;
-
-                return verticalVector;
+                return Quaternion.Euler(0, -90, 0) * axisVector;
             }
             else
             {
                 var axisVector = Vector3.Cross(sourceVector, Vector3.up).normalized;
-                var verticalVector = Quaternion.Euler(0, -90, 0) * axisVector;
-
-                return verticalVector;
+                return Quaternion.Euler(0, -90, 0) * axisVector;
             }
 
         }
