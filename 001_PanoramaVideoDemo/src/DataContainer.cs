@@ -85,7 +85,7 @@ namespace PanoramaVideoDemo
                 if (hubSetting != null)
                     return hubSetting.gazeClickDelayMS;
                 else
-                    return 2000;
+                    return AppFeatureOption.DefaultBehaviourOptions.DEFAULT_INPUT_GAZE_DELAYCLICK_MS;
             }
         }
         public bool showWatermark

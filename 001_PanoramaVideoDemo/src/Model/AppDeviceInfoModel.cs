@@ -126,7 +126,7 @@ namespace PanoramaVideoDemo.Model
             HubSettingModel newData = new HubSettingModel();
             newData.debugMode = false;
             newData.disableStartAnimation = false;
-            newData.gazeClickDelayMS = 2000;
+            newData.gazeClickDelayMS = AppFeatureOption.DefaultBehaviourOptions.DEFAULT_INPUT_GAZE_DELAYCLICK_MS;
             newData.showDelete = true;
             newData.showWatermark = false;
             newData.dataPolicy = string.Empty;

@@ -63,7 +63,7 @@ namespace PanoramaVideoDemo.VRSystem
                 Debug.Log("VRSystemGoogleVR.Initialize_RuntimeInfo() device is recognized as a valid VR Device!");
             }
 
-            this.vrRuntimeInfo = new AppVRRuntimeInfo(XRSystemType.GoogleVR, !forceVR, forceVR, false, 2, false);
+            this.vrRuntimeInfo = new AppVRRuntimeInfo(XRSystemType.GoogleVR, !forceVR, forceVR, false, AppConstant.QUALITY_LEVEL_VR_MOBILE_LOW, false);
             vrRuntimeInfo.xrHeadDevice = XRHeadDeviceType.Cardboard;
             vrRuntimeInfo.xrController = XRControllerDeviceType.None;
         }

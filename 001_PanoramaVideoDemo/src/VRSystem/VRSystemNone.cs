@@ -19,7 +19,7 @@ namespace PanoramaVideoDemo.VRSystem
         protected override void Initialize_RuntimeInfo()
         {
             this.vrRuntimeInfo = new AppVRRuntimeInfo(XRSystemType.NoneVR, false, false, false,
-                1, false);
+                AppConstant.QUALITY_LEVEL_NOVR_HIGH, false);
             vrRuntimeInfo.xrHeadDevice = XRHeadDeviceType.None;
             vrRuntimeInfo.xrController = XRControllerDeviceType.None;
         }

@@ -18,7 +18,7 @@ namespace PanoramaVideoDemo.VRSystem
                 false,
                 true,
                 true,
-                PlatformSpec.IsAndroid() ? 3 : 4,
+                PlatformSpec.IsAndroid() ? AppConstant.QUALITY_LEVEL_VR_MOBILE_HIGH : AppConstant.QUALITY_LEVEL_VR_DESKTOP,
                 !PlatformSpec.IsAndroid());
 
             if (PlatformSpec.IsAndroid())

@@ -21,7 +21,7 @@ namespace PanoramaVideoDemo.VRSystem
                 false,
                 true, 
                 true,
-                4, 
+                AppConstant.QUALITY_LEVEL_VR_DESKTOP, 
                 true);
 
             if (XRDevice.model != null)

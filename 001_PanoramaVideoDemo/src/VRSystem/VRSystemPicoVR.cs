@@ -13,7 +13,7 @@ namespace PanoramaVideoDemo.VRSystem
                 false,
                 true,
                 true,
-                3,
+                AppConstant.QUALITY_LEVEL_VR_MOBILE_HIGH,
                 false);
 
             vrRuntimeInfo.xrHeadDevice = XRHeadDeviceType.PicoHead;

@@ -16,7 +16,7 @@ namespace PanoramaVideoDemo.VRSystem
         protected override void Initialize_RuntimeInfo()
         {
             this.vrRuntimeInfo = new AppVRRuntimeInfo(XRSystemType.SimpleGyroMono, false, false,
-                false, 2, false);
+                false, AppConstant.QUALITY_LEVEL_VR_MOBILE_LOW, false);
             vrRuntimeInfo.xrHeadDevice = XRHeadDeviceType.SimpleGyroCam;
             vrRuntimeInfo.xrController = XRControllerDeviceType.None;
         }

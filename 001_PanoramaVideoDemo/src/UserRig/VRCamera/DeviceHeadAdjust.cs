@@ -58,7 +58,7 @@ namespace PanoramaVideoDemo.UserRig.VRCamera
                 float forwardOffsetAngle = Vector3.Angle(lastForwardHorizonVector, trackedHorizonVector);
                 float yOffsetAngle = forwardOffsetAngle * trackedInfluenceScale;
 
-                adjustedHorizonVector = Vector3.RotateTowards(lastForwardHorizonVector, trackedHorizonVector, 0.0174532924f * yOffsetAngle, 1f);
+                adjustedHorizonVector = Vector3.RotateTowards(lastForwardHorizonVector, trackedHorizonVector, Mathf.Deg2Rad * yOffsetAngle, 1f);
             }
             else
             {
@@ -66,7 +66,7 @@ namespace PanoramaVideoDemo.UserRig.VRCamera
                 float forwardOffsetAngle = 180f - Vector3.Angle(lastForwardHorizonVector, trackedHorizonVector);
                 float yOffsetAngle = forwardOffsetAngle * (1 - trackedInfluenceScale);
 
-                adjustedHorizonVector = Vector3.RotateTowards(trackedHorizonVector, lastForwardHorizonVector, 0.0174532924f * yOffsetAngle, 1f);
+                adjustedHorizonVector = Vector3.RotateTowards(trackedHorizonVector, lastForwardHorizonVector, Mathf.Deg2Rad * yOffsetAngle, 1f);
             }
 
             transform.forward = adjustedHorizonVector;

@@ -34,7 +34,7 @@ namespace PanoramaVideoDemo.UserRig.VRCamera
 
         private void Awake()
         {
-            this.SetCursorDistance(5);
+            this.SetCursorDistance(AppFeatureOption.DefaultBehaviourOptions.CAMERA_POINTER_DISTANCE);
             this.animatorPropertySetterQueue = new Queue<Action>();
             this.cursorIcon.enabled = AppFeatureOption.DefaultBehaviourOptions.ENABLE_CAMERA_GAZE_VISUALPOINT;
 
@@ -147,7 +147,7 @@ namespace PanoramaVideoDemo.UserRig.VRCamera
         {
             // 退出时，一般重置为初始状态
             this.StopGazeClickDelay();
-            this.SetCursorDistance(5);
+            this.SetCursorDistance(AppFeatureOption.DefaultBehaviourOptions.CAMERA_POINTER_DISTANCE);
 
             if (this.autoHideCursor)
             {

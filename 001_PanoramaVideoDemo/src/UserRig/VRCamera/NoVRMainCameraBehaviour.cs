@@ -18,7 +18,7 @@ namespace PanoramaVideoDemo.UserRig.VRCamera
         {
             base.Awake();
             // 屏幕操控范围略过上下边缘的0.2主要由于存在Unity编辑器下存在带有标题栏的游戏窗口
-            screenInput.SetScreenEdge(0.1f, 0.2f);
+            screenInput.SetScreenEdge(AppConstant.INPUT_SCREEN_LIMIT_HORIZONTAL, AppConstant.INPUT_SCREEN_LIMIT_VERTICAL);
 
             currentScreenWidth = Screen.width;
             currentScreenHeight = Screen.height;
@@ -29,7 +29,7 @@ namespace PanoramaVideoDemo.UserRig.VRCamera
         {
             base.Start();
             SetCameraFOV(AppUtility.CalculateVerticalFOV(
-                100, mainCam.aspect));
+                AppFeatureOption.DefaultBehaviourOptions.DEFAULT_CAMERA_FOV_HORIZONTAL, mainCam.aspect));
         }
 
         public override void SetEyePropertyToTargetCam(Camera targetCam, XRNode node)
@@ -53,7 +53,7 @@ namespace PanoramaVideoDemo.UserRig.VRCamera
                 || currentScreenHeight != Screen.height)
             {
                 Debug.Log($"NoVRMainCameraBehaviour.Update(): screen window size changed, current size={Screen.width}*{Screen.height}");
-                screenInput.SetScreenEdge(0.1f, 0.2f);
+                screenInput.SetScreenEdge(AppConstant.INPUT_SCREEN_LIMIT_HORIZONTAL, AppConstant.INPUT_SCREEN_LIMIT_VERTICAL);
                 currentScreenWidth = Screen.width;
                 currentScreenHeight = Screen.height;
             }
