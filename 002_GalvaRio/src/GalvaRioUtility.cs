@@ -287,18 +287,18 @@ namespace GalvaRio
         /// </summary>
         public static Color ParseHtmlString(this string htmlStr)
         {
-            Color color32;
-            bool colorTransformSuccess = ColorUtility.TryParseHtmlString(htmlStr, out color32);
+            Color color;
+            bool colorTransformSuccess = ColorUtility.TryParseHtmlString(htmlStr, out color);
             if (!colorTransformSuccess)
             {
                 if (!string.IsNullOrEmpty(htmlStr))
                 {
                     Debug.LogErrorFormat("GalvaRioUtility.ParseHtmlString(): string cannot be parsed, str={0}", htmlStr);
                 }
-                color32 = new Color(0, 0, 0, 0);
+                color = new Color(0, 0, 0, 0);
             }
 
-            return color32;
+            return color;
         }
 
         /// <summary>

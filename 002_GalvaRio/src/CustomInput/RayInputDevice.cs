@@ -249,18 +249,18 @@ namespace GalvaRio.CustomInput {
 				var enterSet = new HashSet<RayInputReaction>(activeInputReaction);
 				enterSet.ExceptWith(lastInputReaction);
 
-				foreach (var tri in enterSet) {
-					tri.RayIn(deviceID);
-					BindReaction(tri);
+				foreach (var reaction in enterSet) {
+					reaction.RayIn(deviceID);
+					BindReaction(reaction);
 				}
 
 				// reaction exit
 				var exitSet = new HashSet<RayInputReaction>(lastInputReaction);
 				exitSet.ExceptWith(activeInputReaction);
 
-				foreach (var tri in exitSet) {
-					tri.RayOut(deviceID);
-					UnbindReaction(tri);
+				foreach (var reaction in exitSet) {
+					reaction.RayOut(deviceID);
+					UnbindReaction(reaction);
 				}
 			} else {
 				// leave last reaction hit

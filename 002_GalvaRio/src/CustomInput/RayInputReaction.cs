@@ -34,10 +34,10 @@ namespace GalvaRio.CustomInput {
 		public UnityEvent onConfirmEvent;
 
 		#region DEBUG
-		private List<int> activeRaySet = new List<int>();
+		private List<int> activeRayList = new List<int>();
 		private int activeRayCount {
 			get {
-				return activeRaySet.Count;
+				return activeRayList.Count;
 			}
 		}
 		[Header("Debug")]
@@ -52,18 +52,18 @@ namespace GalvaRio.CustomInput {
 			}
 		}
 		private void OnDisable() {
-			activeRaySet.Clear();
+			activeRayList.Clear();
 		}
 		private void OnEnable() {
-			activeRaySet.Clear();
+			activeRayList.Clear();
 		}
 
 		public void RayIn(int deviceId) {
-			activeRaySet.Add(deviceId);
+			activeRayList.Add(deviceId);
 			onRayInEvent.Invoke();
 		}
 		public void RayOut(int deviceId) {
-			activeRaySet.Remove(deviceId);
+			activeRayList.Remove(deviceId);
 
 			if (activeRayCount == 0) {
 				onRayUpEvent.Invoke();
@@ -71,9 +71,9 @@ namespace GalvaRio.CustomInput {
 			}
 		}
 		public void RayStay(int deviceId, Vector3 stayPosition) {
-			if (activeRaySet.Count > 0) {
+			if (activeRayList.Count > 0) {
 				// last input device
-				if (activeRaySet.Last() == deviceId) {
+				if (activeRayList.Last() == deviceId) {
 					onRayStayEvent.Invoke(stayPosition);
 				}
 			}
@@ -90,7 +90,7 @@ namespace GalvaRio.CustomInput {
 		private void Update() {
 			// update active ray list
 			debugActiveRayList.Clear();
-			debugActiveRayList.AddRange(activeRaySet);
+			debugActiveRayList.AddRange(activeRayList);
 		}
 	}
 }

@@ -191,16 +191,16 @@ namespace GalvaRio.Network
         {
             importFolder = _importFolder;
             importDeleteSource = _deleteSource;
-            string progFile = GalvaRioUtility.PathCombiner(new string[] { _importFolder, dictFileName });
-            if (FileManager.ExistFile(progFile, true))
+            string dictFilePath = GalvaRioUtility.PathCombiner(new string[] { _importFolder, dictFileName });
+            if (FileManager.ExistFile(dictFilePath, true))
             {
                 Debug.Log("FileDownloadManager: local import url mapping found, will be imported.");
-                string mapJson = FileManager.LoadFileText(progFile);
+                string mapJson = FileManager.LoadFileText(dictFilePath);
                 urlLocalDict = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(mapJson);
 
                 if (_deleteSource)
                 {
-                    FileManager.DeleteFile(progFile);
+                    FileManager.DeleteFile(dictFilePath);
                 }
 
                 Dictionary<string, float> urlFileSizeDict = new Dictionary<string, float>();
@@ -213,7 +213,7 @@ namespace GalvaRio.Network
             }
             else
             {
-                Debug.LogFormat("FileDownloadManager: local import path not found. path={0}", progFile);
+                Debug.LogFormat("FileDownloadManager: local import path not found. path={0}", dictFilePath);
             }
         }
 
@@ -254,12 +254,12 @@ namespace GalvaRio.Network
                 if (_url == null)
                 { continue; }
 
-                string cacheProgFile = CacheManager.GetCachedFilePath(_url, false);
-                if (!FileManager.ExistFile(cacheProgFile, false))
+                string cachedFilePath = CacheManager.GetCachedFilePath(_url, false);
+                if (!FileManager.ExistFile(cachedFilePath, false))
                         {
                             return false;
                         }
-                if (FileManager.GetFileSize(cacheProgFile) == 0)
+                if (FileManager.GetFileSize(cachedFilePath) == 0)
                 {
                     CacheManager.RemoveItems(_url);
                     return false;
@@ -381,12 +381,12 @@ namespace GalvaRio.Network
                 {
                     continue;
                 }
-                string[] fileNames = Directory.GetFiles(path);
-                foreach (string fileName in fileNames)
+                string[] filePaths = Directory.GetFiles(path);
+                foreach (string filePath in filePaths)
                 {
-                    if(fileName.EndsWith(TEMPFILE_SUFFIX))
+                    if(filePath.EndsWith(TEMPFILE_SUFFIX))
                     {
-                        FileManager.DeleteFile(fileName);
+                        FileManager.DeleteFile(filePath);
                     }
                 }
             }

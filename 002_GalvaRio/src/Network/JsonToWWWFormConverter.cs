@@ -37,9 +37,9 @@ namespace GalvaRio.Network
                 if (prop.Value.Type == JTokenType.Array)
                 {
                     JArray arr = (JArray)prop.Value;
-                    foreach (JToken tt in arr)
+                    foreach (JToken element in arr)
                     {
-                        ret.AddField(prop.Name + "[]",tt.ToString(Formatting.None).Trim('\"'));
+                        ret.AddField(prop.Name + "[]",element.ToString(Formatting.None).Trim('\"'));
                     }
                 }
                 else

@@ -132,13 +132,13 @@ namespace GalvaRio.Network
             {
                 if (scaleType == ScaleType.FitParent)
                 {
-            float yBoundInit = initialSize.y * targetImgAspect;
-            finalScale.x = yBoundInit / initialSize.x * initialScale.x;
+            float xBoundInit = initialSize.y * targetImgAspect;
+            finalScale.x = xBoundInit / initialSize.x * initialScale.x;
                 }
                 else if (scaleType == ScaleType.CropFill)
                 {
-                    float XBoundInit = initialSize.x / targetImgAspect;
-                    finalScale.y = XBoundInit / initialSize.y * initialScale.y;
+                    float fillYCrop = initialSize.x / targetImgAspect;
+                    finalScale.y = fillYCrop / initialSize.y * initialScale.y;
                 }
             }
 

@@ -68,10 +68,10 @@ namespace GalvaRio.Network {
                 // The null check comes first because Dictionary.ContainsKey throws on a null key.
                 if (url == null || !urlSizeRequestDict.ContainsKey(url))
                     continue;
-                UrlSizeRequestStatus uwr = urlSizeRequestDict[url];
+                UrlSizeRequestStatus requestStatus = urlSizeRequestDict[url];
                 // Polls once per frame with no time limit; it moves on only after the request's
                 // completion handler sets isDone.
-                while (!uwr.isDone) {
+                while (!requestStatus.isDone) {
                     yield return null;
                 }
             }
