@@ -318,9 +318,7 @@ namespace GalvaRio
             string restrictReg = useFullUrl ? @"[^0-9a-zA-Z_]+" : @"[^0-9a-zA-Z_.()-]+";
 
             //使用正則表達式取代不允許的字元為_
-            string newFileName = Regex.Replace(fileName, restrictReg, "_");
-
-            return newFileName;
+            return Regex.Replace(fileName, restrictReg, "_");
         }
     }
 }

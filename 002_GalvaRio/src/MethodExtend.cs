@@ -66,8 +66,7 @@ namespace GalvaRio
 
         public static Vector2 ToVector2(this Vector3 _v3)
         {
-            Vector2 newPosition = new Vector2(_v3.x, _v3.y);
-            return newPosition;
+            return new Vector2(_v3.x, _v3.y);
         }
 
         /// <summary>
@@ -78,8 +77,7 @@ namespace GalvaRio
         /// <returns></returns>
         public static Vector3 ToVector3(this Vector2 _v2, float valueZ)
         {
-            Vector3 newPosition = new Vector3(_v2.x, _v2.y, valueZ);
-            return newPosition;
+            return new Vector3(_v2.x, _v2.y, valueZ);
         }
 
         /// <summary>
@@ -151,8 +149,7 @@ namespace GalvaRio
         #region Color
         public static Color SetAlpha(this Color _color, float value)
         {
-            Color newColor = new Color(_color.r, _color.g, _color.b, value);
-            return newColor;
+            return new Color(_color.r, _color.g, _color.b, value);
         }
 
         /// <summary>

@@ -99,11 +99,9 @@ namespace GalvaRio
         {
             GameObject go = RetrieveFromPooling(key, targetParent, localPosition, autoEnableObject);
 
-            T t = null;
             if (go != null)
             {
-                t = go.GetComponent<T>();
-                return t;
+                return go.GetComponent<T>();
             }
             return null;
         }

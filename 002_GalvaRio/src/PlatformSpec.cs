@@ -88,13 +88,11 @@ namespace GalvaRio
 		}
 
 		public static bool IsAndroid () {
-			var p = platform;
-			return p == RuntimePlatform.Android;
+			return platform == RuntimePlatform.Android;
 		}
 
 		public static bool IsWebGL () {
-			var p = platform;
-			return p == RuntimePlatform.WebGLPlayer;
+			return platform == RuntimePlatform.WebGLPlayer;
 		}
 
 		/// <summary>

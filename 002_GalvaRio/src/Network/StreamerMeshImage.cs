@@ -78,7 +78,7 @@ namespace GalvaRio.Network
             else
             {
                 CacheManager.RetrieveUnityObjAsync<Texture2D>(url, fileName,
-                    useContext == null ? (MonoBehaviour)this : useContext,
+                    useContext == null ? this : useContext,
                     RetrieveTexture_Success,
                     failCallback, param);
             }

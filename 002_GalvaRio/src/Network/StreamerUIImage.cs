@@ -21,7 +21,7 @@ namespace GalvaRio.Network
             }
             else
             {
-                CacheManager.RetrieveUnityObjAsync<Sprite>(url,useContext == null ? (MonoBehaviour)this : useContext,
+                CacheManager.RetrieveUnityObjAsync<Sprite>(url,useContext == null ? this : useContext,
                 SetImage,OnFail,param);
             }
         }
